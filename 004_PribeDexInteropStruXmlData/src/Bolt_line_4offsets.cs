@@ -1,0 +1,28 @@
+namespace PribeDex.Interop.StruXml.Data
+{
+    using System.Xml.Serialization;
+
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.6.1067.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:pribedex", TypeName = "bolt_line_4offsets")]
+    [System.Xml.Serialization.XmlRootAttribute("bolt_line_4offsets", Namespace="urn:pribedex", IsNullable=false)]
+    public enum Bolt_line_4offsets {
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlEnumAttribute("top_flange")]
+        Top_flange,
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlEnumAttribute("bottom_flange")]
+        Bottom_flange,
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlEnumAttribute("top_haunch")]
+        Top_haunch,
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlEnumAttribute("bottom_haunch")]
+        Bottom_haunch,
+    }
+}

@@ -1,0 +1,64 @@
+namespace PribeDex.Interop.StruXml.Data
+{
+    using System.Xml.Serialization;
+    using System.Collections.Generic;
+    using System.Xml;
+    using System;
+    using System.Diagnostics;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("XmlSchemaClassGenerator", "2.1.1162.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute("bridge_pier_type", Namespace="urn:pribedex")]
+    
+    public partial class Bridge_pier_type
+    {
+        [System.Xml.Serialization.XmlIgnore()]
+        private List<string> _elements = new List<string>();
+
+        [System.Xml.Serialization.XmlIgnore()]
+        private List<System.Xml.XmlAttribute> _anyAttribute = new List<System.Xml.XmlAttribute>();
+
+        [System.Xml.Serialization.XmlAttributeAttribute("name")]
+        public string Name {get; set;}
+
+        [System.Xml.Serialization.XmlAttributeAttribute("colour")]
+        public string Colour {get; set;}
+
+        [System.Xml.Serialization.XmlElementAttribute("elements")]
+        public List<string> Elements
+        {
+            get
+            {
+                return this._elements;
+            }
+            set
+            {
+                this._elements = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAnyAttributeAttribute()]
+        public List<System.Xml.XmlAttribute> AnyAttribute
+        {
+            get
+            {
+                return this._anyAttribute;
+            }
+            set
+            {
+                this._anyAttribute = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool AnyAttributeSpecified
+        {
+            get
+            {
+                return this.AnyAttribute != null && this.AnyAttribute.Count > 0;
+            }
+        }
+    }
+}

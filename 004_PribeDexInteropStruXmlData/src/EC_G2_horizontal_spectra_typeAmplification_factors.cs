@@ -1,0 +1,48 @@
+namespace PribeDex.Interop.StruXml.Data
+{
+    using System.Xml.Serialization;
+    using System.Collections.Generic;
+    using System.Xml;
+    using System;
+    using System.Diagnostics;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("XmlSchemaClassGenerator", "2.1.1162.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute("EC_G2_horizontal_spectra_typeAmplification_factors", Namespace="urn:pribedex", AnonymousType = true)]
+    
+    public partial class EC_G2_horizontal_spectra_typeAmplification_factors
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute("Falpha")]
+        public double Falpha {get; set;}
+
+        [System.Xml.Serialization.XmlAttributeAttribute("Fbeta")]
+        public double Fbeta {get; set;}
+        
+        [System.Xml.Serialization.XmlIgnore()]
+        private List<System.Xml.XmlAttribute> _anyAttribute = new List<System.Xml.XmlAttribute>();
+
+        [System.Xml.Serialization.XmlAnyAttributeAttribute()]
+        public List<System.Xml.XmlAttribute> AnyAttribute
+        {
+            get
+            {
+                return this._anyAttribute;
+            }
+            set
+            {
+                this._anyAttribute = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool AnyAttributeSpecified
+        {
+            get
+            {
+                return this.AnyAttribute != null && this.AnyAttribute.Count > 0;
+            }
+        }
+    }
+}

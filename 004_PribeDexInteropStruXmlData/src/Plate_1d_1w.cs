@@ -1,0 +1,21 @@
+namespace PribeDex.Interop.StruXml.Data
+{
+    using System.Xml.Serialization;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.6.1067.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:pribedex", TypeName="plate_1d_1w")]
+    [System.Xml.Serialization.XmlRootAttribute("plate_1d_1w", Namespace="urn:pribedex", IsNullable=true)]
+    public class Plate_1d_1w {
+        [System.Xml.Serialization.XmlAttributeAttribute("material")]
+        public string Material { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("thickness")]
+        public int Thickness { get; set; }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("welds_leg")]
+        public int Welds_leg { get; set; }
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
+
+namespace PribeDex.Interop.StruXml.Revit.ViewModels
+{
+    public class WallFloorSettingsVMBase
+	{
+		public static String ParameterName = "Export as";
+
+		private static readonly List<BuiltInCategory> floorCategories = new List<BuiltInCategory>()
+		{
+			BuiltInCategory.OST_Floors,
+            BuiltInCategory.OST_FloorAnalytical,
+		};
+
+		private static readonly List<BuiltInCategory> wallCategories = new List<BuiltInCategory>()
+		{
+			BuiltInCategory.OST_Walls,
+            BuiltInCategory.OST_WallAnalytical,
+        };
+
+        /// <summary>
+        /// Index 0 of each list is the default written by InitParams. Reordering these lists
+        /// changes the value new elements receive.
+        /// </summary>
+        public static List<string> FloorCategoryNames { get { return new List<string>() { "Floor","Hollow Core: HD-F 120-20", "Hollow Core: HD-F 120-27", "Hollow Core: HD-F 120-32", "Hollow Core: HD-F 120-38", "Timber panel", "Fictitious shell", "Diaphragm", "Cover", }; } }
+        public static List<string> WallCategoryNames { get { return new List<string>() { "Wall","Timber panel", "Cover" }; } }
+
+        
+        [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+		protected readonly UIApplication application;
+
+		public WallFloorSettingsVMBase(UIApplication uiApplication)
+		{
+			this.application = uiApplication;
+		}
+
+		/// <summary>
+		/// Should be called whenever changes to parameters value are allowed to occur, 
+		/// so when the from switching from Framework to StruXml or from opening a doc that has no such parameters yet, the params are created with default values
+		/// </summary>
+		protected bool InitParams()
+		{
+			ParamHandler paramHandler = new ParamHandler(application);
+
+			// One transaction covers both parameter setups, so both commit together or neither
+			// does.
+			var tag = new Transaction(application.ActiveUIDocument.Document, "Parameter creation");
+
+			tag.Start("Add panel identifier as Shared Parameters");
+
+			try
+			{
+				// Floors and walls share one parameter name, but each category set gets its own
+				// default value.
+				paramHandler.SetParameterIfEmpty(ParameterName, floorCategories, FloorCategoryNames[0]);
+
+				paramHandler.SetParameterIfEmpty(ParameterName, wallCategories, WallCategoryNames[0]);
+			}
+			catch (System.IO.FileNotFoundException)
+			{
+				tag.RollBack();
+
+                System.Windows.MessageBox.Show("You should create a shared parameter file first!", "Shared Parameter File Missing", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
+				
+                return false;
+			}
+			catch (Exception)
+			{
+				tag.RollBack();
+
+                System.Windows.MessageBox.Show("Unknown error!", "Unknown error!", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
+
+                return false;
+			}
+
+			tag.Commit();
+
+            return true;
+		}
+        
+	}
+}
