@@ -46,7 +46,7 @@ namespace Autodesk.Revit.DB
 			// Category is not checked for null, so an element without a category throws here. Only
 			// ids that are members of BuiltInCategory are cast; user-defined categories give
 			// INVALID.
-			if (Enum.IsDefined(typeof(BuiltInCategory), element.Category.Id.Value))
+			if (Enum.IsDefined(typeof(BuiltInCategory), (int)element.Category.Id.Value))
 			{
 				return (BuiltInCategory)element.Category.Id.Value;
 			}
