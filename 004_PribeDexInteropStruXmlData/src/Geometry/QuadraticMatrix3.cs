@@ -46,17 +46,21 @@ namespace PribeDex.Interop.StruXml.Data.Geometry
         }
 
         /// <summary>
-        /// Points, normal and x axis are all multiplied; arc angles stay as they are.
+        /// A new edge with the points, normal and x axis multiplied; type, radius and angles are
+        /// kept.
         /// </summary>
         public static Edge_type operator *(QuadraticMatrix3 m, Edge_type e)
         {
-            var result = new Edge_type(e);
-            result.Point = e.Point.Select(p => m * p).ToList();
-            if (e.Normal != null)
-                result.Normal = m * e.Normal;
-            if (e.X_axis != null)
-                result.X_axis = m * e.X_axis;
-            return result;
+            return new Edge_type
+            {
+                Type = e.Type,
+                Radius = e.Radius,
+                Start_angle = e.Start_angle,
+                End_angle = e.End_angle,
+                Point = e.Point.Select(p => m * p).ToList(),
+                Normal = e.Normal == null ? null : m * e.Normal,
+                X_axis = e.X_axis == null ? null : m * e.X_axis
+            };
         }
 
         public static Contour_type operator *(QuadraticMatrix3 m, Contour_type c)

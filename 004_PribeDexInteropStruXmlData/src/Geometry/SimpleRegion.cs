@@ -54,6 +54,8 @@ namespace PribeDex.Interop.StruXml.Data.Geometry
         public static List<SimpleRegion> GetRegions(List<Edge_type> edges, Point_type_3d normal = null)
         {
             var contours = EdgeBasedGeometry.Chain(edges);
+            if (contours.Count == 0)
+                return new List<SimpleRegion>();
             var newell = contours.Select(Newell).ToList();
             if (normal == null)
                 normal = newell.OrderByDescending(v => v.Length()).First().Normalized();
