@@ -1,0 +1,337 @@
+// Stand-in for the Revit API (Autodesk.Revit.DB geometry): plain vector arithmetic, written from how PribeDex calls it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+	// Reference type with reference equality on purpose: callers use instances as dictionary keys.
+	public class XYZ
+	{
+		const double Tolerance = 1e-9;
+		public XYZ() { }
+		public XYZ(double x, double y, double z) { X = x; Y = y; Z = z; }
+		public double X { get; }
+		public double Y { get; }
+		public double Z { get; }
+		public double this[int i] => i == 0 ? X : i == 1 ? Y : Z;
+		public static XYZ Zero => new XYZ(0, 0, 0);
+		public static XYZ BasisX => new XYZ(1, 0, 0);
+		public static XYZ BasisY => new XYZ(0, 1, 0);
+		public static XYZ BasisZ => new XYZ(0, 0, 1);
+		public XYZ Add(XYZ o) => new XYZ(X + o.X, Y + o.Y, Z + o.Z);
+		public XYZ Subtract(XYZ o) => new XYZ(X - o.X, Y - o.Y, Z - o.Z);
+		public XYZ Multiply(double k) => new XYZ(X * k, Y * k, Z * k);
+		public XYZ Divide(double k) => new XYZ(X / k, Y / k, Z / k);
+		public XYZ Negate() => new XYZ(-X, -Y, -Z);
+		public double DotProduct(XYZ o) => X * o.X + Y * o.Y + Z * o.Z;
+		public XYZ CrossProduct(XYZ o) => new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X);
+		public double TripleProduct(XYZ b, XYZ c) => DotProduct(b.CrossProduct(c));
+		public double GetLength() => Math.Sqrt(DotProduct(this));
+		public double DistanceTo(XYZ o) => Subtract(o).GetLength();
+		public XYZ Normalize() { var l = GetLength(); return l < Tolerance ? Zero : Divide(l); }
+		public bool IsZeroLength() => GetLength() < Tolerance;
+		public bool IsUnitLength() => Math.Abs(GetLength() - 1) < Tolerance;
+		public bool IsAlmostEqualTo(XYZ o) => IsAlmostEqualTo(o, Tolerance);
+		public bool IsAlmostEqualTo(XYZ o, double tolerance) => Math.Abs(X - o.X) <= tolerance && Math.Abs(Y - o.Y) <= tolerance && Math.Abs(Z - o.Z) <= tolerance;
+		public double AngleTo(XYZ o)
+		{
+			var d = Normalize().DotProduct(o.Normalize());
+			return Math.Acos(Math.Max(-1, Math.Min(1, d)));
+		}
+		public double AngleOnPlaneTo(XYZ right, XYZ normal)
+		{
+			var a = Math.Atan2(normal.DotProduct(CrossProduct(right)), DotProduct(right));
+			return a < 0 ? a + 2 * Math.PI : a;
+		}
+		public static XYZ operator +(XYZ a, XYZ b) => a.Add(b);
+		public static XYZ operator -(XYZ a, XYZ b) => a.Subtract(b);
+		public static XYZ operator -(XYZ a) => a.Negate();
+		public static XYZ operator *(XYZ a, double k) => a.Multiply(k);
+		public static XYZ operator *(double k, XYZ a) => a.Multiply(k);
+		public static XYZ operator /(XYZ a, double k) => a.Divide(k);
+		public override string ToString() => FormattableString.Invariant($"({X:0.000000000}, {Y:0.000000000}, {Z:0.000000000})");
+	}
+
+	public class UV
+	{
+		public UV() { }
+		public UV(double u, double v) { U = u; V = v; }
+		public double U { get; }
+		public double V { get; }
+	}
+
+	public class Transform
+	{
+		public Transform(Transform source)
+		{
+			Origin = source.Origin; BasisX = source.BasisX; BasisY = source.BasisY; BasisZ = source.BasisZ;
+		}
+		Transform() { }
+		public XYZ Origin { get; set; } = XYZ.Zero;
+		public XYZ BasisX { get; set; } = XYZ.BasisX;
+		public XYZ BasisY { get; set; } = XYZ.BasisY;
+		public XYZ BasisZ { get; set; } = XYZ.BasisZ;
+		public static Transform Identity => new Transform();
+		public bool IsIdentity => Origin.IsZeroLength() && BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
+		public static Transform CreateTranslation(XYZ v) => new Transform { Origin = v };
+		public static Transform CreateRotation(XYZ axis, double angle) => CreateRotationAtPoint(axis, angle, XYZ.Zero);
+		public static Transform CreateRotationAtPoint(XYZ axis, double angle, XYZ point)
+		{
+			var k = axis.Normalize();
+			XYZ Rotate(XYZ v) => v * Math.Cos(angle) + k.CrossProduct(v) * Math.Sin(angle) + k * (k.DotProduct(v) * (1 - Math.Cos(angle)));
+			var t = new Transform { BasisX = Rotate(XYZ.BasisX), BasisY = Rotate(XYZ.BasisY), BasisZ = Rotate(XYZ.BasisZ) };
+			t.Origin = point - t.OfVector(point);
+			return t;
+		}
+		public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
+		public XYZ OfPoint(XYZ p) => Origin + OfVector(p);
+		public double Determinant => BasisX.TripleProduct(BasisY, BasisZ);
+		public Transform Multiply(Transform right) => new Transform
+		{
+			Origin = OfPoint(right.Origin), BasisX = OfVector(right.BasisX), BasisY = OfVector(right.BasisY), BasisZ = OfVector(right.BasisZ)
+		};
+		public static Transform operator *(Transform left, Transform right) => left.Multiply(right);
+		public Transform Inverse
+		{
+			get
+			{
+				var det = Determinant;
+				var c0 = BasisY.CrossProduct(BasisZ) / det;
+				var c1 = BasisZ.CrossProduct(BasisX) / det;
+				var c2 = BasisX.CrossProduct(BasisY) / det;
+				// rows of the inverse matrix are c0, c1, c2
+				var t = new Transform
+				{
+					BasisX = new XYZ(c0.X, c1.X, c2.X), BasisY = new XYZ(c0.Y, c1.Y, c2.Y), BasisZ = new XYZ(c0.Z, c1.Z, c2.Z)
+				};
+				t.Origin = -t.OfVector(Origin);
+				return t;
+			}
+		}
+	}
+
+	public class IntersectionResult
+	{
+		public XYZ XYZPoint { get; internal set; }
+		public double Parameter { get; internal set; }
+		public double Distance { get; internal set; }
+		public UV UVPoint { get; internal set; }
+	}
+
+	public abstract class GeometryObject
+	{
+		public ElementId GraphicsStyleId { get; set; } = ElementId.InvalidElementId;
+	}
+
+	// Reference equality kept on purpose: callers use curves as dictionary keys.
+	public abstract class Curve : GeometryObject
+	{
+		public bool IsBound { get; protected set; } = true;
+		public abstract double Length { get; }
+		public XYZ GetEndPoint(int index) => Evaluate(index == 0 ? 0 : 1, true);
+		public abstract XYZ Evaluate(double parameter, bool normalized);
+		public abstract IntersectionResult Project(XYZ point);
+		public abstract IList<XYZ> Tessellate();
+		public abstract Curve CreateTransformed(Transform transform);
+		public abstract Curve CreateReversed();
+		public Curve Clone() => CreateTransformed(Transform.Identity);
+	}
+
+	public class Line : Curve
+	{
+		XYZ start, end;
+		Line() { }
+		public XYZ Origin => start;
+		public XYZ Direction => (end - start).Normalize();
+		public static Line CreateBound(XYZ p0, XYZ p1)
+		{
+			if (p0.IsAlmostEqualTo(p1)) throw new Exceptions.ArgumentsInconsistentException("Curve length is too small.");
+			return new Line { start = p0, end = p1 };
+		}
+		public static Line CreateUnbound(XYZ origin, XYZ direction) => new Line { start = origin, end = origin + direction.Normalize(), IsBound = false };
+		public override double Length => IsBound ? start.DistanceTo(end) : double.PositiveInfinity;
+		public override XYZ Evaluate(double parameter, bool normalized) =>
+			normalized && IsBound ? start + (end - start) * parameter : start + Direction * parameter;
+		public override IntersectionResult Project(XYZ point)
+		{
+			var t = (point - start).DotProduct(Direction);
+			if (IsBound) t = Math.Max(0, Math.Min(Length, t));
+			var p = start + Direction * t;
+			return new IntersectionResult { XYZPoint = p, Parameter = t, Distance = p.DistanceTo(point) };
+		}
+		public override IList<XYZ> Tessellate() => new List<XYZ> { start, end };
+		public override Curve CreateTransformed(Transform t) => new Line { start = t.OfPoint(start), end = t.OfPoint(end), IsBound = IsBound };
+		public override Curve CreateReversed() => new Line { start = end, end = start, IsBound = IsBound };
+	}
+
+	public class Arc : Curve
+	{
+		double startAngle, endAngle;
+		Arc() { }
+		public XYZ Center { get; private set; }
+		public double Radius { get; private set; }
+		public XYZ XDirection { get; private set; }
+		public XYZ YDirection { get; private set; }
+		public XYZ Normal => XDirection.CrossProduct(YDirection);
+		public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis) =>
+			new Arc { Center = center, Radius = radius, startAngle = startAngle, endAngle = endAngle, XDirection = xAxis.Normalize(), YDirection = yAxis.Normalize() };
+		public static Arc Create(Plane plane, double radius, double startAngle, double endAngle) =>
+			Create(plane.Origin, radius, startAngle, endAngle, plane.XVec, plane.YVec);
+		public static Arc Create(XYZ end0, XYZ end1, XYZ pointOnArc)
+		{
+			var a = end0 - end1;
+			var b = pointOnArc - end1;
+			var axb = a.CrossProduct(b);
+			if (axb.IsZeroLength()) throw new Exceptions.ArgumentsInconsistentException("The points are collinear.");
+			var center = end1 + (b * a.DotProduct(a) - a * b.DotProduct(b)).CrossProduct(axb) / (2 * axb.DotProduct(axb));
+			var normal = (pointOnArc - end0).CrossProduct(end1 - end0).Normalize();
+			var x = (end0 - center).Normalize();
+			var arc = Create(center, center.DistanceTo(end0), 0, 0, x, normal.CrossProduct(x));
+			arc.endAngle = arc.AngleOf(end1);
+			return arc;
+		}
+		double AngleOf(XYZ p)
+		{
+			var v = p - Center;
+			var a = Math.Atan2(v.DotProduct(YDirection), v.DotProduct(XDirection));
+			return a <= 1e-12 ? a + 2 * Math.PI : a;
+		}
+		public override double Length => Radius * (endAngle - startAngle);
+		public override XYZ Evaluate(double parameter, bool normalized)
+		{
+			var a = normalized ? startAngle + (endAngle - startAngle) * parameter : parameter;
+			return Center + XDirection * (Radius * Math.Cos(a)) + YDirection * (Radius * Math.Sin(a));
+		}
+		public override IntersectionResult Project(XYZ point)
+		{
+			var a = AngleOf(point);
+			if (a > 2 * Math.PI - 1e-12 && startAngle == 0) a = 0;
+			a = Math.Max(startAngle, Math.Min(endAngle, a));
+			var p = Evaluate(a, false);
+			return new IntersectionResult { XYZPoint = p, Parameter = a, Distance = p.DistanceTo(point) };
+		}
+		public override IList<XYZ> Tessellate()
+		{
+			var n = Math.Max(2, (int)Math.Ceiling((endAngle - startAngle) / (Math.PI / 36)));
+			return Enumerable.Range(0, n + 1).Select(i => Evaluate((double)i / n, true)).ToList();
+		}
+		public override Curve CreateTransformed(Transform t)
+		{
+			var x = t.OfVector(XDirection);
+			return new Arc { Center = t.OfPoint(Center), Radius = Radius * x.GetLength(), startAngle = startAngle, endAngle = endAngle, XDirection = x.Normalize(), YDirection = t.OfVector(YDirection).Normalize() };
+		}
+		public override Curve CreateReversed() => new Arc
+		{
+			Center = Center, Radius = Radius, XDirection = XDirection, YDirection = -YDirection, startAngle = -endAngle, endAngle = -startAngle
+		};
+	}
+
+	public class Plane
+	{
+		Plane() { }
+		public XYZ Origin { get; private set; }
+		public XYZ Normal => XVec.CrossProduct(YVec);
+		public XYZ XVec { get; private set; }
+		public XYZ YVec { get; private set; }
+		public static Plane CreateByOriginAndBasis(XYZ origin, XYZ basisX, XYZ basisY) => new Plane { Origin = origin, XVec = basisX.Normalize(), YVec = basisY.Normalize() };
+		public static Plane CreateByNormalAndOrigin(XYZ normal, XYZ origin)
+		{
+			var n = normal.Normalize();
+			var x = (Math.Abs(n.Z) < 0.9 ? XYZ.BasisZ : XYZ.BasisX).CrossProduct(n).Normalize();
+			return CreateByOriginAndBasis(origin, x, n.CrossProduct(x));
+		}
+		public static Plane CreateByThreePoints(XYZ a, XYZ b, XYZ c) => CreateByNormalAndOrigin((b - a).CrossProduct(c - a), a);
+	}
+
+	public class Options
+	{
+		public bool ComputeReferences { get; set; }
+		public bool IncludeNonVisibleObjects { get; set; }
+		public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Medium;
+		public View View { get; set; }
+	}
+
+	public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
+
+	public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
+	{
+		readonly List<GeometryObject> objects;
+		public GeometryElement(IEnumerable<GeometryObject> objects = null) { this.objects = objects?.ToList() ?? new List<GeometryObject>(); }
+		public IEnumerator<GeometryObject> GetEnumerator() => objects.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public class GeometryInstance : GeometryObject
+	{
+		public GeometryInstance(GeometryElement symbolGeometry, Transform transform) { SymbolGeometry = symbolGeometry; Transform = transform; }
+		public GeometryElement SymbolGeometry { get; }
+		public Transform Transform { get; }
+		public GeometryElement GetInstanceGeometry() => new GeometryElement(SymbolGeometry);
+	}
+
+	public class Edge : GeometryObject
+	{
+		public Edge(Curve curve) { Curve = curve; }
+		internal Curve Curve { get; }
+		public Curve AsCurve() => Curve;
+		public IList<XYZ> Tessellate() => Curve.Tessellate();
+	}
+
+	public class EdgeArray : IEnumerable<Edge>
+	{
+		readonly List<Edge> items = new List<Edge>();
+		public int Size => items.Count;
+		public bool IsEmpty => items.Count == 0;
+		public Edge get_Item(int i) => items[i];
+		public void Append(Edge e) => items.Add(e);
+		public IEnumerator<Edge> GetEnumerator() => items.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public class EdgeArrayArray : IEnumerable<EdgeArray>
+	{
+		readonly List<EdgeArray> items = new List<EdgeArray>();
+		public int Size => items.Count;
+		public bool IsEmpty => items.Count == 0;
+		public EdgeArray get_Item(int i) => items[i];
+		public void Append(EdgeArray e) => items.Add(e);
+		public IEnumerator<EdgeArray> GetEnumerator() => items.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public abstract class Face : GeometryObject
+	{
+		public EdgeArrayArray EdgeLoops { get; } = new EdgeArrayArray();
+		public double Area { get; set; }
+		public abstract XYZ ComputeNormal(UV point);
+	}
+
+	public class PlanarFace : Face
+	{
+		public PlanarFace(XYZ origin, XYZ normal) { Origin = origin; FaceNormal = normal.Normalize(); }
+		public XYZ Origin { get; }
+		public XYZ FaceNormal { get; }
+		public override XYZ ComputeNormal(UV point) => FaceNormal;
+	}
+
+	public class FaceArray : IEnumerable<Face>
+	{
+		readonly List<Face> items = new List<Face>();
+		public int Size => items.Count;
+		public bool IsEmpty => items.Count == 0;
+		public Face get_Item(int i) => items[i];
+		public void Append(Face f) => items.Add(f);
+		public IEnumerator<Face> GetEnumerator() => items.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public class Solid : GeometryObject
+	{
+		public FaceArray Faces { get; } = new FaceArray();
+		public EdgeArray Edges { get; } = new EdgeArray();
+		public double Volume { get; set; }
+		public double SurfaceArea => Faces.Sum(f => f.Area);
+	}
+}
