@@ -80,7 +80,7 @@ namespace PribeDex.Interop.StruXml.Data
 
         private double _GetRotation()
         {
-            if (this.Curve.Type == Edgetype.Segment)
+            if (this.Curve.Type == Edgetype.Line)
             {
                 Point_type_3d head = this.Curve.Heading();
                 Point_type_3d normalVector = head.GetSimpleNormalVector();

@@ -6,7 +6,6 @@ namespace PribeDex.Interop.StruXml.Data {
     using System.IO;
     using System.Text;
     using System.Linq;
-    using PribeDex.Interop.Common;
     
     
     /// <remarks/>

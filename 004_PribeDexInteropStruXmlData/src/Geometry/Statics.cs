@@ -92,7 +92,7 @@ namespace PribeDex.Interop.StruXml.Data.Geometry
         }
 
         //Accuracy comparison functions
-        public static bool LessByDistance(double a, double b)
+        public static bool LessByDistance(this double a, double b)
         {
             // Strict by a margin: values within the tolerance of each other are not less, e.g. 1.0
             // vs 1.000005 gives false.
