@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Xml.Schema;
+using PribeDex.Interop.StruXml.Comparison;
+using PribeDex.Interop.StruXml.Data;
+using Xunit;
+
+namespace PribeDex.Tests
+{
+    public class StruXmlDataTests
+    {
+        private static readonly Guid ModelGuid = Guid.NewGuid();
+
+        private static Database Model(string section)
+        {
+            var database = new Database("test", ModelGuid, Database.AncientTime());
+            var bar = new Bar_type { Guid = "bar" };
+            bar.Bar_part.Add(new Bar_part_type { Guid = "bar-part", Complex_section = section });
+            database.AddElement(bar);
+            var slabPart = new Slab_part_type { Guid = "slab-part" };
+            slabPart.Thickness.Add(new Location_value(0, 0, 0, 0.25));
+            var slab = new Slab_type(true) { Guid = "slab" };
+            slab.Slab_part.Add(slabPart);
+            database.AddElement(slab);
+            return database;
+        }
+
+        private static string TempFile(string content = null)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "pribedex-tests", Guid.NewGuid() + ".struxml");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            if (content != null) { File.WriteAllText(path, content); }
+            return path;
+        }
+
+        [Fact]
+        public void SaveThenLoadKeepsBarSectionAndSlabThickness()
+        {
+            string path = TempFile();
+            Model("section-1").Save(path);
+
+            Database loaded = Database.Load(path);
+
+            Assert.Equal("section-1", loaded.Entities.Bar[0].Bar_part[0].Complex_section);
+            Assert.Equal(0.25, loaded.Entities.Slab[0].Slab_part[0].Thickness[0].Val);
+        }
+
+        [Theory]
+        [InlineData("<foo xmlns=\"urn:pribedex\"/>")]
+        [InlineData("<database/>")]
+        public void LoadRefusesAnotherRootElement(string xml)
+        {
+            Assert.ThrowsAny<XmlSchemaException>(() => Database.Load(TempFile(xml)));
+        }
+
+        [Fact]
+        public void SerializedStringReadsBack()
+        {
+            Database read = Database.ConvertStringToDatabase(Model("section-1").SerializeToString());
+
+            Assert.Equal(ModelGuid.ToString(), read.Guid);
+            Assert.Equal("section-1", read.Entities.Bar[0].Bar_part[0].Complex_section);
+        }
+
+        [Fact]
+        public void ComparisonReportsTheBarPartWhoseSectionChanged()
+        {
+            var changes = Model("section-1").GetModifiedBars(Model("section-2"));
+
+            var change = Assert.Single(changes);
+            Assert.Equal("bar-part", change.Guid);
+            Assert.Equal("section-2", change.ComplexSection);
+            Assert.Null(change.ComplexMaterial);
+        }
+    }
+}
