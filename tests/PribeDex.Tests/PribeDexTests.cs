@@ -25,8 +25,8 @@ namespace PribeDex.Tests
 		public void GetBuiltInCategoryTellsBuiltInFromUserCategories()
 		{
 			var document = new Document();
-			var beam = new FamilyInstance { Category = Category.GetCategory(document, BuiltInCategory.OST_StructuralFraming) };
-			var custom = new FamilyInstance { Category = new Category { Id = new ElementId(123456L) } };
+			var beam = new FamilyInstance(document) { Category = Category.GetCategory(document, BuiltInCategory.OST_StructuralFraming) };
+			var custom = new FamilyInstance(document) { Category = new Category((BuiltInCategory)123456, "Custom") };
 
 			Assert.Equal(BuiltInCategory.OST_StructuralFraming, beam.GetBuiltInCategory());
 			Assert.Equal(BuiltInCategory.INVALID, custom.GetBuiltInCategory());
