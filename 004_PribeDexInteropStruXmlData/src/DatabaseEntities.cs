@@ -26,6 +26,9 @@ namespace PribeDex.Interop.StruXml.Data
                 Storeys = new List<Storey_type>();
                 Axes = new List<Axis_type>();
                 Advancedfem = new DatabaseEntitiesAdvancedfem();
+                Reference_planes = new List<Refplane_type>();
+                Bar_reinforcement = new List<Bar_rf_type>();
+                Surface_reinforcement = new List<Surface_rf_type>();
             }
         }
 
@@ -57,6 +60,16 @@ namespace PribeDex.Interop.StruXml.Data
 
         [XmlElement("advanced-fem")]
         public DatabaseEntitiesAdvancedfem Advancedfem { get; set; }
+
+        [XmlArray("reference_planes")]
+        [XmlArrayItem("reference_plane", Namespace = "urn:pribedex")]
+        public List<Refplane_type> Reference_planes { get; set; }
+
+        [XmlElement("bar_reinforcement")]
+        public List<Bar_rf_type> Bar_reinforcement { get; set; }
+
+        [XmlElement("surface_reinforcement")]
+        public List<Surface_rf_type> Surface_reinforcement { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -93,6 +106,9 @@ namespace PribeDex.Interop.StruXml.Data
 
         [XmlElement("load_case")]
         public List<Load_case_type> Load_case { get; set; } = new List<Load_case_type>();
+
+        [XmlElement("load_combination")]
+        public List<Load_combination_type> Load_combination { get; set; } = new List<Load_combination_type>();
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -111,6 +127,9 @@ namespace PribeDex.Interop.StruXml.Data
 
         [XmlElement("diaphragm")]
         public List<Diaphragm_type> Diaphragm { get; set; } = new List<Diaphragm_type>();
+
+        [XmlElement("connected_points")]
+        public List<Connected_points_type> Connected_points { get; set; } = new List<Connected_points_type>();
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -161,5 +180,11 @@ namespace PribeDex.Interop.StruXml.Data
 
         [XmlElement("complex_section")]
         public List<Complex_section_type> Complex_section { get; set; }
+
+        public void Add(DatabaseSections sections)
+        {
+            this.Section.AddRange(sections.Section);
+            this.Complex_section.AddRange(sections.Complex_section);
+        }
     }
 }

@@ -134,6 +134,51 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("ec_type", Namespace = "urn:pribedex")]
     public class Ec_type
     {
+        [XmlElement("predefined_rigidity")]
+        public Reference_type Predefined_rigidity { get; set; }
+
+        [XmlElement("stiffness_with_friction")]
+        public Stiffness_with_friction Stiffness_with_friction { get; set; }
+
+        [XmlAttribute("guid")]
+        public string Guid { get; set; }
+
+        [XmlAttribute("last_change", DataType = "dateTime")]
+        public System.DateTime Last_change { get; set; }
+
+        [XmlAttribute("action")]
+        public Modification_type Action { get; set; }
+
+        [XmlAttribute("name")]
+        public string Name { get; set; }
+
+        [XmlAttribute("moving_local")]
+        public bool Moving_local { get; set; }
+
+        [XmlAttribute("joined_start_point")]
+        public bool Joined_start_point { get; set; }
+
+        [XmlAttribute("joined_end_point")]
+        public bool Joined_end_point { get; set; }
+
+        public Ec_type()
+        {
+        }
+
+        public Ec_type(Rigidity_datalib_type3 predefined)
+        {
+            Predefined_rigidity = new Reference_type { Guid = predefined.Guid };
+        }
+
+        public void Set(ItemsChoiceType item, Stiffness_with_friction value)
+        {
+            switch (item)
+            {
+                case ItemsChoiceType.Stiffness_with_friction:
+                    Stiffness_with_friction = value;
+                    break;
+            }
+        }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -251,6 +296,14 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("foundation_plinth_type", Namespace = "urn:pribedex")]
     public class Foundation_plinth_type
     {
+        [XmlAttribute("a")]
+        public double A { get; set; }
+
+        [XmlAttribute("b")]
+        public double B { get; set; }
+
+        [XmlAttribute("h")]
+        public double H { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]

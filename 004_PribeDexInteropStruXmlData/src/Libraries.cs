@@ -31,6 +31,11 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("rigidity_datalib_type3", Namespace = "urn:pribedex")]
     public class Rigidity_datalib_type3
     {
+        [XmlAttribute("guid")]
+        public string Guid { get; set; }
+
+        [XmlAttribute("name")]
+        public string Name { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -47,17 +52,38 @@ namespace PribeDex.Interop.StruXml.Data
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
     [System.Serializable]
+    [XmlType("rigidity_data_type3", Namespace = "urn:pribedex")]
+    public class Rigidity_data_type3
+    {
+        [XmlElement("motions")]
+        public Stiffness_type Motions { get; set; }
+
+        [XmlElement("rotations")]
+        public Stiffness_type Rotations { get; set; }
+    }
+
+    [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
+    [System.Serializable]
     [XmlType("stiffness_type", Namespace = "urn:pribedex")]
     public class Stiffness_type
     {
         [XmlAttribute("x_neg")]
         public double X_neg { get; set; }
 
+        [XmlAttribute("x_pos")]
+        public double X_pos { get; set; }
+
         [XmlAttribute("y_neg")]
         public double Y_neg { get; set; }
 
+        [XmlAttribute("y_pos")]
+        public double Y_pos { get; set; }
+
         [XmlAttribute("z_neg")]
         public double Z_neg { get; set; }
+
+        [XmlAttribute("z_pos")]
+        public double Z_pos { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -121,6 +147,14 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("timberpanel_lib_type", Namespace = "urn:pribedex")]
     public class Timberpanel_lib_type
     {
+        [XmlElement("timber_panel_data")]
+        public Tp_datatype Timber_panel_data { get; set; }
+
+        [XmlAttribute("guid")]
+        public string Guid { get; set; }
+
+        [XmlAttribute("name")]
+        public string Name { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -170,6 +204,11 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("rfmaterial_type", Namespace = "urn:pribedex")]
     public class Rfmaterial_type
     {
+        [XmlAttribute("guid")]
+        public string Guid { get; set; }
+
+        [XmlAttribute("name")]
+        public string Name { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -198,6 +237,24 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("complex_section_type", Namespace = "urn:pribedex")]
     public class Complex_section_type
     {
+        [XmlElement("section")]
+        public List<Complex_section_typeSection> Section { get; set; } = new List<Complex_section_typeSection>();
+
+        [XmlAttribute("guid")]
+        public string Guid { get; set; }
+
+        [XmlAttribute("last_change", DataType = "dateTime")]
+        public System.DateTime Last_change { get; set; }
+    }
+
+    [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
+    [System.Serializable]
+    [XmlType("Complex_section_typeSection", AnonymousType = true, Namespace = "urn:pribedex")]
+    public class Complex_section_typeSection
+    {
+        [XmlElement("ecc")]
+        public Ecc_value_type Ecc { get; set; }
+
         [XmlAttribute("guid")]
         public string Guid { get; set; }
     }
@@ -207,6 +264,20 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("complex_composite_type", Namespace = "urn:pribedex")]
     public class Complex_composite_type
     {
+        [XmlElement("composite_section")]
+        public List<Composite_section_type> Composite_section { get; set; } = new List<Composite_section_type>();
+
+        [XmlAttribute("guid")]
+        public string Guid { get; set; }
+    }
+
+    [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
+    [System.Serializable]
+    [XmlType("composite_section_type", Namespace = "urn:pribedex")]
+    public class Composite_section_type
+    {
+        [XmlAttribute("guid")]
+        public string Guid { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -214,6 +285,9 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("Material_typeCustom", AnonymousType = true, Namespace = "urn:pribedex")]
     public class Material_typeCustom
     {
+        [XmlAttribute("mass")]
+        public double Mass { get; set; }
+
         public Material_typeCustom DeepCopy()
         {
             return this.MemberwiseClone() as Material_typeCustom;

@@ -67,6 +67,12 @@ namespace PribeDex.Interop.StruXml.Data
     {
         [XmlEnum("center")]
         Center,
+
+        [XmlEnum("top")]
+        Top,
+
+        [XmlEnum("bottom")]
+        Bottom,
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
