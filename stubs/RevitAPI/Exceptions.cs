@@ -7,3 +7,8 @@ namespace Autodesk.Revit.Exceptions
 	public class ArgumentException(string message) : ApplicationException(message) { }
 	public class ArgumentsInconsistentException(string message) : ArgumentException(message) { }
 }
+
+namespace Autodesk.Revit.Exceptions
+{
+	public class InvalidOperationException(string message) : ApplicationException(message) { }
+}

@@ -47,6 +47,7 @@ namespace Autodesk.Revit.DB
 			StorageType = storageType;
 			IsReadOnly = isReadOnly;
 		}
+		internal Parameter Copy() => (Parameter)MemberwiseClone();
 		public Definition Definition { get; }
 		public StorageType StorageType { get; }
 		public bool IsReadOnly { get; }
@@ -96,7 +97,7 @@ namespace Autodesk.Revit.DB
 
 	public class Element : IDisposable
 	{
-		internal readonly Dictionary<Guid, Entity> entities = new Dictionary<Guid, Entity>();
+		internal Dictionary<Guid, Entity> entities = new Dictionary<Guid, Entity>();
 		public Element(Document document)
 		{
 			Document = document;
@@ -104,10 +105,25 @@ namespace Autodesk.Revit.DB
 		}
 		public Document Document { get; }
 		public ElementId Id { get; internal set; } = ElementId.InvalidElementId;
-		public string UniqueId { get; } = Guid.NewGuid().ToString();
+		public string UniqueId { get; private protected set; } = Guid.NewGuid().ToString();
 		public virtual string Name { get; set; } = "";
 		public Category Category { get; set; }
-		public ParameterSet Parameters { get; } = new ParameterSet();
+		public Location Location { get; set; }
+		public BoundingBoxXYZ BoundingBox { get; set; }
+		public BoundingBoxXYZ get_BoundingBox(View view) => BoundingBox;
+		public IList<ElementId> GetDependentElements(ElementFilter filter) =>
+			Document.Elements.Where(e => e.DependsOn == Id && (filter == null || filter.Passes(e))).Select(e => e.Id).ToList();
+		internal ElementId DependsOn = ElementId.InvalidElementId;
+		public ParameterMap ParametersMap => new ParameterMap(Parameters);
+		public IList<Parameter> GetParameters(string name) => Parameters.Where(p => p.Definition.Name == name).ToList();
+		public ICollection<ElementId> GetValidTypes() =>
+			Document.GetElement(TypeId) is ElementType t ? Document.Elements.Where(e => e.GetType() == t.GetType()).Select(e => e.Id).ToList() : new List<ElementId>();
+		public static ChangeType GetChangeTypeAny() => ChangeType.Any;
+		public static ChangeType GetChangeTypeElementAddition() => ChangeType.Addition;
+		public static ChangeType GetChangeTypeElementDeletion() => ChangeType.Deletion;
+		public static ChangeType GetChangeTypeGeometry() => ChangeType.Geometry;
+		public static ChangeType GetChangeTypeParameter(ElementId parameterId) => new ChangeType("Parameter " + parameterId);
+		public ParameterSet Parameters { get; private protected set; } = new ParameterSet();
 		public bool IsValidObject => Document != null && Document.GetElement(Id) == this;
 		internal ElementId TypeId = ElementId.InvalidElementId;
 		public ElementId GetTypeId() => TypeId;
@@ -117,6 +133,19 @@ namespace Autodesk.Revit.DB
 		public Parameter LookupParameter(string name) => Parameters.FirstOrDefault(p => p.Definition.Name == name);
 		public ICollection<ElementId> GetMaterialIds(bool returnPaintMaterials) => new List<ElementId>();
 		public GeometryElement get_Geometry(Options options) => new GeometryElement();
+		Structure.AnalyticalModel analyticalModel;
+		// Revit 2015-era API: a stick model for located family instances, a surface model for walls and floors.
+		public Structure.AnalyticalModel GetAnalyticalModel()
+		{
+			if (analyticalModel != null || Document == null) return analyticalModel;
+			if (this is HostObject) analyticalModel = new Structure.AnalyticalModelSurface(Document);
+			else if (this is FamilyInstance f && f.Location is LocationCurve lc) analyticalModel = new Structure.AnalyticalModelStick(Document) { Curves = { lc.Curve } };
+			else if (this is FamilyInstance p && p.Location is LocationPoint lp) analyticalModel = new Structure.AnalyticalModel(Document) { Point = lp.Point };
+			else return null;
+			analyticalModel.ElementId = Id;
+			return analyticalModel;
+		}
+		public ElementId GetAnalyticalModelId() => GetAnalyticalModel()?.Id ?? ElementId.InvalidElementId;
 		public Entity GetEntity(Schema schema) => entities.TryGetValue(schema.GUID, out var e) ? e.Clone() : new Entity();
 		public void SetEntity(Entity entity) => entities[entity.Schema.GUID] = entity.Clone();
 		public void Dispose() { }
@@ -125,10 +154,34 @@ namespace Autodesk.Revit.DB
 	public class ElementType : Element
 	{
 		public ElementType(Document document) : base(document) { }
-		public string FamilyName { get; set; } = "";
+		public string FamilyName { get => (this as FamilySymbol)?.Family?.Name ?? familyName; set => familyName = value; }
+		string familyName = "";
+		public ElementType Duplicate(string name)
+		{
+			var copy = (ElementType)MemberwiseClone();
+			copy.Name = name;
+			copy.entities = new Dictionary<Guid, Entity>();
+			copy.UniqueId = Guid.NewGuid().ToString();
+			copy.Parameters = new ParameterSet();
+			foreach (var p in Parameters) copy.Parameters.Insert(p.Copy());
+			Document.Add(copy);
+			return copy;
+		}
 	}
 
-	public class Document : IDisposable
+	public class ParameterMap : IEnumerable<Parameter>
+	{
+		readonly ParameterSet set;
+		internal ParameterMap(ParameterSet set) { this.set = set; }
+		public int Size => set.Size;
+		public bool Contains(string name) => set.Any(p => p.Definition.Name == name);
+		[System.Runtime.CompilerServices.IndexerName("Items")] public Parameter this[string name] => set.First(p => p.Definition.Name == name);
+		public Parameter get_Item(string name) => this[name];
+		public IEnumerator<Parameter> GetEnumerator() => set.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public partial class Document : IDisposable
 	{
 		readonly Dictionary<ElementId, Element> elements = new Dictionary<ElementId, Element>();
 		long nextId = 1000;
@@ -146,6 +199,7 @@ namespace Autodesk.Revit.DB
 			Schema.Erase(schema);
 		}
 		public ICollection<ElementId> Delete(ElementId id) => elements.Remove(id) ? new List<ElementId> { id } : new List<ElementId>();
+		public ICollection<ElementId> Delete(ICollection<ElementId> ids) => ids.SelectMany(Delete).ToList();
 		public void Dispose() { }
 	}
 

@@ -136,6 +136,9 @@ namespace Autodesk.Revit.DB
 		public abstract IList<XYZ> Tessellate();
 		public abstract Curve CreateTransformed(Transform transform);
 		public abstract Curve CreateReversed();
+		public bool IsEqual(Curve other) => GetType() == other.GetType() && Length.Equals(other.Length) &&
+			GetEndPoint(0).IsAlmostEqualTo(other.GetEndPoint(0)) && GetEndPoint(1).IsAlmostEqualTo(other.GetEndPoint(1));
+		public virtual double GetEndParameter(int index) => index == 0 ? 0 : Length;
 		public Curve Clone() => CreateTransformed(Transform.Identity);
 	}
 
@@ -199,6 +202,7 @@ namespace Autodesk.Revit.DB
 			return a <= 1e-12 ? a + 2 * Math.PI : a;
 		}
 		public override double Length => Radius * (endAngle - startAngle);
+		public override double GetEndParameter(int index) => index == 0 ? startAngle : endAngle;
 		public override XYZ Evaluate(double parameter, bool normalized)
 		{
 			var a = normalized ? startAngle + (endAngle - startAngle) * parameter : parameter;
@@ -260,6 +264,9 @@ namespace Autodesk.Revit.DB
 		readonly List<GeometryObject> objects;
 		public GeometryElement(IEnumerable<GeometryObject> objects = null) { this.objects = objects?.ToList() ?? new List<GeometryObject>(); }
 		public IEnumerator<GeometryObject> GetEnumerator() => objects.GetEnumerator();
+		public GeometryElement GetTransformed(Transform transform) =>
+			new GeometryElement(objects.Select(o => o is Curve c ? c.CreateTransformed(transform) : o));
+		public BoundingBoxXYZ GetBoundingBox() => BoundingBoxXYZ.Of(objects.OfType<Curve>().SelectMany(c => c.Tessellate()));
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
@@ -277,6 +284,7 @@ namespace Autodesk.Revit.DB
 		internal Curve Curve { get; }
 		public Curve AsCurve() => Curve;
 		public IList<XYZ> Tessellate() => Curve.Tessellate();
+		public Curve AsCurveFollowingFace(Face face) => Curve;
 	}
 
 	public class EdgeArray : IEnumerable<Edge>
@@ -306,6 +314,9 @@ namespace Autodesk.Revit.DB
 		public EdgeArrayArray EdgeLoops { get; } = new EdgeArrayArray();
 		public double Area { get; set; }
 		public abstract XYZ ComputeNormal(UV point);
+		public Reference Reference { get; set; }
+		public IList<CurveLoop> GetEdgesAsCurveLoops() => EdgeLoops.Select(loop => CurveLoop.Create(loop.Select(e => e.AsCurve()).ToList())).ToList();
+		public abstract Transform ComputeDerivatives(UV point);
 	}
 
 	public class PlanarFace : Face
@@ -313,7 +324,15 @@ namespace Autodesk.Revit.DB
 		public PlanarFace(XYZ origin, XYZ normal) { Origin = origin; FaceNormal = normal.Normalize(); }
 		public XYZ Origin { get; }
 		public XYZ FaceNormal { get; }
+		public XYZ XVector => (Math.Abs(FaceNormal.Z) < 0.9 ? XYZ.BasisZ : XYZ.BasisX).CrossProduct(FaceNormal).Normalize();
+		public XYZ YVector => FaceNormal.CrossProduct(XVector);
 		public override XYZ ComputeNormal(UV point) => FaceNormal;
+		public override Transform ComputeDerivatives(UV point)
+		{
+			var t = Transform.Identity;
+			t.Origin = Origin + XVector * point.U + YVector * point.V; t.BasisX = XVector; t.BasisY = YVector; t.BasisZ = FaceNormal;
+			return t;
+		}
 	}
 
 	public class FaceArray : IEnumerable<Face>
@@ -322,6 +341,7 @@ namespace Autodesk.Revit.DB
 		public int Size => items.Count;
 		public bool IsEmpty => items.Count == 0;
 		public Face get_Item(int i) => items[i];
+		[System.Runtime.CompilerServices.IndexerName("Items")] public Face this[int i] => items[i];
 		public void Append(Face f) => items.Add(f);
 		public IEnumerator<Face> GetEnumerator() => items.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -332,6 +352,176 @@ namespace Autodesk.Revit.DB
 		public FaceArray Faces { get; } = new FaceArray();
 		public EdgeArray Edges { get; } = new EdgeArray();
 		public double Volume { get; set; }
+		public bool IsElementGeometry { get; set; }
 		public double SurfaceArea => Faces.Sum(f => f.Area);
+	}
+}
+
+namespace Autodesk.Revit.DB
+{
+	public class Ellipse : Curve
+	{
+		double start, end;
+		Ellipse() { }
+		public XYZ Center { get; private set; }
+		public double RadiusX { get; private set; }
+		public double RadiusY { get; private set; }
+		public XYZ XDirection { get; private set; }
+		public XYZ YDirection { get; private set; }
+		public XYZ Normal => XDirection.CrossProduct(YDirection);
+		public static Curve CreateCurve(XYZ center, double radiusX, double radiusY, XYZ xDirection, XYZ yDirection, double startParameter, double endParameter) =>
+			new Ellipse { Center = center, RadiusX = radiusX, RadiusY = radiusY, XDirection = xDirection.Normalize(), YDirection = yDirection.Normalize(), start = startParameter, end = endParameter };
+		public override double Length
+		{
+			get { var p = Tessellate(); return p.Zip(p.Skip(1), (a, b) => a.DistanceTo(b)).Sum(); }
+		}
+		public override double GetEndParameter(int index) => index == 0 ? start : end;
+		public override XYZ Evaluate(double parameter, bool normalized)
+		{
+			var a = normalized ? start + (end - start) * parameter : parameter;
+			return Center + XDirection * (RadiusX * Math.Cos(a)) + YDirection * (RadiusY * Math.Sin(a));
+		}
+		public override IntersectionResult Project(XYZ point)
+		{
+			var best = Enumerable.Range(0, 361).Select(i => start + (end - start) * i / 360.0).OrderBy(a => Evaluate(a, false).DistanceTo(point)).First();
+			var p = Evaluate(best, false);
+			return new IntersectionResult { XYZPoint = p, Parameter = best, Distance = p.DistanceTo(point) };
+		}
+		public override IList<XYZ> Tessellate() => Enumerable.Range(0, 73).Select(i => Evaluate(i / 72.0, true)).ToList();
+		public override Curve CreateTransformed(Transform t) =>
+			new Ellipse { Center = t.OfPoint(Center), RadiusX = RadiusX, RadiusY = RadiusY, XDirection = t.OfVector(XDirection), YDirection = t.OfVector(YDirection), start = start, end = end };
+		public override Curve CreateReversed() =>
+			new Ellipse { Center = Center, RadiusX = RadiusX, RadiusY = RadiusY, XDirection = XDirection, YDirection = -YDirection, start = -end, end = -start };
+	}
+
+	public class Point : GeometryObject
+	{
+		Point() { }
+		public XYZ Coord { get; private set; }
+		public static Point Create(XYZ coord) => new Point { Coord = coord };
+	}
+
+	public class BoundingBoxXYZ
+	{
+		public XYZ Min { get; set; } = XYZ.Zero;
+		public XYZ Max { get; set; } = XYZ.Zero;
+		public Transform Transform { get; set; } = Transform.Identity;
+		internal static BoundingBoxXYZ Of(IEnumerable<XYZ> points)
+		{
+			var p = points.ToList();
+			if (p.Count == 0) return null;
+			return new BoundingBoxXYZ
+			{
+				Min = new XYZ(p.Min(q => q.X), p.Min(q => q.Y), p.Min(q => q.Z)),
+				Max = new XYZ(p.Max(q => q.X), p.Max(q => q.Y), p.Max(q => q.Z))
+			};
+		}
+	}
+
+	public class Reference
+	{
+		public Reference(Element element) { ElementId = element.Id; }
+		public ElementId ElementId { get; }
+	}
+
+	public class CurveArray : IEnumerable<Curve>
+	{
+		readonly List<Curve> items = new List<Curve>();
+		public int Size => items.Count;
+		public bool IsEmpty => items.Count == 0;
+		public Curve get_Item(int i) => items[i];
+		[System.Runtime.CompilerServices.IndexerName("Items")] public Curve this[int i] => items[i];
+		public void Append(Curve c) => items.Add(c);
+		public void Insert(Curve c, int index) => items.Insert(index, c);
+		public void Clear() => items.Clear();
+		public IEnumerator<Curve> GetEnumerator() => items.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public class CurveArrArray : IEnumerable<CurveArray>
+	{
+		readonly List<CurveArray> items = new List<CurveArray>();
+		public int Size => items.Count;
+		public bool IsEmpty => items.Count == 0;
+		public CurveArray get_Item(int i) => items[i];
+		public void Append(CurveArray c) => items.Add(c);
+		public IEnumerator<CurveArray> GetEnumerator() => items.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public class CurveLoop : IEnumerable<Curve>
+	{
+		List<Curve> curves = new List<Curve>();
+		public static CurveLoop Create(IList<Curve> curves) => new CurveLoop { curves = curves.ToList() };
+		public static CurveLoop CreateViaCopy(CurveLoop loop) => Create(loop.curves);
+		public static CurveLoop CreateViaTransform(CurveLoop loop, Transform transform) => Create(loop.curves.Select(c => c.CreateTransformed(transform)).ToList());
+		public void Append(Curve curve) => curves.Add(curve);
+		public int NumberOfCurves() => curves.Count;
+		public bool IsOpen() => curves.Count == 0 || !curves[^1].GetEndPoint(1).IsAlmostEqualTo(curves[0].GetEndPoint(0), 1e-6);
+		public double GetExactLength() => curves.Sum(c => c.Length);
+		public void Transform(Transform transform) => curves = curves.Select(c => c.CreateTransformed(transform)).ToList();
+		public void Flip() { curves.Reverse(); curves = curves.Select(c => c.CreateReversed()).ToList(); }
+		public bool HasPlane() => GetPlane() != null;
+		public Plane GetPlane()
+		{
+			var pts = curves.SelectMany(c => c.Tessellate()).ToList();
+			if (pts.Count < 3) return null;
+			var o = pts[0];
+			var n = XYZ.Zero;
+			for (int i = 0; i < pts.Count; i++) n = n + pts[i].CrossProduct(pts[(i + 1) % pts.Count]); // Newell
+			if (n.IsZeroLength()) return null;
+			var x = (pts.FirstOrDefault(p => !p.IsAlmostEqualTo(o)) ?? o) - o;
+			n = n.Normalize();
+			x = (x - n * x.DotProduct(n)).Normalize();
+			return Plane.CreateByOriginAndBasis(o, x, n.CrossProduct(x));
+		}
+		public IEnumerator<Curve> GetEnumerator() => curves.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public enum BooleanOperationsType { Union, Difference, Intersect }
+
+	public static class BooleanOperationsUtils
+	{
+		// No solid modeller here: a union keeps both volumes, a difference the first one's volume minus the second.
+		public static Solid ExecuteBooleanOperation(Solid solid0, Solid solid1, BooleanOperationsType type)
+		{
+			var result = new Solid();
+			foreach (var f in solid0.Faces) result.Faces.Append(f);
+			if (type == BooleanOperationsType.Union) foreach (var f in solid1.Faces) result.Faces.Append(f);
+			result.Volume = type == BooleanOperationsType.Union ? solid0.Volume + solid1.Volume : type == BooleanOperationsType.Difference ? Math.Max(0, solid0.Volume - solid1.Volume) : Math.Min(solid0.Volume, solid1.Volume);
+			return result;
+		}
+	}
+
+	public static class GeometryCreationUtilities
+	{
+		public static Solid CreateExtrusionGeometry(IList<CurveLoop> profileLoops, XYZ extrusionDir, double extrusionDist)
+		{
+			var solid = new Solid();
+			var plane = profileLoops[0].GetPlane();
+			var n = plane?.Normal ?? extrusionDir.Normalize();
+			var area = 0.0;
+			foreach (var loop in profileLoops)
+			{
+				var pts = loop.SelectMany(c => c.Tessellate()).ToList();
+				var a = XYZ.Zero;
+				for (int i = 0; i < pts.Count; i++) a = a + pts[i].CrossProduct(pts[(i + 1) % pts.Count]);
+				area += a.DotProduct(n) / 2 * (loop == profileLoops[0] ? 1 : -1);
+			}
+			area = Math.Abs(area);
+			var bottom = new PlanarFace(plane?.Origin ?? XYZ.Zero, -extrusionDir) { Area = area };
+			var top = new PlanarFace((plane?.Origin ?? XYZ.Zero) + extrusionDir.Normalize() * extrusionDist, extrusionDir) { Area = area };
+			foreach (var loop in profileLoops)
+			{
+				var edges = new EdgeArray();
+				foreach (var c in loop) { edges.Append(new Edge(c)); solid.Edges.Append(new Edge(c)); }
+				bottom.EdgeLoops.Append(edges);
+			}
+			solid.Faces.Append(bottom);
+			solid.Faces.Append(top);
+			solid.Volume = area * Math.Abs(extrusionDir.Normalize().DotProduct(n)) * extrusionDist;
+			return solid;
+		}
 	}
 }

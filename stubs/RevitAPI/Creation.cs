@@ -1,0 +1,93 @@
+// Stand-in for the Revit API (Autodesk.Revit.Creation): the factories add plain elements to the document.
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.Creation
+{
+	public class Application
+	{
+		public InstanceBinding NewInstanceBinding() => new InstanceBinding();
+		public InstanceBinding NewInstanceBinding(CategorySet categories) => new InstanceBinding { Categories = categories };
+	}
+
+	public class ItemFactoryBase
+	{
+		internal readonly DB.Document Doc;
+		internal ItemFactoryBase(DB.Document document) { Doc = document; }
+		public ModelCurve NewModelCurve(Curve curve, SketchPlane sketchPlane) =>
+			new ModelCurve(Doc) { GeometryCurve = curve, SketchPlane = sketchPlane };
+		public ModelCurveArray NewModelCurveArray(CurveArray curves, SketchPlane sketchPlane)
+		{
+			var result = new ModelCurveArray();
+			foreach (var c in curves) result.Append(NewModelCurve(c, sketchPlane));
+			return result;
+		}
+		public Group NewGroup(ICollection<ElementId> elementIds) => new Group(Doc) { MemberIds = elementIds.ToList() };
+		public ReferencePlane NewReferencePlane2(XYZ bubbleEnd, XYZ freeEnd, XYZ thirdPnt, View view) =>
+			new ReferencePlane(Doc) { BubbleEnd = bubbleEnd, FreeEnd = freeEnd, Normal = (freeEnd - bubbleEnd).CrossProduct(thirdPnt - bubbleEnd).Normalize() };
+		public Opening NewOpening(Element host, CurveArray profile, bool isVertical) => new Opening(Doc) { HostId = host.Id };
+	}
+
+	public class Document : ItemFactoryBase
+	{
+		internal Document(DB.Document document) : base(document) { }
+
+		FamilyInstance Place(XYZ location, FamilySymbol symbol, StructuralType type, Level level)
+		{
+			var instance = new FamilyInstance(Doc) { StructuralType = type, LevelId = level?.Id ?? ElementId.InvalidElementId, Category = symbol.Category };
+			instance.Location = type == StructuralType.Beam || type == StructuralType.Brace
+				? new LocationCurve { Curve = Line.CreateBound(location, location + XYZ.BasisX) }
+				: new LocationPoint { Point = location };
+			instance.ChangeTypeId(symbol.Id);
+			return instance;
+		}
+		public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType) => Place(location, symbol, structuralType, null);
+		public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType) => Place(location, symbol, structuralType, level);
+
+		static IList<CurveLoop> Loops(CurveArray profile) => new List<CurveLoop> { CurveLoop.Create(profile.ToList()) };
+		public Floor NewFloor(CurveArray profile, FloorType floorType, Level level, bool structural) =>
+			Floor.Create(Doc, Loops(profile), floorType.Id, level.Id, structural, null, 0);
+		public Floor NewSlab(CurveArray profile, Level level, Line slopedArrow, double slope, bool isStructural) =>
+			Floor.Create(Doc, Loops(profile), ElementId.InvalidElementId, level.Id, isStructural, slopedArrow, slope);
+		public Floor NewFoundationSlab(CurveArray profile, FloorType floorType, Level level, bool structural, XYZ normal) =>
+			NewFloor(profile, floorType, level, structural);
+
+		public Opening NewOpening(Wall wall, XYZ pntStart, XYZ pntEnd) => new Opening(Doc) { HostId = wall.Id };
+
+		BoundaryConditions Support(Reference host, BoundaryConditionsType type)
+		{
+			var element = Doc.GetElement(host.ElementId);
+			var bc = new BoundaryConditions(Doc) { Type = type, HostElementId = host.ElementId };
+			if (element is AnalyticalElement a && a.GetCurve() is Curve c)
+			{
+				if (type == BoundaryConditionsType.Line) bc.Curve = c;
+				else bc.Point = c.GetEndPoint(0);
+			}
+			return bc;
+		}
+		public BoundaryConditions NewPointBoundaryConditions(Reference reference, TranslationRotationValue xTranslation, double springModulusX,
+			TranslationRotationValue yTranslation, double springModulusY, TranslationRotationValue zTranslation, double springModulusZ,
+			TranslationRotationValue xRotation, double springModulusRotX, TranslationRotationValue yRotation, double springModulusRotY,
+			TranslationRotationValue zRotation, double springModulusRotZ) => Support(reference, BoundaryConditionsType.Point);
+		public BoundaryConditions NewLineBoundaryConditions(Reference reference, TranslationRotationValue xTranslation, double springModulusX,
+			TranslationRotationValue yTranslation, double springModulusY, TranslationRotationValue zTranslation, double springModulusZ,
+			TranslationRotationValue xRotation, double springModulusRotX) => Support(reference, BoundaryConditionsType.Line);
+		public BoundaryConditions NewAreaBoundaryConditions(Element element, TranslationRotationValue xTranslation, double springModulusX,
+			TranslationRotationValue yTranslation, double springModulusY, TranslationRotationValue zTranslation, double springModulusZ)
+		{
+			var bc = new BoundaryConditions(Doc) { Type = BoundaryConditionsType.Area, HostElementId = element.Id };
+			if (element is AnalyticalSurfaceBase s && s.GetOuterContour() is CurveLoop loop) bc.Loops = new List<CurveLoop> { loop };
+			return bc;
+		}
+	}
+
+	public class FamilyItemFactory : ItemFactoryBase
+	{
+		internal FamilyItemFactory(DB.Document document) : base(document) { }
+		public Extrusion NewExtrusion(bool isSolid, CurveArrArray profile, SketchPlane sketchPlane, double end) =>
+			new Extrusion(Doc) { IsSolid = isSolid, EndOffset = end, Sketch = new Sketch(Doc) { Profile = profile, SketchPlane = sketchPlane } };
+		public Dimension NewAlignment(View view, Reference reference1, Reference reference2) => new Dimension(Doc);
+	}
+}

@@ -1,0 +1,157 @@
+// Stand-in for the Revit API (Autodesk.Revit.UI, .UI.Selection, .Attributes): no real user interface, only state.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.Attributes
+{
+	public enum TransactionMode { Manual, ReadOnly }
+	public enum RegenerationOption { Manual }
+	[AttributeUsage(AttributeTargets.Class)]
+	public class TransactionAttribute(TransactionMode mode) : Attribute
+	{
+		public TransactionMode Mode { get; } = mode;
+	}
+	[AttributeUsage(AttributeTargets.Class)]
+	public class RegenerationAttribute(RegenerationOption option) : Attribute
+	{
+		public RegenerationOption Option { get; } = option;
+	}
+}
+
+namespace Autodesk.Revit.UI.Selection
+{
+	public class Selection
+	{
+		ICollection<ElementId> ids = new List<ElementId>();
+		public ICollection<ElementId> GetElementIds() => ids.ToList();
+		public void SetElementIds(ICollection<ElementId> elementIds) => ids = elementIds.ToList();
+	}
+}
+
+namespace Autodesk.Revit.UI
+{
+	public enum Result { Failed = -1, Succeeded, Cancelled }
+
+	public class UIDocument
+	{
+		public UIDocument(Document document) { Document = document; }
+		public Document Document { get; }
+		public Selection.Selection Selection { get; } = new Selection.Selection();
+		public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
+		public ICollection<ElementId> ShownElementIds { get; private set; } = new List<ElementId>();
+		public void ShowElements(ICollection<ElementId> elementIds) => ShownElementIds = elementIds.ToList();
+		public void ShowElements(ElementId elementId) => ShowElements(new List<ElementId> { elementId });
+		public void ShowElements(Element element) => ShowElements(element.Id);
+	}
+
+	public class UIApplication
+	{
+		public UIApplication(ApplicationServices.Application application) { Application = application; }
+		public ApplicationServices.Application Application { get; }
+		public UIDocument ActiveUIDocument { get; set; }
+	}
+
+	public class ExternalCommandData
+	{
+		public UIApplication Application { get; set; }
+		public IDictionary<string, string> JournalData { get; set; } = new Dictionary<string, string>();
+	}
+
+	public interface IExternalCommand
+	{
+		Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements);
+	}
+
+	public interface IExternalApplication
+	{
+		Result OnStartup(UIControlledApplication application);
+		Result OnShutdown(UIControlledApplication application);
+	}
+
+	public class RibbonItemData
+	{
+		public RibbonItemData(string name) { Name = name; }
+		public string Name { get; }
+		public string Text { get; set; }
+		public string ToolTip { get; set; }
+	}
+
+	public class ButtonData(string name, string text, string assemblyName, string className) : RibbonItemData(name)
+	{
+		public string AssemblyName { get; } = assemblyName;
+		public string ClassName { get; } = className;
+		public System.Windows.Media.ImageSource Image { get; set; }
+		public System.Windows.Media.ImageSource LargeImage { get; set; }
+		public new string Text { get; set; } = text;
+	}
+
+	public class PushButtonData(string name, string text, string assemblyName, string className) : ButtonData(name, text, assemblyName, className) { }
+
+	public class RibbonItem
+	{
+		internal RibbonItem(RibbonItemData data) { Name = data.Name; ItemText = data.Text; ToolTip = data.ToolTip; }
+		public string Name { get; }
+		public string ItemText { get; set; }
+		public string ToolTip { get; set; }
+		public bool Enabled { get; set; } = true;
+	}
+
+	public class PushButton : RibbonItem
+	{
+		internal PushButton(PushButtonData data) : base(data) { ItemText = data.Text; ClassName = data.ClassName; }
+		public string ClassName { get; }
+	}
+
+	public class RibbonPanel
+	{
+		readonly List<RibbonItem> items = new List<RibbonItem>();
+		internal RibbonPanel(string name) { Name = name; }
+		public string Name { get; }
+		public string Title { get; set; }
+		public RibbonItem AddItem(RibbonItemData item)
+		{
+			if (items.Any(i => i.Name == item.Name)) throw new Exceptions.ArgumentException("An item with this name already exists in the panel.");
+			var added = item is PushButtonData p ? new PushButton(p) : new RibbonItem(item);
+			items.Add(added);
+			return added;
+		}
+		public IList<RibbonItem> GetItems() => items.ToList();
+	}
+
+	public class UIControlledApplication
+	{
+		readonly Dictionary<string, List<RibbonPanel>> tabs = new Dictionary<string, List<RibbonPanel>>();
+		public UIControlledApplication(ApplicationServices.ControlledApplication controlledApplication) { ControlledApplication = controlledApplication; }
+		public ApplicationServices.ControlledApplication ControlledApplication { get; }
+		public void CreateRibbonTab(string tabName)
+		{
+			if (tabs.ContainsKey(tabName)) throw new Exceptions.ArgumentException("A tab with this name already exists.");
+			tabs[tabName] = new List<RibbonPanel>();
+		}
+		public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
+		{
+			if (!tabs.TryGetValue(tabName, out var panels)) throw new Exceptions.ArgumentException("The tab does not exist.");
+			if (panels.Any(p => p.Name == panelName)) throw new Exceptions.ArgumentException("A panel with this name already exists.");
+			var panel = new RibbonPanel(panelName);
+			panels.Add(panel);
+			return panel;
+		}
+		public List<RibbonPanel> GetRibbonPanels(string tabName) =>
+			tabs.TryGetValue(tabName, out var panels) ? panels.ToList() : throw new Exceptions.ArgumentException("The tab does not exist.");
+	}
+
+	public enum TaskDialogResult { None, Ok, Cancel, Retry, Yes, No, Close, CommandLink1, CommandLink2 }
+
+	public class TaskDialog
+	{
+		public TaskDialog(string title) { Title = title; }
+		public string Title { get; }
+		public string MainInstruction { get; set; }
+		public string MainContent { get; set; }
+		// Nothing is shown; the dialog answers as if closed with its default button.
+		public static TaskDialogResult Show(string title, string mainInstruction) => TaskDialogResult.Close;
+		public TaskDialogResult Show() => TaskDialogResult.Close;
+	}
+}
