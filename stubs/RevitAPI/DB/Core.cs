@@ -30,6 +30,7 @@ namespace Autodesk.Revit.DB
 	{
 		public Definition(string name) { Name = name; }
 		public string Name { get; }
+		public ParameterType ParameterType { get; set; } = ParameterType.Text;
 	}
 
 	public class InternalDefinition : Definition
