@@ -82,10 +82,14 @@ namespace Autodesk.Revit.Creation
 			return bc;
 		}
 	}
+}
 
-	public class FamilyItemFactory : ItemFactoryBase
+namespace Autodesk.Revit.DB
+{
+	// The add-in names the family factory with only Autodesk.Revit.DB imported.
+	public class FamilyItemFactory : Creation.ItemFactoryBase
 	{
-		internal FamilyItemFactory(DB.Document document) : base(document) { }
+		internal FamilyItemFactory(Document document) : base(document) { }
 		public Extrusion NewExtrusion(bool isSolid, CurveArrArray profile, SketchPlane sketchPlane, double end) =>
 			new Extrusion(Doc) { IsSolid = isSolid, EndOffset = end, Sketch = new Sketch(Doc) { Profile = profile, SketchPlane = sketchPlane } };
 		public Dimension NewAlignment(View view, Reference reference1, Reference reference2) => new Dimension(Doc);

@@ -134,14 +134,14 @@ namespace Autodesk.Revit.DB
 		public Parameter LookupParameter(string name) => Parameters.FirstOrDefault(p => p.Definition.Name == name);
 		public ICollection<ElementId> GetMaterialIds(bool returnPaintMaterials) => new List<ElementId>();
 		public GeometryElement get_Geometry(Options options) => new GeometryElement();
-		Structure.AnalyticalModel analyticalModel;
+		AnalyticalModel analyticalModel;
 		// Revit 2015-era API: a stick model for located family instances, a surface model for walls and floors.
-		public Structure.AnalyticalModel GetAnalyticalModel()
+		public AnalyticalModel GetAnalyticalModel()
 		{
 			if (analyticalModel != null || Document == null) return analyticalModel;
-			if (this is HostObject) analyticalModel = new Structure.AnalyticalModelSurface(Document);
-			else if (this is FamilyInstance f && f.Location is LocationCurve lc) analyticalModel = new Structure.AnalyticalModelStick(Document) { Curves = { lc.Curve } };
-			else if (this is FamilyInstance p && p.Location is LocationPoint lp) analyticalModel = new Structure.AnalyticalModel(Document) { Point = lp.Point };
+			if (this is HostObject) analyticalModel = new AnalyticalModelSurface(Document);
+			else if (this is FamilyInstance f && f.Location is LocationCurve lc) analyticalModel = new AnalyticalModelStick(Document) { Curves = { lc.Curve } };
+			else if (this is FamilyInstance p && p.Location is LocationPoint lp) analyticalModel = new AnalyticalModel(Document) { Point = lp.Point };
 			else return null;
 			analyticalModel.ElementId = Id;
 			return analyticalModel;

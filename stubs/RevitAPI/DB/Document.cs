@@ -11,7 +11,7 @@ namespace Autodesk.Revit.DB
 	{
 		static readonly Dictionary<string, Document> saved = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
 		Creation.Document create;
-		Creation.FamilyItemFactory familyCreate;
+		FamilyItemFactory familyCreate;
 		ProjectInfo projectInformation;
 		public Document(ApplicationServices.Application application = null, bool isFamilyDocument = false)
 		{
@@ -25,7 +25,7 @@ namespace Autodesk.Revit.DB
 		public bool IsModifiable => Transaction.Open(this) > 0;
 		public View ActiveView { get; set; }
 		public Creation.Document Create => create ??= new Creation.Document(this);
-		public Creation.FamilyItemFactory FamilyCreate => familyCreate ??= new Creation.FamilyItemFactory(this);
+		public FamilyItemFactory FamilyCreate => familyCreate ??= new FamilyItemFactory(this);
 		public FamilyManager FamilyManager { get; } = new FamilyManager();
 		public Family OwnerFamily { get; internal set; }
 		public ProjectInfo ProjectInformation => projectInformation ??= new ProjectInfo(this);

@@ -270,40 +270,6 @@ namespace Autodesk.Revit.DB.Structure
 		public XYZ GetRefPoint(int index) => refPoints[index];
 	}
 
-	public class AnalyticalModel(Document document) : Element(document)
-	{
-		internal ElementId ElementId = ElementId.InvalidElementId;
-		internal List<Curve> Curves = new List<Curve>();
-		internal XYZ Point;
-		public ElementId GetElementId() => ElementId;
-		public Curve GetCurve() => Curves.Count == 1 ? Curves[0] : null;
-		public IList<Curve> GetCurves(AnalyticalCurveType curveType) => Curves.ToList();
-		public XYZ GetPoint() => Point ?? Curves.FirstOrDefault()?.GetEndPoint(0);
-		public bool IsSingleCurve() => Curves.Count == 1;
-		public bool IsSinglePoint() => Point != null;
-		public AnalyzeAs GetAnalyzeAs() => AnalyzeAs.NotApplicable;
-		public Reference GetReference(AnalyticalModelSelector selector) => new Reference(this);
-		public Transform GetLocalCoordinateSystem()
-		{
-			var t = Transform.Identity;
-			if (GetCurve() is Curve c)
-			{
-				var x = (c.GetEndPoint(1) - c.GetEndPoint(0)).Normalize();
-				var up = Math.Abs(x.Z) > 0.999 ? XYZ.BasisX : XYZ.BasisZ;
-				t.Origin = c.GetEndPoint(0); t.BasisX = x; t.BasisY = up.CrossProduct(x).Normalize(); t.BasisZ = x.CrossProduct(t.BasisY);
-			}
-			return t;
-		}
-	}
-	public class AnalyticalModelStick(Document document) : AnalyticalModel(document) { }
-	public class AnalyticalModelColumn(Document document) : AnalyticalModelStick(document) { }
-	public class AnalyticalModelSurface(Document document) : AnalyticalModel(document)
-	{
-		public AnalyticalAlignmentMethod AlignmentMethod { get; set; }
-		public SurfaceElementProjectionZ ProjectionZ { get; set; }
-		public int GetCurveIndex(Curve curve) => Curves.IndexOf(curve);
-	}
-
 	public class Connector
 	{
 		internal Connector(Element owner) { Owner = owner; }
@@ -397,5 +363,45 @@ namespace Autodesk.Revit.DB.Structure
 			document.Delete(system.Id);
 			return new List<ElementId> { system.Id };
 		}
+	}
+}
+
+namespace Autodesk.Revit.DB
+{
+	using Autodesk.Revit.DB.Structure;
+
+	// Revit 2015-era analytical model; the add-in names it with only Autodesk.Revit.DB imported.
+	public class AnalyticalModel(Document document) : Element(document)
+	{
+		internal ElementId ElementId = ElementId.InvalidElementId;
+		internal List<Curve> Curves = new List<Curve>();
+		internal XYZ Point;
+		public ElementId GetElementId() => ElementId;
+		public Curve GetCurve() => Curves.Count == 1 ? Curves[0] : null;
+		public IList<Curve> GetCurves(AnalyticalCurveType curveType) => Curves.ToList();
+		public XYZ GetPoint() => Point ?? Curves.FirstOrDefault()?.GetEndPoint(0);
+		public bool IsSingleCurve() => Curves.Count == 1;
+		public bool IsSinglePoint() => Point != null;
+		public AnalyzeAs GetAnalyzeAs() => AnalyzeAs.NotApplicable;
+		public Reference GetReference(AnalyticalModelSelector selector) => new Reference(this);
+		public Transform GetLocalCoordinateSystem()
+		{
+			var t = Transform.Identity;
+			if (GetCurve() is Curve c)
+			{
+				var x = (c.GetEndPoint(1) - c.GetEndPoint(0)).Normalize();
+				var up = Math.Abs(x.Z) > 0.999 ? XYZ.BasisX : XYZ.BasisZ;
+				t.Origin = c.GetEndPoint(0); t.BasisX = x; t.BasisY = up.CrossProduct(x).Normalize(); t.BasisZ = x.CrossProduct(t.BasisY);
+			}
+			return t;
+		}
+	}
+	public class AnalyticalModelStick(Document document) : AnalyticalModel(document) { }
+	public class AnalyticalModelColumn(Document document) : AnalyticalModelStick(document) { }
+	public class AnalyticalModelSurface(Document document) : AnalyticalModel(document)
+	{
+		public AnalyticalAlignmentMethod AlignmentMethod { get; set; }
+		public SurfaceElementProjectionZ ProjectionZ { get; set; }
+		public int GetCurveIndex(Curve curve) => Curves.IndexOf(curve);
 	}
 }
