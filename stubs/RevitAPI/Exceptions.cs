@@ -12,3 +12,9 @@ namespace Autodesk.Revit.Exceptions
 {
 	public class InvalidOperationException(string message) : ApplicationException(message) { }
 }
+
+namespace Autodesk.Revit.Exceptions
+{
+	public class ArgumentOutOfRangeException(string message) : ArgumentException(message) { }
+	public class InternalException(string message) : ApplicationException(message) { }
+}

@@ -139,8 +139,8 @@ namespace Autodesk.Revit.DB.Structure
 		}
 		public ElementId StartHubId { get; private set; }
 		public ElementId EndHubId { get; private set; }
-		public XYZ Start => (Document.GetElement(StartHubId) as Hub)?.Point;
-		public XYZ End => (Document.GetElement(EndHubId) as Hub)?.Point;
+		public XYZ Start => (Document.GetElement(StartHubId) as Hub)?.GetOrigin();
+		public XYZ End => (Document.GetElement(EndHubId) as Hub)?.GetOrigin();
 	}
 
 	public class BoundaryConditions(Document document) : Element(document)
@@ -212,19 +212,18 @@ namespace Autodesk.Revit.DB.Structure
 	{
 		public static LineLoad Create(Document document, XYZ start, XYZ end, XYZ force, XYZ moment, LineLoadType symbol, SketchPlane plane) =>
 			new LineLoad(document) { StartPoint = start, EndPoint = end, ForceVector1 = force, ForceVector2 = force, MomentVector1 = moment, MomentVector2 = moment };
-		public static LineLoad Create(Document document, ElementId hostElemId, int curveIndex, XYZ force, XYZ moment, LineLoadType symbol)
+		public static LineLoad Create(Document document, AnalyticalModelSurface host, int curveIndex, XYZ force, XYZ moment, LineLoadType symbol)
 		{
-			var host = document.GetElement(hostElemId) as AnalyticalSurfaceBase;
-			var curve = host?.GetOuterContour()?.ElementAt(curveIndex);
-			var load = Create(document, curve?.GetEndPoint(0), curve?.GetEndPoint(1), force, moment, symbol, null);
-			load.HostElementId = hostElemId;
+			var curve = host.GetCurves(AnalyticalCurveType.ActiveCurves)[curveIndex];
+			var load = Create(document, curve.GetEndPoint(0), curve.GetEndPoint(1), force, moment, symbol, null);
+			load.HostElementId = host.Id;
 			return load;
 		}
-		public static LineLoad Create(Document document, ElementId hostElemId, XYZ force, XYZ moment, LineLoadType symbol)
+		public static LineLoad Create(Document document, AnalyticalModelStick host, XYZ force, XYZ moment, LineLoadType symbol)
 		{
-			var curve = (document.GetElement(hostElemId) as AnalyticalElement)?.GetCurve();
-			var load = Create(document, curve?.GetEndPoint(0), curve?.GetEndPoint(1), force, moment, symbol, null);
-			load.HostElementId = hostElemId;
+			var curve = host.GetCurve();
+			var load = Create(document, curve.GetEndPoint(0), curve.GetEndPoint(1), force, moment, symbol, null);
+			load.HostElementId = host.Id;
 			return load;
 		}
 		public XYZ StartPoint { get; set; }
@@ -247,13 +246,11 @@ namespace Autodesk.Revit.DB.Structure
 			load.refPoints = refPointCurveIndexes.Select((c, i) => loops[0].ElementAt(c).GetEndPoint(refPointCurveEnds[i])).ToList();
 			return load;
 		}
-		public static AreaLoad Create(Document document, IList<CurveLoop> loops, XYZ force, AreaLoadType symbol) =>
-			Create(document, loops, new List<XYZ> { force }, new List<int> { 0 }, new List<int> { 0 }, symbol);
-		public static AreaLoad Create(Document document, ElementId hostElemId, XYZ force, AreaLoadType symbol)
+		public static AreaLoad Create(Document document, AnalyticalModelSurface host, XYZ force, AreaLoadType symbol)
 		{
-			var host = document.GetElement(hostElemId) as AnalyticalSurfaceBase;
-			var load = Create(document, new List<CurveLoop> { host?.GetOuterContour() ?? new CurveLoop() }, force, symbol);
-			load.HostElementId = hostElemId;
+			var loops = new List<CurveLoop> { CurveLoop.Create(host.GetCurves(AnalyticalCurveType.ActiveCurves)) };
+			var load = Create(document, loops, new List<XYZ> { force }, new List<int> { 0 }, new List<int> { 0 }, symbol);
+			load.HostElementId = host.Id;
 			return load;
 		}
 		void SetForces(IList<XYZ> forces)
@@ -288,7 +285,9 @@ namespace Autodesk.Revit.DB.Structure
 
 	public class Hub(Document document) : Element(document)
 	{
-		public XYZ Point { get; set; }
+		public XYZ Origin { get; set; }
+		public bool HasOrigin() => Origin != null;
+		public XYZ GetOrigin() => Origin;
 		public IList<ElementId> ConnectedElementIds { get; } = new List<ElementId>();
 		public ConnectorManager GetHubConnectorManager()
 		{
@@ -326,11 +325,11 @@ namespace Autodesk.Revit.DB.Structure
 	{
 		public ElementId HostId { get; private set; } = ElementId.InvalidElementId;
 		public IList<Curve> Curves { get; private set; }
-		public static Rebar CreateFreeForm(Document document, ElementId barTypeId, Element host, IList<CurveLoop> curves, out RebarFreeFormValidationResult error)
+		public static Rebar CreateFreeForm(Document document, RebarBarType barType, Element host, IList<IList<Curve>> curves, out RebarFreeFormValidationResult error)
 		{
 			error = RebarFreeFormValidationResult.Success;
 			var rebar = new Rebar(document) { HostId = host.Id, Curves = curves.SelectMany(c => c).ToList() };
-			rebar.ChangeTypeId(barTypeId);
+			rebar.ChangeTypeId(barType.Id);
 			return rebar;
 		}
 		public static Rebar CreateFromCurves(Document document, RebarStyle style, RebarBarType barType, RebarHookType startHook, RebarHookType endHook,
