@@ -10,20 +10,18 @@ namespace Autodesk.Revit.ApplicationServices
 		public event System.EventHandler<DB.Events.DocumentOpenedEventArgs> DocumentOpened;
 		internal void RaiseDocumentOpened(Document document) => DocumentOpened?.Invoke(this, new DB.Events.DocumentOpenedEventArgs(document));
 		public string VersionName { get; set; } = "Autodesk Revit 2025";
-		public string VersionNumber { get; set; } = "2025";
 	}
 
 	public class Application
 	{
 		public string VersionName { get; set; } = "Autodesk Revit 2025";
-		public string VersionNumber { get; set; } = "2025";
 		public string FamilyTemplatePath { get; set; } = "";
 		public string SharedParametersFilename { get; set; } = "";
 		public Creation.Application Create { get; } = new Creation.Application();
 		public Document NewFamilyDocument(string templateFileName)
 		{
 			if (!File.Exists(templateFileName)) throw new Exceptions.ArgumentException("The template file does not exist: " + templateFileName);
-			var doc = new Document(this, true);
+			var doc = new Document(this);
 			doc.OwnerFamily = new Family(doc) { Name = Path.GetFileNameWithoutExtension(templateFileName) };
 			return doc;
 		}
@@ -31,7 +29,7 @@ namespace Autodesk.Revit.ApplicationServices
 		public DefinitionFile OpenSharedParameterFile()
 		{
 			if (string.IsNullOrEmpty(SharedParametersFilename)) return null;
-			if (!sharedFiles.TryGetValue(SharedParametersFilename, out var f)) sharedFiles[SharedParametersFilename] = f = new DefinitionFile(SharedParametersFilename);
+			if (!sharedFiles.TryGetValue(SharedParametersFilename, out var f)) sharedFiles[SharedParametersFilename] = f = new DefinitionFile();
 			return f;
 		}
 	}

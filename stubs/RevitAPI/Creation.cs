@@ -27,7 +27,7 @@ namespace Autodesk.Revit.Creation
 		public Group NewGroup(ICollection<ElementId> elementIds) => new Group(Doc) { MemberIds = elementIds.ToList() };
 		public ReferencePlane NewReferencePlane2(XYZ bubbleEnd, XYZ freeEnd, XYZ thirdPnt, View view) =>
 			new ReferencePlane(Doc) { BubbleEnd = bubbleEnd, FreeEnd = freeEnd, Normal = (freeEnd - bubbleEnd).CrossProduct(thirdPnt - bubbleEnd).Normalize() };
-		public Opening NewOpening(Element host, CurveArray profile, bool isVertical) => new Opening(Doc) { HostId = host.Id };
+		public Opening NewOpening(Element host, CurveArray profile, bool isVertical) => new Opening(Doc) { DependsOn = host.Id };
 	}
 
 	public class Document : ItemFactoryBase
@@ -54,7 +54,7 @@ namespace Autodesk.Revit.Creation
 		public Floor NewFoundationSlab(CurveArray profile, FloorType floorType, Level level, bool structural, XYZ normal) =>
 			NewFloor(profile, floorType, level, structural);
 
-		public Opening NewOpening(Wall wall, XYZ pntStart, XYZ pntEnd) => new Opening(Doc) { HostId = wall.Id };
+		public Opening NewOpening(Wall wall, XYZ pntStart, XYZ pntEnd) => new Opening(Doc) { DependsOn = wall.Id };
 
 		BoundaryConditions Support(Reference host, BoundaryConditionsType type)
 		{
@@ -91,7 +91,7 @@ namespace Autodesk.Revit.DB
 	{
 		internal FamilyItemFactory(Document document) : base(document) { }
 		public Extrusion NewExtrusion(bool isSolid, CurveArrArray profile, SketchPlane sketchPlane, double end) =>
-			new Extrusion(Doc) { IsSolid = isSolid, EndOffset = end, Sketch = new Sketch(Doc) { Profile = profile, SketchPlane = sketchPlane } };
+			new Extrusion(Doc) { Sketch = new Sketch(Doc) { Profile = profile, SketchPlane = sketchPlane } };
 		public Dimension NewAlignment(View view, Reference reference1, Reference reference2) => new Dimension(Doc);
 	}
 }

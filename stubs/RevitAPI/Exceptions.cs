@@ -6,15 +6,7 @@ namespace Autodesk.Revit.Exceptions
 	public class ApplicationException(string message) : Exception(message) { }
 	public class ArgumentException(string message) : ApplicationException(message) { }
 	public class ArgumentsInconsistentException(string message) : ArgumentException(message) { }
-}
-
-namespace Autodesk.Revit.Exceptions
-{
-	public class InvalidOperationException(string message) : ApplicationException(message) { }
-}
-
-namespace Autodesk.Revit.Exceptions
-{
 	public class ArgumentOutOfRangeException(string message) : ArgumentException(message) { }
+	public class InvalidOperationException(string message) : ApplicationException(message) { }
 	public class InternalException(string message) : ApplicationException(message) { }
 }

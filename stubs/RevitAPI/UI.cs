@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.Attributes
 {
-	public enum TransactionMode { Manual, ReadOnly }
+	public enum TransactionMode { Manual }
 	public enum RegenerationOption { Manual }
 	[AttributeUsage(AttributeTargets.Class)]
 	public class TransactionAttribute(TransactionMode mode) : Attribute
@@ -32,7 +32,7 @@ namespace Autodesk.Revit.UI.Selection
 
 namespace Autodesk.Revit.UI
 {
-	public enum Result { Failed = -1, Succeeded, Cancelled }
+	public enum Result { Failed = -1, Succeeded }
 
 	public class UIDocument
 	{
@@ -56,7 +56,6 @@ namespace Autodesk.Revit.UI
 	public class ExternalCommandData
 	{
 		public UIApplication Application { get; set; }
-		public IDictionary<string, string> JournalData { get; set; } = new Dictionary<string, string>();
 	}
 
 	public interface IExternalCommand
@@ -80,9 +79,7 @@ namespace Autodesk.Revit.UI
 
 	public class ButtonData(string name, string text, string assemblyName, string className) : RibbonItemData(name)
 	{
-		public string AssemblyName { get; } = assemblyName;
 		public string ClassName { get; } = className;
-		public System.Windows.Media.ImageSource Image { get; set; }
 		public System.Windows.Media.ImageSource LargeImage { get; set; }
 		public new string Text { get; set; } = text;
 	}
@@ -91,16 +88,15 @@ namespace Autodesk.Revit.UI
 
 	public class RibbonItem
 	{
-		internal RibbonItem(RibbonItemData data) { Name = data.Name; ItemText = data.Text; ToolTip = data.ToolTip; }
+		internal RibbonItem(RibbonItemData data) { Name = data.Name; ToolTip = data.ToolTip; }
 		public string Name { get; }
-		public string ItemText { get; set; }
 		public string ToolTip { get; set; }
 		public bool Enabled { get; set; } = true;
 	}
 
 	public class PushButton : RibbonItem
 	{
-		internal PushButton(PushButtonData data) : base(data) { ItemText = data.Text; ClassName = data.ClassName; }
+		internal PushButton(PushButtonData data) : base(data) { ClassName = data.ClassName; }
 		public string ClassName { get; }
 	}
 
@@ -142,16 +138,11 @@ namespace Autodesk.Revit.UI
 			tabs.TryGetValue(tabName, out var panels) ? panels.ToList() : throw new Exceptions.ArgumentException("The tab does not exist.");
 	}
 
-	public enum TaskDialogResult { None, Ok, Cancel, Retry, Yes, No, Close, CommandLink1, CommandLink2 }
+	public enum TaskDialogResult { Close }
 
-	public class TaskDialog
+	public static class TaskDialog
 	{
-		public TaskDialog(string title) { Title = title; }
-		public string Title { get; }
-		public string MainInstruction { get; set; }
-		public string MainContent { get; set; }
 		// Nothing is shown; the dialog answers as if closed with its default button.
 		public static TaskDialogResult Show(string title, string mainInstruction) => TaskDialogResult.Close;
-		public TaskDialogResult Show() => TaskDialogResult.Close;
 	}
 }

@@ -7,7 +7,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-	public class ElementId : IEquatable<ElementId>, IComparable<ElementId>
+	public class ElementId : IEquatable<ElementId>
 	{
 		public static readonly ElementId InvalidElementId = new ElementId(-1L);
 		public ElementId(long id) { Value = id; }
@@ -18,7 +18,6 @@ namespace Autodesk.Revit.DB
 		public bool Equals(ElementId other) => other is not null && other.Value == Value;
 		public override bool Equals(object obj) => Equals(obj as ElementId);
 		public override int GetHashCode() => Value.GetHashCode();
-		public int CompareTo(ElementId other) => Value.CompareTo(other.Value);
 		public static bool operator ==(ElementId a, ElementId b) => a is null ? b is null : a.Equals(b);
 		public static bool operator !=(ElementId a, ElementId b) => !(a == b);
 		public override string ToString() => Value.ToString();
@@ -109,6 +108,7 @@ namespace Autodesk.Revit.DB
 		public string UniqueId { get; private protected set; } = Guid.NewGuid().ToString();
 		public virtual string Name { get; set; } = "";
 		public Category Category { get; set; }
+		public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
 		public Location Location { get; set; }
 		public BoundingBoxXYZ BoundingBox { get; set; }
 		public BoundingBoxXYZ get_BoundingBox(View view) => BoundingBox;
@@ -121,11 +121,9 @@ namespace Autodesk.Revit.DB
 			Document.GetElement(TypeId) is ElementType t ? Document.Elements.Where(e => e.GetType() == t.GetType()).Select(e => e.Id).ToList() : new List<ElementId>();
 		public static ChangeType GetChangeTypeAny() => ChangeType.Any;
 		public static ChangeType GetChangeTypeElementAddition() => ChangeType.Addition;
-		public static ChangeType GetChangeTypeElementDeletion() => ChangeType.Deletion;
 		public static ChangeType GetChangeTypeGeometry() => ChangeType.Geometry;
 		public static ChangeType GetChangeTypeParameter(ElementId parameterId) => new ChangeType("Parameter " + parameterId);
 		public ParameterSet Parameters { get; private protected set; } = new ParameterSet();
-		public bool IsValidObject => Document != null && Document.GetElement(Id) == this;
 		internal ElementId TypeId = ElementId.InvalidElementId;
 		public ElementId GetTypeId() => TypeId;
 		public void ChangeTypeId(ElementId typeId) => TypeId = typeId;
@@ -149,6 +147,7 @@ namespace Autodesk.Revit.DB
 		public ElementId GetAnalyticalModelId() => GetAnalyticalModel()?.Id ?? ElementId.InvalidElementId;
 		public Entity GetEntity(Schema schema) => entities.TryGetValue(schema.GUID, out var e) ? e.Clone() : new Entity();
 		public void SetEntity(Entity entity) => entities[entity.Schema.GUID] = entity.Clone();
+		public bool DeleteEntity(Schema schema) => entities.Remove(schema.GUID);
 		public void Dispose() { }
 	}
 
@@ -213,7 +212,6 @@ namespace Autodesk.Revit.DB
 	{
 		readonly long category;
 		public ElementCategoryFilter(BuiltInCategory category) { this.category = (long)category; }
-		public ElementCategoryFilter(ElementId categoryId) { category = categoryId.Value; }
 		internal override bool Passes(Element e) => e.Category != null && e.Category.Id.Value == category;
 	}
 
@@ -233,7 +231,6 @@ namespace Autodesk.Revit.DB
 		FilteredElementCollector With(Func<Element, bool> f) { filters.Add(f); return this; }
 		public FilteredElementCollector OfClass(Type type) => With(type.IsInstanceOfType);
 		public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));
-		public FilteredElementCollector OfCategoryId(ElementId categoryId) => WherePasses(new ElementCategoryFilter(categoryId));
 		public FilteredElementCollector WherePasses(ElementFilter filter) => With(filter.Passes);
 		public FilteredElementCollector WhereElementIsElementType() => With(e => e is ElementType);
 		public FilteredElementCollector WhereElementIsNotElementType() => With(e => e is not ElementType);
@@ -242,7 +239,6 @@ namespace Autodesk.Revit.DB
 		public IList<Element> ToElements() => this.ToList();
 		public ICollection<ElementId> ToElementIds() => this.Select(e => e.Id).ToList();
 		public Element FirstElement() => this.FirstOrDefault();
-		public ElementId FirstElementId() => FirstElement()?.Id ?? ElementId.InvalidElementId;
 		public int GetElementCount() => this.Count();
 		public void Dispose() { }
 	}

@@ -13,16 +13,9 @@ namespace Autodesk.Revit.DB
 		Creation.Document create;
 		FamilyItemFactory familyCreate;
 		ProjectInfo projectInformation;
-		public Document(ApplicationServices.Application application = null, bool isFamilyDocument = false)
-		{
-			Application = application;
-			IsFamilyDocument = isFamilyDocument;
-		}
+		public Document(ApplicationServices.Application application = null) { Application = application; }
 		public ApplicationServices.Application Application { get; }
-		public bool IsFamilyDocument { get; }
 		public string Title { get; set; } = "Project1";
-		public string PathName { get; private set; } = "";
-		public bool IsModifiable => Transaction.Open(this) > 0;
 		public View ActiveView { get; set; }
 		public Creation.Document Create => create ??= new Creation.Document(this);
 		public FamilyItemFactory FamilyCreate => familyCreate ??= new FamilyItemFactory(this);
@@ -33,7 +26,7 @@ namespace Autodesk.Revit.DB
 		public BindingMap ParameterBindings { get; } = new BindingMap();
 		public void Regenerate() { }
 		public ElementId GetDefaultElementTypeId(ElementTypeGroup group) => ElementId.InvalidElementId;
-		public Document EditFamily(Family family) => family.FamilyDocument ?? new Document(Application, true) { OwnerFamily = family };
+		public Document EditFamily(Family family) => family.FamilyDocument ?? new Document(Application) { OwnerFamily = family };
 		public bool Close(bool saveModified) => true;
 		public void SaveAs(string path) => SaveAs(path, new SaveAsOptions());
 		public void SaveAs(string path, SaveAsOptions options)
@@ -43,7 +36,6 @@ namespace Autodesk.Revit.DB
 				if (saved.ContainsKey(path) && !options.OverwriteExistingFile) throw new Exceptions.InvalidOperationException("The file already exists.");
 				saved[path] = this;
 			}
-			PathName = path;
 			Title = Path.GetFileNameWithoutExtension(path);
 		}
 		public bool LoadFamily(string path, out Family family)
@@ -68,7 +60,7 @@ namespace Autodesk.Revit.DB
 		public bool OverwriteExistingFile { get; set; }
 	}
 
-	public enum ElementTypeGroup { AreaReinforcementType, RebarBarType, RebarHookType, FloorType, WallType, FoundationSlabType }
+	public enum ElementTypeGroup { AreaReinforcementType, RebarBarType }
 
 	public class FamilyType
 	{
@@ -89,15 +81,9 @@ namespace Autodesk.Revit.DB
 	{
 		public FamilyTypeSet Types { get; } = new FamilyTypeSet();
 		public FamilyType CurrentType { get; set; }
-		public FamilyType NewType(string name)
-		{
-			var t = new FamilyType(name);
-			Types.Items.Add(t);
-			return CurrentType = t;
-		}
 		public void RenameCurrentType(string name)
 		{
-			if (CurrentType == null) NewType(name);
+			if (CurrentType == null) Types.Items.Add(CurrentType = new FamilyType(name));
 			else CurrentType.Name = name;
 		}
 	}
@@ -168,13 +154,12 @@ namespace Autodesk.Revit.DB
 	{
 		internal ExternalDefinition(ExternalDefinitionCreationOptions options, DefinitionGroup group) : base(options.Name)
 		{
-			GUID = options.GUID; Description = options.Description; Visible = options.Visible; UserModifiable = options.UserModifiable; OwnerGroup = group;
+			GUID = options.GUID; Description = options.Description; Visible = options.Visible; UserModifiable = options.UserModifiable;
 		}
 		public Guid GUID { get; }
 		public string Description { get; }
 		public bool Visible { get; }
 		public bool UserModifiable { get; }
-		public DefinitionGroup OwnerGroup { get; }
 	}
 
 	public class Definitions : IEnumerable<Definition>
@@ -218,42 +203,32 @@ namespace Autodesk.Revit.DB
 
 	public class DefinitionFile
 	{
-		internal DefinitionFile(string filename) { Filename = filename; }
-		public string Filename { get; }
+		internal DefinitionFile() { }
 		public DefinitionGroups Groups { get; } = new DefinitionGroups();
 	}
 
-	public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed, Pending, Error, Proceed }
+	public enum TransactionStatus { Started, RolledBack, Committed }
 
 	public class Transaction : IDisposable
 	{
-		static readonly Dictionary<Document, int> open = new Dictionary<Document, int>();
-		internal static int Open(Document d) { lock (open) return open.TryGetValue(d, out var n) ? n : 0; }
-		static void Count(Document d, int delta) { lock (open) open[d] = Open(d) + delta; }
-		readonly Document document;
 		TransactionStatus status;
-		public Transaction(Document document) { this.document = document; }
+		public Transaction(Document document) { }
 		public Transaction(Document document, string name) : this(document) { Name = name; }
 		public string Name { get; private set; }
 		public TransactionStatus Start()
 		{
 			if (status == TransactionStatus.Started) throw new Exceptions.InvalidOperationException("The transaction has already been started.");
-			Count(document, 1);
 			return status = TransactionStatus.Started;
 		}
 		public TransactionStatus Start(string name) { Name = name; return Start(); }
 		TransactionStatus End(TransactionStatus to)
 		{
 			if (status != TransactionStatus.Started) throw new Exceptions.InvalidOperationException("The transaction has not been started.");
-			Count(document, -1);
 			return status = to;
 		}
 		public TransactionStatus Commit() => End(TransactionStatus.Committed);
 		public TransactionStatus RollBack() => End(TransactionStatus.RolledBack);
 		public TransactionStatus GetStatus() => status;
-		public bool HasStarted() => status == TransactionStatus.Started;
-		public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
-		public bool IsValidObject => true;
 		public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
 	}
 
@@ -265,7 +240,6 @@ namespace Autodesk.Revit.DB
 		public TransactionStatus Commit() => status = TransactionStatus.Committed;
 		public TransactionStatus RollBack() => status = TransactionStatus.RolledBack;
 		public TransactionStatus GetStatus() => status;
-		public bool HasStarted() => status == TransactionStatus.Started;
 		public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
 	}
 
@@ -276,7 +250,6 @@ namespace Autodesk.Revit.DB
 		public TransactionGroup(Document document, string name) { }
 		public TransactionStatus Start() => status = TransactionStatus.Started;
 		public TransactionStatus Commit() => status = TransactionStatus.Committed;
-		public TransactionStatus Assimilate() => status = TransactionStatus.Committed;
 		public TransactionStatus RollBack() => status = TransactionStatus.RolledBack;
 		public TransactionStatus GetStatus() => status;
 		public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
@@ -296,7 +269,6 @@ namespace Autodesk.Revit.DB
 	public static class UnitTypeId
 	{
 		public static ForgeTypeId Feet => new ForgeTypeId("autodesk.unit.unit:feet-1.0.1");
-		public static ForgeTypeId Meters => new ForgeTypeId("autodesk.unit.unit:meters-1.0.1");
 		public static ForgeTypeId Millimeters => new ForgeTypeId("autodesk.unit.unit:millimeters-1.0.1");
 	}
 
@@ -317,10 +289,9 @@ namespace Autodesk.Revit.DB
 	public static class UnitUtils
 	{
 		static double Factor(ForgeTypeId unit) =>
-			unit == UnitTypeId.Millimeters ? 304.8 : unit == UnitTypeId.Meters ? 0.3048 : unit == UnitTypeId.Feet ? 1
+			unit == UnitTypeId.Millimeters ? 304.8 : unit == UnitTypeId.Feet ? 1
 			: throw new Exceptions.ArgumentException("Unsupported unit " + unit?.TypeId);
 		public static double ConvertFromInternalUnits(double value, ForgeTypeId unit) => value * Factor(unit);
-		public static double ConvertToInternalUnits(double value, ForgeTypeId unit) => value / Factor(unit);
 	}
 
 	public static class ElementTransformUtils
@@ -344,7 +315,7 @@ namespace Autodesk.Revit.DB
 	}
 
 	public enum BuiltInParameterGroup { INVALID = -1, PG_DATA = -5000100, PG_IDENTITY_DATA = -5000101 }
-	public enum ParameterType { Invalid, Text, Integer, Number, Length, Material }
+	public enum ParameterType { Text, Material }
 
 	public class ElementSet : IEnumerable<Element>
 	{
@@ -360,17 +331,16 @@ namespace Autodesk.Revit.DB
 	{
 		internal ChangeType(string name) { this.name = name; }
 		readonly string name;
-		internal static readonly ChangeType Any = new ChangeType("Any"), Addition = new ChangeType("Addition"), Deletion = new ChangeType("Deletion"), Geometry = new ChangeType("Geometry");
+		internal static readonly ChangeType Any = new ChangeType("Any"), Addition = new ChangeType("Addition"), Geometry = new ChangeType("Geometry");
 		public override string ToString() => name;
 	}
 
-	public enum ChangePriority { Annotations, DetailComponents, FloorsRoofsStructuralWalls, FreeStandingComponents, GridsLevelsReferencePlanes, MEPAccessoriesFittingsSegmentsWires, MEPCalculations, MEPFixtures, MEPSystems, Rebar, RoomsSpacesZones, Structure, Views }
+	public enum ChangePriority { Structure }
 
 	public class AddInId
 	{
 		public AddInId(Guid guid) { Guid = guid; }
 		public Guid Guid { get; }
-		public Guid GetGUID() => Guid;
 	}
 
 	public class UpdaterId
@@ -378,8 +348,6 @@ namespace Autodesk.Revit.DB
 		public UpdaterId(AddInId addInId, Guid updaterGuid) { AddInId = addInId; Guid = updaterGuid; }
 		public AddInId AddInId { get; }
 		public Guid Guid { get; }
-		public Guid GetGUID() => Guid;
-		public AddInId GetAddInId() => AddInId;
 	}
 
 	public interface IUpdater
@@ -403,7 +371,6 @@ namespace Autodesk.Revit.DB
 		public ICollection<ElementId> GetAddedElementIds() => added.ToList();
 		public ICollection<ElementId> GetModifiedElementIds() => modified.ToList();
 		public ICollection<ElementId> GetDeletedElementIds() => deleted.ToList();
-		public bool IsChangeTriggered(ElementId id, ChangeType type) => added.Contains(id) || modified.Contains(id) || deleted.Contains(id);
 	}
 
 	public static class UpdaterRegistry
@@ -423,11 +390,7 @@ namespace Autodesk.Revit.DB
 				if (isOptional) optional.Add(id);
 			}
 		}
-		public static void UnregisterUpdater(UpdaterId id) { lock (updaters) { updaters.Remove(id.Guid); triggers.RemoveAll(t => t.updater == id.Guid); } }
 		public static void AddTrigger(UpdaterId id, ElementFilter filter, ChangeType change) { lock (updaters) triggers.Add((id.Guid, filter, change)); }
-		public static void RemoveAllTriggers(UpdaterId id) { lock (updaters) triggers.RemoveAll(t => t.updater == id.Guid); }
 		public static void SetIsUpdaterOptional(UpdaterId id, bool isOptional) { lock (updaters) { if (isOptional) optional.Add(id.Guid); else optional.Remove(id.Guid); } }
-		public static bool IsUpdaterOptional(UpdaterId id) { lock (updaters) return optional.Contains(id.Guid); }
-		public static int GetTriggerCount(UpdaterId id) { lock (updaters) return triggers.Count(t => t.updater == id.Guid); }
 	}
 }

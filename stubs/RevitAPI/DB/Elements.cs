@@ -38,7 +38,7 @@ namespace Autodesk.Revit.DB
 			?? new BasePoint(document) { IsShared = shared };
 	}
 
-	public enum ViewType { Undefined, FloorPlan, CeilingPlan, Elevation, ThreeD, Section, EngineeringPlan }
+	public enum ViewType { Elevation }
 	public class View(Document document) : Element(document)
 	{
 		public ViewType ViewType { get; set; }
@@ -85,9 +85,9 @@ namespace Autodesk.Revit.DB
 		public MaterialFunctionAssignment Function { get; set; }
 		public ElementId MaterialId { get; set; }
 	}
-	public enum MaterialFunctionAssignment { None, Structure, Substrate, Insulation, Finish1, Finish2, Membrane, StructuralDeck }
+	public enum MaterialFunctionAssignment { Structure }
 	public enum ShellLayerType { Exterior, Interior }
-	public enum EndCapCondition { NoEndCap, EndCapExterior, EndCapInterior }
+	public enum EndCapCondition { NoEndCap }
 
 	public class CompoundStructure
 	{
@@ -113,7 +113,7 @@ namespace Autodesk.Revit.DB
 		public CompoundStructure GetCompoundStructure() => structure;
 		public void SetCompoundStructure(CompoundStructure s) => structure = s;
 	}
-	public enum WallKind { Unknown = -1, Basic, Curtain, Stacked }
+	public enum WallKind { Basic }
 	public class WallType(Document document) : HostObjAttributes(document)
 	{
 		public WallKind Kind { get; set; }
@@ -142,7 +142,6 @@ namespace Autodesk.Revit.DB
 			wall.ChangeTypeId(wallTypeId);
 			return wall;
 		}
-		public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
 		public bool Structural { get; set; }
 		public IList<Curve> Profile { get; private set; }
 		public double Height { get; set; }
@@ -161,7 +160,6 @@ namespace Autodesk.Revit.DB
 			floor.ChangeTypeId(floorTypeId);
 			return floor;
 		}
-		public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
 		public bool Structural { get; set; }
 		public IList<CurveLoop> Profile { get; internal set; }
 		public ElementId SketchId { get; internal set; } = ElementId.InvalidElementId;
@@ -172,16 +170,12 @@ namespace Autodesk.Revit.DB
 	{
 		public static WallFoundation Create(Document document, ElementId typeId, ElementId wallId)
 		{
-			var f = new WallFoundation(document) { WallId = wallId };
+			var f = new WallFoundation(document) { DependsOn = wallId };
 			f.ChangeTypeId(typeId);
 			return f;
 		}
-		public ElementId WallId { get; private set; }
 	}
-	public class Opening(Document document) : Element(document)
-	{
-		public ElementId HostId { get; internal set; } = ElementId.InvalidElementId;
-	}
+	public class Opening(Document document) : Element(document) { }
 
 	public class Family(Document document) : Element(document)
 	{
@@ -204,7 +198,6 @@ namespace Autodesk.Revit.DB
 		public FamilySymbol Symbol { get => Document.GetElement(GetTypeId()) as FamilySymbol; set => ChangeTypeId(value.Id); }
 		public ElementId StructuralMaterialId { get; set; } = ElementId.InvalidElementId;
 		public StructuralType StructuralType { get; internal set; }
-		public ElementId LevelId { get; internal set; } = ElementId.InvalidElementId;
 		public Element Host { get; internal set; }
 		public bool FacingFlipped { get; set; }
 		public bool HandFlipped { get; set; }
@@ -243,9 +236,6 @@ namespace Autodesk.Revit.DB
 	public class Extrusion(Document document) : GenericForm(document)
 	{
 		public Sketch Sketch { get; internal set; }
-		public bool IsSolid { get; internal set; }
-		public double StartOffset { get; set; }
-		public double EndOffset { get; set; }
 	}
 	public class Sweep(Document document) : GenericForm(document)
 	{
@@ -272,7 +262,6 @@ namespace Autodesk.Revit.DB
 	public class Group(Document document) : Element(document)
 	{
 		public IList<ElementId> MemberIds { get; internal set; } = new List<ElementId>();
-		public IList<ElementId> GetMemberIds() => MemberIds.ToList();
 	}
 	public class CombinableElement(Document document) : Element(document) { }
 	public class CombinableElementArray : List<CombinableElement>

@@ -208,7 +208,8 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.DB
 {
-	public enum DisplayUnit { IMPERIAL, METRIC }
+	// Only named through a using alias by the add-in.
+	public enum DisplayUnit { }
 }
 
 namespace Autodesk.Revit.DB.Analysis

@@ -5,35 +5,29 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB.ExtensibleStorage
 {
-	public enum AccessLevel { Public, Vendor, Application }
+	public enum AccessLevel { Public }
 
 	public class Field
 	{
-		internal Field(string name, Type valueType, Type keyType) { FieldName = name; ValueType = valueType; KeyType = keyType; }
+		internal Field(string name) { FieldName = name; }
 		public string FieldName { get; }
-		public Type ValueType { get; }
-		public Type KeyType { get; }
 	}
 
 	public class FieldBuilder
 	{
-		internal FieldBuilder(Field field) { Field = field; }
-		internal Field Field { get; }
+		internal FieldBuilder() { }
 	}
 
 	public class Schema
 	{
 		static readonly Dictionary<Guid, Schema> registry = new Dictionary<Guid, Schema>();
-		internal Schema(Guid guid, string name, string vendorId, IEnumerable<Field> fields)
+		internal Schema(Guid guid, IEnumerable<Field> fields)
 		{
-			GUID = guid; SchemaName = name; VendorId = vendorId;
+			GUID = guid;
 			this.fields = fields.ToDictionary(f => f.FieldName);
 		}
 		readonly Dictionary<string, Field> fields;
 		public Guid GUID { get; }
-		public string SchemaName { get; }
-		public string VendorId { get; }
-		public IList<Field> ListFields() => fields.Values.ToList();
 		public Field GetField(string name) => fields.TryGetValue(name, out var f) ? f : null;
 		public static Schema Lookup(Guid guid) { lock (registry) return registry.TryGetValue(guid, out var s) ? s : null; }
 		internal static Schema Register(Schema s)
@@ -51,16 +45,15 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 	{
 		readonly Guid guid;
 		readonly List<Field> fields = new List<Field>();
-		string name, vendorId;
 		public SchemaBuilder(Guid guid) { this.guid = guid; }
 		public void SetReadAccessLevel(AccessLevel level) { }
 		public void SetWriteAccessLevel(AccessLevel level) { }
-		public void SetVendorId(string id) => vendorId = id;
-		public void SetSchemaName(string schemaName) => name = schemaName;
-		FieldBuilder Add(Field f) { fields.Add(f); return new FieldBuilder(f); }
-		public FieldBuilder AddSimpleField(string fieldName, Type type) => Add(new Field(fieldName, type, null));
-		public FieldBuilder AddMapField(string fieldName, Type keyType, Type valueType) => Add(new Field(fieldName, valueType, keyType));
-		public Schema Finish() => Schema.Register(new Schema(guid, name, vendorId, fields));
+		public void SetVendorId(string id) { }
+		public void SetSchemaName(string schemaName) { }
+		FieldBuilder Add(Field f) { fields.Add(f); return new FieldBuilder(); }
+		public FieldBuilder AddSimpleField(string fieldName, Type type) => Add(new Field(fieldName));
+		public FieldBuilder AddMapField(string fieldName, Type keyType, Type valueType) => Add(new Field(fieldName));
+		public Schema Finish() => Schema.Register(new Schema(guid, fields));
 	}
 
 	public class Entity

@@ -32,7 +32,6 @@ namespace Autodesk.Revit.DB
 		public double DistanceTo(XYZ o) => Subtract(o).GetLength();
 		public XYZ Normalize() { var l = GetLength(); return l < Tolerance ? Zero : Divide(l); }
 		public bool IsZeroLength() => GetLength() < Tolerance;
-		public bool IsUnitLength() => Math.Abs(GetLength() - 1) < Tolerance;
 		public bool IsAlmostEqualTo(XYZ o) => IsAlmostEqualTo(o, Tolerance);
 		public bool IsAlmostEqualTo(XYZ o, double tolerance) => Math.Abs(X - o.X) <= tolerance && Math.Abs(Y - o.Y) <= tolerance && Math.Abs(Z - o.Z) <= tolerance;
 		public double AngleTo(XYZ o)
@@ -74,7 +73,6 @@ namespace Autodesk.Revit.DB
 		public XYZ BasisY { get; set; } = XYZ.BasisY;
 		public XYZ BasisZ { get; set; } = XYZ.BasisZ;
 		public static Transform Identity => new Transform();
-		public bool IsIdentity => Origin.IsZeroLength() && BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
 		public static Transform CreateTranslation(XYZ v) => new Transform { Origin = v };
 		public static Transform CreateRotation(XYZ axis, double angle) => CreateRotationAtPoint(axis, angle, XYZ.Zero);
 		public static Transform CreateRotationAtPoint(XYZ axis, double angle, XYZ point)
@@ -87,7 +85,6 @@ namespace Autodesk.Revit.DB
 		}
 		public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
 		public XYZ OfPoint(XYZ p) => Origin + OfVector(p);
-		public double Determinant => BasisX.TripleProduct(BasisY, BasisZ);
 		public Transform Multiply(Transform right) => new Transform
 		{
 			Origin = OfPoint(right.Origin), BasisX = OfVector(right.BasisX), BasisY = OfVector(right.BasisY), BasisZ = OfVector(right.BasisZ)
@@ -97,7 +94,7 @@ namespace Autodesk.Revit.DB
 		{
 			get
 			{
-				var det = Determinant;
+				var det = BasisX.TripleProduct(BasisY, BasisZ);
 				var c0 = BasisY.CrossProduct(BasisZ) / det;
 				var c1 = BasisZ.CrossProduct(BasisX) / det;
 				var c2 = BasisX.CrossProduct(BasisY) / det;
@@ -117,12 +114,10 @@ namespace Autodesk.Revit.DB
 		public XYZ XYZPoint { get; internal set; }
 		public double Parameter { get; internal set; }
 		public double Distance { get; internal set; }
-		public UV UVPoint { get; internal set; }
 	}
 
 	public abstract class GeometryObject
 	{
-		public ElementId GraphicsStyleId { get; set; } = ElementId.InvalidElementId;
 	}
 
 	// Reference equality kept on purpose: callers use curves as dictionary keys.
@@ -246,7 +241,6 @@ namespace Autodesk.Revit.DB
 			var x = (Math.Abs(n.Z) < 0.9 ? XYZ.BasisZ : XYZ.BasisX).CrossProduct(n).Normalize();
 			return CreateByOriginAndBasis(origin, x, n.CrossProduct(x));
 		}
-		public static Plane CreateByThreePoints(XYZ a, XYZ b, XYZ c) => CreateByNormalAndOrigin((b - a).CrossProduct(c - a), a);
 	}
 
 	public class Options
@@ -257,7 +251,7 @@ namespace Autodesk.Revit.DB
 		public View View { get; set; }
 	}
 
-	public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
+	public enum ViewDetailLevel { Coarse, Medium, Fine }
 
 	public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
 	{
@@ -353,7 +347,6 @@ namespace Autodesk.Revit.DB
 		public EdgeArray Edges { get; } = new EdgeArray();
 		public double Volume { get; set; }
 		public bool IsElementGeometry { get; set; }
-		public double SurfaceArea => Faces.Sum(f => f.Area);
 	}
 }
 
@@ -453,15 +446,9 @@ namespace Autodesk.Revit.DB
 	{
 		List<Curve> curves = new List<Curve>();
 		public static CurveLoop Create(IList<Curve> curves) => new CurveLoop { curves = curves.ToList() };
-		public static CurveLoop CreateViaCopy(CurveLoop loop) => Create(loop.curves);
-		public static CurveLoop CreateViaTransform(CurveLoop loop, Transform transform) => Create(loop.curves.Select(c => c.CreateTransformed(transform)).ToList());
 		public void Append(Curve curve) => curves.Add(curve);
-		public int NumberOfCurves() => curves.Count;
-		public bool IsOpen() => curves.Count == 0 || !curves[^1].GetEndPoint(1).IsAlmostEqualTo(curves[0].GetEndPoint(0), 1e-6);
-		public double GetExactLength() => curves.Sum(c => c.Length);
 		public void Transform(Transform transform) => curves = curves.Select(c => c.CreateTransformed(transform)).ToList();
 		public void Flip() { curves.Reverse(); curves = curves.Select(c => c.CreateReversed()).ToList(); }
-		public bool HasPlane() => GetPlane() != null;
 		public Plane GetPlane()
 		{
 			var pts = curves.SelectMany(c => c.Tessellate()).ToList();
@@ -479,7 +466,7 @@ namespace Autodesk.Revit.DB
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
-	public enum BooleanOperationsType { Union, Difference, Intersect }
+	public enum BooleanOperationsType { Union, Difference }
 
 	public static class BooleanOperationsUtils
 	{

@@ -5,8 +5,8 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB.Structure
 {
-	public enum StructuralType { NonStructural, Beam, Brace, Column, Footing, UnknownFraming }
-	public enum StructuralMaterialType { Undefined, Steel, Concrete, Wood, Other, PrecastConcrete, Generic, Aluminum }
+	public enum StructuralType { Beam, Brace, Column, Footing }
+	public enum StructuralMaterialType { Steel, Concrete, Wood, PrecastConcrete, Aluminum }
 	public enum AnalyticalStructuralRole
 	{
 		StructuralRoleUnset, StructuralRoleBeam, StructuralRoleColumn, StructuralRoleMember, StructuralRoleTruss, StructuralRoleGirder,
@@ -14,18 +14,18 @@ namespace Autodesk.Revit.DB.Structure
 	}
 	public enum AnalyticalFixityState { Fixed, Released }
 	public enum AnalyticalCurveSelector { WholeCurve, StartPoint, EndPoint }
-	public enum AnalyticalCurveType { RawCurves, ActiveCurves, RigidLinkHead, RigidLinkTail }
+	public enum AnalyticalCurveType { RawCurves, ActiveCurves }
 	public enum AnalyticalAlignmentMethod { Projection, Manual, GeometricLocation, VolumeCenter }
 	public enum SurfaceElementProjectionZ { Top, Bottom, Average, HostFace, ManualArbitrary }
-	public enum AnalyzeAs { NotApplicable, SlabOneWay, SlabTwoWay }
+	public enum AnalyzeAs { NotApplicable, SlabOneWay }
 	public enum BoundaryConditionsType { Point, Line, Area }
 	public enum TranslationRotationValue { Fixed, Release, Spring }
-	public enum ReleaseType { Fixed, Pinned, BendingMoment, UserDefined }
-	public enum LoadCaseCategory { None, Dead, Live, Wind, Snow, Seismic, Temperature, Accidental, Roof, Other }
-	public enum LoadCombinationState { Ultimate, Serviceability }
-	public enum RebarStyle { Standard, StirrupTie }
+	public enum ReleaseType { UserDefined }
+	public enum LoadCaseCategory { None, Dead }
+	public enum LoadCombinationState { Serviceability }
+	public enum RebarStyle { StirrupTie }
 	public enum RebarHookOrientation { Right = -1, Left = 1 }
-	public enum RebarFreeFormValidationResult { Success, CurveNotPlanar, BarNotIntersectingHost, Unknown }
+	public enum RebarFreeFormValidationResult { Success }
 
 	public class AnalyticalModelSelector
 	{
@@ -92,7 +92,6 @@ namespace Autodesk.Revit.DB.Structure
 	{
 		internal CurveLoop OuterContour;
 		public CurveLoop GetOuterContour() => OuterContour;
-		public void SetOuterContour(CurveLoop loop) => OuterContour = loop;
 	}
 
 	public class AnalyticalPanel(Document document) : AnalyticalSurfaceBase(document)
@@ -112,8 +111,7 @@ namespace Autodesk.Revit.DB.Structure
 	public class AnalyticalOpening(Document document) : AnalyticalSurfaceBase(document)
 	{
 		public static AnalyticalOpening Create(Document document, CurveLoop loop, ElementId panelId) =>
-			new AnalyticalOpening(document) { OuterContour = loop, PanelId = panelId };
-		public ElementId PanelId { get; private set; }
+			new AnalyticalOpening(document) { OuterContour = loop, DependsOn = panelId };
 	}
 
 	public class AnalyticalLinkType(Document document) : ElementType(document)
@@ -163,7 +161,8 @@ namespace Autodesk.Revit.DB.Structure
 	public class LoadCase(Document document) : Element(document)
 	{
 		public static LoadCase Create(Document document, string name, ElementId natureId, LoadCaseCategory category) =>
-			new LoadCase(document) { Name = name, NatureId = natureId, SubcategoryId = new ElementId(-2005200 - (int)category) };
+			new LoadCase(document) { Name = name, NatureId = natureId, SubcategoryId = category == LoadCaseCategory.Dead ? new ElementId(DeadSubcategory) : ElementId.InvalidElementId };
+		const long DeadSubcategory = -2005211;
 		public static LoadCase Create(Document document, string name, ElementId natureId, ElementId subcategoryId) =>
 			new LoadCase(document) { Name = name, NatureId = natureId, SubcategoryId = subcategoryId };
 		public ElementId NatureId { get; set; } = ElementId.InvalidElementId;
@@ -323,19 +322,18 @@ namespace Autodesk.Revit.DB.Structure
 
 	public class Rebar(Document document) : Element(document)
 	{
-		public ElementId HostId { get; private set; } = ElementId.InvalidElementId;
 		public IList<Curve> Curves { get; private set; }
 		public static Rebar CreateFreeForm(Document document, RebarBarType barType, Element host, IList<IList<Curve>> curves, out RebarFreeFormValidationResult error)
 		{
 			error = RebarFreeFormValidationResult.Success;
-			var rebar = new Rebar(document) { HostId = host.Id, Curves = curves.SelectMany(c => c).ToList() };
+			var rebar = new Rebar(document) { DependsOn = host.Id, Curves = curves.SelectMany(c => c).ToList() };
 			rebar.ChangeTypeId(barType.Id);
 			return rebar;
 		}
 		public static Rebar CreateFromCurves(Document document, RebarStyle style, RebarBarType barType, RebarHookType startHook, RebarHookType endHook,
 			Element host, XYZ norm, IList<Curve> curves, RebarHookOrientation startHookOrient, RebarHookOrientation endHookOrient, bool useExistingShapeIfPossible, bool createNewShape)
 		{
-			var rebar = new Rebar(document) { HostId = host.Id, Curves = curves.ToList() };
+			var rebar = new Rebar(document) { DependsOn = host.Id, Curves = curves.ToList() };
 			rebar.ChangeTypeId(barType.Id);
 			return rebar;
 		}
@@ -352,11 +350,10 @@ namespace Autodesk.Revit.DB.Structure
 		public static AreaReinforcement Create(Document document, Element hostElement, IList<Curve> curveArray, XYZ majorDirection,
 			ElementId areaReinforcementTypeId, ElementId rebarBarTypeId, ElementId rebarHookTypeId)
 		{
-			var r = new AreaReinforcement(document) { HostId = hostElement.Id };
+			var r = new AreaReinforcement(document) { DependsOn = hostElement.Id };
 			r.ChangeTypeId(areaReinforcementTypeId);
 			return r;
 		}
-		public ElementId HostId { get; private set; }
 		public static IList<ElementId> RemoveAreaReinforcementSystem(Document document, AreaReinforcement system)
 		{
 			document.Delete(system.Id);
