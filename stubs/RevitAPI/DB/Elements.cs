@@ -50,6 +50,7 @@ namespace Autodesk.Revit.DB
 	{
 		public static Level Create(Document document, double elevation) => new Level(document) { Elevation = elevation, Name = "Level " + document.Elements.OfType<Level>().Count() };
 		public double Elevation { get; set; }
+		public Reference GetPlaneReference() => new Reference(this);
 	}
 	public class Grid(Document document) : Element(document)
 	{
@@ -62,6 +63,8 @@ namespace Autodesk.Revit.DB
 		public XYZ BubbleEnd { get; internal set; }
 		public XYZ FreeEnd { get; internal set; }
 		public XYZ Normal { get; internal set; }
+		public Reference GetReference() => new Reference(this);
+		public Plane GetPlane() => Plane.CreateByOriginAndBasis(BubbleEnd, (FreeEnd - BubbleEnd).Normalize(), Normal.CrossProduct((FreeEnd - BubbleEnd).Normalize()));
 	}
 
 	public class Location { }
