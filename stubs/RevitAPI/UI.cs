@@ -77,11 +77,12 @@ namespace Autodesk.Revit.UI
 		public string ToolTip { get; set; }
 	}
 
-	public class ButtonData(string name, string text, string assemblyName, string className) : RibbonItemData(name)
+	public class ButtonData : RibbonItemData
 	{
-		public string ClassName { get; } = className;
-		public System.Windows.Media.ImageSource LargeImage { get; set; }
-		public new string Text { get; set; } = text;
+		public ButtonData(string name, string text, string assemblyName, string className) : base(name) { Text = text; ClassName = className; }
+		public string ClassName { get; }
+		// An ImageSource in Revit; kept as object so the stand-in needs no WPF.
+		public object LargeImage { get; set; }
 	}
 
 	public class PushButtonData(string name, string text, string assemblyName, string className) : ButtonData(name, text, assemblyName, className) { }

@@ -207,7 +207,7 @@ namespace Autodesk.Revit.DB
 		public DefinitionGroups Groups { get; } = new DefinitionGroups();
 	}
 
-	public enum TransactionStatus { Started, RolledBack, Committed }
+	public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed }
 
 	public class Transaction : IDisposable
 	{
