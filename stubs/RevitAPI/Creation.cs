@@ -1,4 +1,5 @@
 // Stand-in for the Revit API (Autodesk.Revit.Creation): the factories add plain elements to the document.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -56,31 +57,46 @@ namespace Autodesk.Revit.Creation
 
 		public Opening NewOpening(Wall wall, XYZ pntStart, XYZ pntEnd) => new Opening(Doc) { DependsOn = wall.Id };
 
-		BoundaryConditions Support(Reference host, BoundaryConditionsType type)
+		// The support keeps its fixities and spring moduli as parameters, like the ones Revit gives a boundary condition.
+		BoundaryConditions Support(Element host, BoundaryConditionsType type, string[] axes, string restraint, params (TranslationRotationValue state, double spring)[] values)
 		{
-			var element = Doc.GetElement(host.ElementId);
-			var bc = new BoundaryConditions(Doc) { Type = type, HostElementId = host.ElementId };
-			if (element is AnalyticalElement a && a.GetCurve() is Curve c)
+			var bc = new BoundaryConditions(Doc) { Type = type, HostElementId = host.Id };
+			switch (host)
 			{
-				if (type == BoundaryConditionsType.Line) bc.Curve = c;
-				else bc.Point = c.GetEndPoint(0);
+				case AnalyticalElement a when a.GetCurve() is Curve c:
+					if (type == BoundaryConditionsType.Line) bc.Curve = c; else bc.Point = c.GetEndPoint(0);
+					break;
+				case AnalyticalSurfaceBase s when s.GetOuterContour() is CurveLoop loop:
+					bc.Loops = new List<CurveLoop> { loop };
+					break;
+			}
+			bc.Parameters.Insert(new Parameter("Orient to", StorageType.Integer));
+			for (int i = 0; i < values.Length; i++)
+			{
+				var direction = new Parameter("Direction " + axes[i], StorageType.Integer, Enum.Parse<BuiltInParameter>("BOUNDARY_DIRECTION_" + axes[i]));
+				direction.Set((int)values[i].state);
+				var spring = new Parameter("Restraint " + axes[i], StorageType.Double, Enum.Parse<BuiltInParameter>("BOUNDARY_" + restraint + "RESTRAINT_" + axes[i]));
+				spring.Set(values[i].spring);
+				bc.Parameters.Insert(direction);
+				bc.Parameters.Insert(spring);
 			}
 			return bc;
 		}
+		static readonly string[] Axes = { "X", "Y", "Z", "ROT_X", "ROT_Y", "ROT_Z" };
 		public BoundaryConditions NewPointBoundaryConditions(Reference reference, TranslationRotationValue xTranslation, double springModulusX,
 			TranslationRotationValue yTranslation, double springModulusY, TranslationRotationValue zTranslation, double springModulusZ,
 			TranslationRotationValue xRotation, double springModulusRotX, TranslationRotationValue yRotation, double springModulusRotY,
-			TranslationRotationValue zRotation, double springModulusRotZ) => Support(reference, BoundaryConditionsType.Point);
+			TranslationRotationValue zRotation, double springModulusRotZ) =>
+			Support(Doc.GetElement(reference.ElementId), BoundaryConditionsType.Point, Axes, "", (xTranslation, springModulusX), (yTranslation, springModulusY),
+				(zTranslation, springModulusZ), (xRotation, springModulusRotX), (yRotation, springModulusRotY), (zRotation, springModulusRotZ));
 		public BoundaryConditions NewLineBoundaryConditions(Reference reference, TranslationRotationValue xTranslation, double springModulusX,
 			TranslationRotationValue yTranslation, double springModulusY, TranslationRotationValue zTranslation, double springModulusZ,
-			TranslationRotationValue xRotation, double springModulusRotX) => Support(reference, BoundaryConditionsType.Line);
+			TranslationRotationValue xRotation, double springModulusRotX) =>
+			Support(Doc.GetElement(reference.ElementId), BoundaryConditionsType.Line, Axes, "LINEAR_", (xTranslation, springModulusX), (yTranslation, springModulusY),
+				(zTranslation, springModulusZ), (xRotation, springModulusRotX));
 		public BoundaryConditions NewAreaBoundaryConditions(Element element, TranslationRotationValue xTranslation, double springModulusX,
-			TranslationRotationValue yTranslation, double springModulusY, TranslationRotationValue zTranslation, double springModulusZ)
-		{
-			var bc = new BoundaryConditions(Doc) { Type = BoundaryConditionsType.Area, HostElementId = element.Id };
-			if (element is AnalyticalSurfaceBase s && s.GetOuterContour() is CurveLoop loop) bc.Loops = new List<CurveLoop> { loop };
-			return bc;
-		}
+			TranslationRotationValue yTranslation, double springModulusY, TranslationRotationValue zTranslation, double springModulusZ) =>
+			Support(element, BoundaryConditionsType.Area, Axes, "AREA_", (xTranslation, springModulusX), (yTranslation, springModulusY), (zTranslation, springModulusZ));
 	}
 }
 
