@@ -92,7 +92,7 @@ namespace Autodesk.Revit.DB
 		public string Name { get; }
 		public bool HasMaterialQuantities { get; }
 		public BuiltInCategory BuiltInCategory => (BuiltInCategory)Id.Value;
-		public static Category GetCategory(Document document, BuiltInCategory builtIn) => new Category(builtIn, builtIn.ToString());
+		public static Category GetCategory(Document document, BuiltInCategory builtIn) => document.Settings.Categories.get_Item(builtIn);
 	}
 
 	public class Element : IDisposable
