@@ -7,7 +7,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-	public class ElementId : IEquatable<ElementId>, IComparable<ElementId>
+	public class ElementId : IEquatable<ElementId>
 	{
 		public static readonly ElementId InvalidElementId = new ElementId(-1L);
 		public ElementId(long id) { Value = id; }
@@ -18,7 +18,6 @@ namespace Autodesk.Revit.DB
 		public bool Equals(ElementId other) => other is not null && other.Value == Value;
 		public override bool Equals(object obj) => Equals(obj as ElementId);
 		public override int GetHashCode() => Value.GetHashCode();
-		public int CompareTo(ElementId other) => Value.CompareTo(other.Value);
 		public static bool operator ==(ElementId a, ElementId b) => a is null ? b is null : a.Equals(b);
 		public static bool operator !=(ElementId a, ElementId b) => !(a == b);
 		public override string ToString() => Value.ToString();
@@ -30,6 +29,7 @@ namespace Autodesk.Revit.DB
 	{
 		public Definition(string name) { Name = name; }
 		public string Name { get; }
+		public ParameterType ParameterType { get; set; } = ParameterType.Text;
 	}
 
 	public class InternalDefinition : Definition
@@ -92,7 +92,7 @@ namespace Autodesk.Revit.DB
 		public string Name { get; }
 		public bool HasMaterialQuantities { get; }
 		public BuiltInCategory BuiltInCategory => (BuiltInCategory)Id.Value;
-		public static Category GetCategory(Document document, BuiltInCategory builtIn) => new Category(builtIn, builtIn.ToString());
+		public static Category GetCategory(Document document, BuiltInCategory builtIn) => document.Settings.Categories.get_Item(builtIn);
 	}
 
 	public class Element : IDisposable
@@ -108,6 +108,7 @@ namespace Autodesk.Revit.DB
 		public string UniqueId { get; private protected set; } = Guid.NewGuid().ToString();
 		public virtual string Name { get; set; } = "";
 		public Category Category { get; set; }
+		public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
 		public Location Location { get; set; }
 		public BoundingBoxXYZ BoundingBox { get; set; }
 		public BoundingBoxXYZ get_BoundingBox(View view) => BoundingBox;
@@ -120,11 +121,9 @@ namespace Autodesk.Revit.DB
 			Document.GetElement(TypeId) is ElementType t ? Document.Elements.Where(e => e.GetType() == t.GetType()).Select(e => e.Id).ToList() : new List<ElementId>();
 		public static ChangeType GetChangeTypeAny() => ChangeType.Any;
 		public static ChangeType GetChangeTypeElementAddition() => ChangeType.Addition;
-		public static ChangeType GetChangeTypeElementDeletion() => ChangeType.Deletion;
 		public static ChangeType GetChangeTypeGeometry() => ChangeType.Geometry;
 		public static ChangeType GetChangeTypeParameter(ElementId parameterId) => new ChangeType("Parameter " + parameterId);
 		public ParameterSet Parameters { get; private protected set; } = new ParameterSet();
-		public bool IsValidObject => Document != null && Document.GetElement(Id) == this;
 		internal ElementId TypeId = ElementId.InvalidElementId;
 		public ElementId GetTypeId() => TypeId;
 		public void ChangeTypeId(ElementId typeId) => TypeId = typeId;
@@ -133,14 +132,14 @@ namespace Autodesk.Revit.DB
 		public Parameter LookupParameter(string name) => Parameters.FirstOrDefault(p => p.Definition.Name == name);
 		public ICollection<ElementId> GetMaterialIds(bool returnPaintMaterials) => new List<ElementId>();
 		public GeometryElement get_Geometry(Options options) => new GeometryElement();
-		Structure.AnalyticalModel analyticalModel;
+		AnalyticalModel analyticalModel;
 		// Revit 2015-era API: a stick model for located family instances, a surface model for walls and floors.
-		public Structure.AnalyticalModel GetAnalyticalModel()
+		public AnalyticalModel GetAnalyticalModel()
 		{
 			if (analyticalModel != null || Document == null) return analyticalModel;
-			if (this is HostObject) analyticalModel = new Structure.AnalyticalModelSurface(Document);
-			else if (this is FamilyInstance f && f.Location is LocationCurve lc) analyticalModel = new Structure.AnalyticalModelStick(Document) { Curves = { lc.Curve } };
-			else if (this is FamilyInstance p && p.Location is LocationPoint lp) analyticalModel = new Structure.AnalyticalModel(Document) { Point = lp.Point };
+			if (this is HostObject) analyticalModel = new AnalyticalModelSurface(Document);
+			else if (this is FamilyInstance f && f.Location is LocationCurve lc) analyticalModel = new AnalyticalModelStick(Document) { Curves = { lc.Curve } };
+			else if (this is FamilyInstance p && p.Location is LocationPoint lp) analyticalModel = new AnalyticalModel(Document) { Point = lp.Point };
 			else return null;
 			analyticalModel.ElementId = Id;
 			return analyticalModel;
@@ -148,6 +147,7 @@ namespace Autodesk.Revit.DB
 		public ElementId GetAnalyticalModelId() => GetAnalyticalModel()?.Id ?? ElementId.InvalidElementId;
 		public Entity GetEntity(Schema schema) => entities.TryGetValue(schema.GUID, out var e) ? e.Clone() : new Entity();
 		public void SetEntity(Entity entity) => entities[entity.Schema.GUID] = entity.Clone();
+		public bool DeleteEntity(Schema schema) => entities.Remove(schema.GUID);
 		public void Dispose() { }
 	}
 
@@ -212,7 +212,6 @@ namespace Autodesk.Revit.DB
 	{
 		readonly long category;
 		public ElementCategoryFilter(BuiltInCategory category) { this.category = (long)category; }
-		public ElementCategoryFilter(ElementId categoryId) { category = categoryId.Value; }
 		internal override bool Passes(Element e) => e.Category != null && e.Category.Id.Value == category;
 	}
 
@@ -232,7 +231,6 @@ namespace Autodesk.Revit.DB
 		FilteredElementCollector With(Func<Element, bool> f) { filters.Add(f); return this; }
 		public FilteredElementCollector OfClass(Type type) => With(type.IsInstanceOfType);
 		public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));
-		public FilteredElementCollector OfCategoryId(ElementId categoryId) => WherePasses(new ElementCategoryFilter(categoryId));
 		public FilteredElementCollector WherePasses(ElementFilter filter) => With(filter.Passes);
 		public FilteredElementCollector WhereElementIsElementType() => With(e => e is ElementType);
 		public FilteredElementCollector WhereElementIsNotElementType() => With(e => e is not ElementType);
@@ -241,7 +239,6 @@ namespace Autodesk.Revit.DB
 		public IList<Element> ToElements() => this.ToList();
 		public ICollection<ElementId> ToElementIds() => this.Select(e => e.Id).ToList();
 		public Element FirstElement() => this.FirstOrDefault();
-		public ElementId FirstElementId() => FirstElement()?.Id ?? ElementId.InvalidElementId;
 		public int GetElementCount() => this.Count();
 		public void Dispose() { }
 	}

@@ -5,8 +5,8 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB.Structure
 {
-	public enum StructuralType { NonStructural, Beam, Brace, Column, Footing, UnknownFraming }
-	public enum StructuralMaterialType { Undefined, Steel, Concrete, Wood, Other, PrecastConcrete, Generic, Aluminum }
+	public enum StructuralType { Beam, Brace, Column, Footing }
+	public enum StructuralMaterialType { Steel, Concrete, Wood, PrecastConcrete, Aluminum }
 	public enum AnalyticalStructuralRole
 	{
 		StructuralRoleUnset, StructuralRoleBeam, StructuralRoleColumn, StructuralRoleMember, StructuralRoleTruss, StructuralRoleGirder,
@@ -14,18 +14,18 @@ namespace Autodesk.Revit.DB.Structure
 	}
 	public enum AnalyticalFixityState { Fixed, Released }
 	public enum AnalyticalCurveSelector { WholeCurve, StartPoint, EndPoint }
-	public enum AnalyticalCurveType { RawCurves, ActiveCurves, RigidLinkHead, RigidLinkTail }
+	public enum AnalyticalCurveType { RawCurves, ActiveCurves }
 	public enum AnalyticalAlignmentMethod { Projection, Manual, GeometricLocation, VolumeCenter }
 	public enum SurfaceElementProjectionZ { Top, Bottom, Average, HostFace, ManualArbitrary }
-	public enum AnalyzeAs { NotApplicable, SlabOneWay, SlabTwoWay }
+	public enum AnalyzeAs { NotApplicable, SlabOneWay }
 	public enum BoundaryConditionsType { Point, Line, Area }
 	public enum TranslationRotationValue { Fixed, Release, Spring }
-	public enum ReleaseType { Fixed, Pinned, BendingMoment, UserDefined }
-	public enum LoadCaseCategory { None, Dead, Live, Wind, Snow, Seismic, Temperature, Accidental, Roof, Other }
-	public enum LoadCombinationState { Ultimate, Serviceability }
-	public enum RebarStyle { Standard, StirrupTie }
+	public enum ReleaseType { UserDefined }
+	public enum LoadCaseCategory { None, Dead }
+	public enum LoadCombinationState { Serviceability }
+	public enum RebarStyle { StirrupTie }
 	public enum RebarHookOrientation { Right = -1, Left = 1 }
-	public enum RebarFreeFormValidationResult { Success, CurveNotPlanar, BarNotIntersectingHost, Unknown }
+	public enum RebarFreeFormValidationResult { Success }
 
 	public class AnalyticalModelSelector
 	{
@@ -92,7 +92,6 @@ namespace Autodesk.Revit.DB.Structure
 	{
 		internal CurveLoop OuterContour;
 		public CurveLoop GetOuterContour() => OuterContour;
-		public void SetOuterContour(CurveLoop loop) => OuterContour = loop;
 	}
 
 	public class AnalyticalPanel(Document document) : AnalyticalSurfaceBase(document)
@@ -112,8 +111,7 @@ namespace Autodesk.Revit.DB.Structure
 	public class AnalyticalOpening(Document document) : AnalyticalSurfaceBase(document)
 	{
 		public static AnalyticalOpening Create(Document document, CurveLoop loop, ElementId panelId) =>
-			new AnalyticalOpening(document) { OuterContour = loop, PanelId = panelId };
-		public ElementId PanelId { get; private set; }
+			new AnalyticalOpening(document) { OuterContour = loop, DependsOn = panelId };
 	}
 
 	public class AnalyticalLinkType(Document document) : ElementType(document)
@@ -139,8 +137,8 @@ namespace Autodesk.Revit.DB.Structure
 		}
 		public ElementId StartHubId { get; private set; }
 		public ElementId EndHubId { get; private set; }
-		public XYZ Start => (Document.GetElement(StartHubId) as Hub)?.Point;
-		public XYZ End => (Document.GetElement(EndHubId) as Hub)?.Point;
+		public XYZ Start => (Document.GetElement(StartHubId) as Hub)?.GetOrigin();
+		public XYZ End => (Document.GetElement(EndHubId) as Hub)?.GetOrigin();
 	}
 
 	public class BoundaryConditions(Document document) : Element(document)
@@ -163,7 +161,8 @@ namespace Autodesk.Revit.DB.Structure
 	public class LoadCase(Document document) : Element(document)
 	{
 		public static LoadCase Create(Document document, string name, ElementId natureId, LoadCaseCategory category) =>
-			new LoadCase(document) { Name = name, NatureId = natureId, SubcategoryId = new ElementId(-2005200 - (int)category) };
+			new LoadCase(document) { Name = name, NatureId = natureId, SubcategoryId = category == LoadCaseCategory.Dead ? new ElementId(DeadSubcategory) : ElementId.InvalidElementId };
+		const long DeadSubcategory = -2005211;
 		public static LoadCase Create(Document document, string name, ElementId natureId, ElementId subcategoryId) =>
 			new LoadCase(document) { Name = name, NatureId = natureId, SubcategoryId = subcategoryId };
 		public ElementId NatureId { get; set; } = ElementId.InvalidElementId;
@@ -212,19 +211,18 @@ namespace Autodesk.Revit.DB.Structure
 	{
 		public static LineLoad Create(Document document, XYZ start, XYZ end, XYZ force, XYZ moment, LineLoadType symbol, SketchPlane plane) =>
 			new LineLoad(document) { StartPoint = start, EndPoint = end, ForceVector1 = force, ForceVector2 = force, MomentVector1 = moment, MomentVector2 = moment };
-		public static LineLoad Create(Document document, ElementId hostElemId, int curveIndex, XYZ force, XYZ moment, LineLoadType symbol)
+		public static LineLoad Create(Document document, AnalyticalModelSurface host, int curveIndex, XYZ force, XYZ moment, LineLoadType symbol)
 		{
-			var host = document.GetElement(hostElemId) as AnalyticalSurfaceBase;
-			var curve = host?.GetOuterContour()?.ElementAt(curveIndex);
-			var load = Create(document, curve?.GetEndPoint(0), curve?.GetEndPoint(1), force, moment, symbol, null);
-			load.HostElementId = hostElemId;
+			var curve = host.GetCurves(AnalyticalCurveType.ActiveCurves)[curveIndex];
+			var load = Create(document, curve.GetEndPoint(0), curve.GetEndPoint(1), force, moment, symbol, null);
+			load.HostElementId = host.Id;
 			return load;
 		}
-		public static LineLoad Create(Document document, ElementId hostElemId, XYZ force, XYZ moment, LineLoadType symbol)
+		public static LineLoad Create(Document document, AnalyticalModelStick host, XYZ force, XYZ moment, LineLoadType symbol)
 		{
-			var curve = (document.GetElement(hostElemId) as AnalyticalElement)?.GetCurve();
-			var load = Create(document, curve?.GetEndPoint(0), curve?.GetEndPoint(1), force, moment, symbol, null);
-			load.HostElementId = hostElemId;
+			var curve = host.GetCurve();
+			var load = Create(document, curve.GetEndPoint(0), curve.GetEndPoint(1), force, moment, symbol, null);
+			load.HostElementId = host.Id;
 			return load;
 		}
 		public XYZ StartPoint { get; set; }
@@ -247,13 +245,11 @@ namespace Autodesk.Revit.DB.Structure
 			load.refPoints = refPointCurveIndexes.Select((c, i) => loops[0].ElementAt(c).GetEndPoint(refPointCurveEnds[i])).ToList();
 			return load;
 		}
-		public static AreaLoad Create(Document document, IList<CurveLoop> loops, XYZ force, AreaLoadType symbol) =>
-			Create(document, loops, new List<XYZ> { force }, new List<int> { 0 }, new List<int> { 0 }, symbol);
-		public static AreaLoad Create(Document document, ElementId hostElemId, XYZ force, AreaLoadType symbol)
+		public static AreaLoad Create(Document document, AnalyticalModelSurface host, XYZ force, AreaLoadType symbol)
 		{
-			var host = document.GetElement(hostElemId) as AnalyticalSurfaceBase;
-			var load = Create(document, new List<CurveLoop> { host?.GetOuterContour() ?? new CurveLoop() }, force, symbol);
-			load.HostElementId = hostElemId;
+			var loops = new List<CurveLoop> { CurveLoop.Create(host.GetCurves(AnalyticalCurveType.ActiveCurves)) };
+			var load = Create(document, loops, new List<XYZ> { force }, new List<int> { 0 }, new List<int> { 0 }, symbol);
+			load.HostElementId = host.Id;
 			return load;
 		}
 		void SetForces(IList<XYZ> forces)
@@ -268,40 +264,6 @@ namespace Autodesk.Revit.DB.Structure
 		public XYZ ForceVector3 { get; set; }
 		public int NumRefPoints => refPoints.Count;
 		public XYZ GetRefPoint(int index) => refPoints[index];
-	}
-
-	public class AnalyticalModel(Document document) : Element(document)
-	{
-		internal ElementId ElementId = ElementId.InvalidElementId;
-		internal List<Curve> Curves = new List<Curve>();
-		internal XYZ Point;
-		public ElementId GetElementId() => ElementId;
-		public Curve GetCurve() => Curves.Count == 1 ? Curves[0] : null;
-		public IList<Curve> GetCurves(AnalyticalCurveType curveType) => Curves.ToList();
-		public XYZ GetPoint() => Point ?? Curves.FirstOrDefault()?.GetEndPoint(0);
-		public bool IsSingleCurve() => Curves.Count == 1;
-		public bool IsSinglePoint() => Point != null;
-		public AnalyzeAs GetAnalyzeAs() => AnalyzeAs.NotApplicable;
-		public Reference GetReference(AnalyticalModelSelector selector) => new Reference(this);
-		public Transform GetLocalCoordinateSystem()
-		{
-			var t = Transform.Identity;
-			if (GetCurve() is Curve c)
-			{
-				var x = (c.GetEndPoint(1) - c.GetEndPoint(0)).Normalize();
-				var up = Math.Abs(x.Z) > 0.999 ? XYZ.BasisX : XYZ.BasisZ;
-				t.Origin = c.GetEndPoint(0); t.BasisX = x; t.BasisY = up.CrossProduct(x).Normalize(); t.BasisZ = x.CrossProduct(t.BasisY);
-			}
-			return t;
-		}
-	}
-	public class AnalyticalModelStick(Document document) : AnalyticalModel(document) { }
-	public class AnalyticalModelColumn(Document document) : AnalyticalModelStick(document) { }
-	public class AnalyticalModelSurface(Document document) : AnalyticalModel(document)
-	{
-		public AnalyticalAlignmentMethod AlignmentMethod { get; set; }
-		public SurfaceElementProjectionZ ProjectionZ { get; set; }
-		public int GetCurveIndex(Curve curve) => Curves.IndexOf(curve);
 	}
 
 	public class Connector
@@ -322,7 +284,9 @@ namespace Autodesk.Revit.DB.Structure
 
 	public class Hub(Document document) : Element(document)
 	{
-		public XYZ Point { get; set; }
+		public XYZ Origin { get; set; }
+		public bool HasOrigin() => Origin != null;
+		public XYZ GetOrigin() => Origin;
 		public IList<ElementId> ConnectedElementIds { get; } = new List<ElementId>();
 		public ConnectorManager GetHubConnectorManager()
 		{
@@ -358,19 +322,18 @@ namespace Autodesk.Revit.DB.Structure
 
 	public class Rebar(Document document) : Element(document)
 	{
-		public ElementId HostId { get; private set; } = ElementId.InvalidElementId;
 		public IList<Curve> Curves { get; private set; }
-		public static Rebar CreateFreeForm(Document document, ElementId barTypeId, Element host, IList<CurveLoop> curves, out RebarFreeFormValidationResult error)
+		public static Rebar CreateFreeForm(Document document, RebarBarType barType, Element host, IList<IList<Curve>> curves, out RebarFreeFormValidationResult error)
 		{
 			error = RebarFreeFormValidationResult.Success;
-			var rebar = new Rebar(document) { HostId = host.Id, Curves = curves.SelectMany(c => c).ToList() };
-			rebar.ChangeTypeId(barTypeId);
+			var rebar = new Rebar(document) { DependsOn = host.Id, Curves = curves.SelectMany(c => c).ToList() };
+			rebar.ChangeTypeId(barType.Id);
 			return rebar;
 		}
 		public static Rebar CreateFromCurves(Document document, RebarStyle style, RebarBarType barType, RebarHookType startHook, RebarHookType endHook,
 			Element host, XYZ norm, IList<Curve> curves, RebarHookOrientation startHookOrient, RebarHookOrientation endHookOrient, bool useExistingShapeIfPossible, bool createNewShape)
 		{
-			var rebar = new Rebar(document) { HostId = host.Id, Curves = curves.ToList() };
+			var rebar = new Rebar(document) { DependsOn = host.Id, Curves = curves.ToList() };
 			rebar.ChangeTypeId(barType.Id);
 			return rebar;
 		}
@@ -387,15 +350,54 @@ namespace Autodesk.Revit.DB.Structure
 		public static AreaReinforcement Create(Document document, Element hostElement, IList<Curve> curveArray, XYZ majorDirection,
 			ElementId areaReinforcementTypeId, ElementId rebarBarTypeId, ElementId rebarHookTypeId)
 		{
-			var r = new AreaReinforcement(document) { HostId = hostElement.Id };
+			var r = new AreaReinforcement(document) { DependsOn = hostElement.Id };
 			r.ChangeTypeId(areaReinforcementTypeId);
 			return r;
 		}
-		public ElementId HostId { get; private set; }
 		public static IList<ElementId> RemoveAreaReinforcementSystem(Document document, AreaReinforcement system)
 		{
 			document.Delete(system.Id);
 			return new List<ElementId> { system.Id };
 		}
+	}
+}
+
+namespace Autodesk.Revit.DB
+{
+	using Autodesk.Revit.DB.Structure;
+
+	// Revit 2015-era analytical model; the add-in names it with only Autodesk.Revit.DB imported.
+	public class AnalyticalModel(Document document) : Element(document)
+	{
+		internal ElementId ElementId = ElementId.InvalidElementId;
+		internal List<Curve> Curves = new List<Curve>();
+		internal XYZ Point;
+		public ElementId GetElementId() => ElementId;
+		public Curve GetCurve() => Curves.Count == 1 ? Curves[0] : null;
+		public IList<Curve> GetCurves(AnalyticalCurveType curveType) => Curves.ToList();
+		public XYZ GetPoint() => Point ?? Curves.FirstOrDefault()?.GetEndPoint(0);
+		public bool IsSingleCurve() => Curves.Count == 1;
+		public bool IsSinglePoint() => Point != null;
+		public AnalyzeAs GetAnalyzeAs() => AnalyzeAs.NotApplicable;
+		public Reference GetReference(AnalyticalModelSelector selector) => new Reference(this);
+		public Transform GetLocalCoordinateSystem()
+		{
+			var t = Transform.Identity;
+			if (GetCurve() is Curve c)
+			{
+				var x = (c.GetEndPoint(1) - c.GetEndPoint(0)).Normalize();
+				var up = Math.Abs(x.Z) > 0.999 ? XYZ.BasisX : XYZ.BasisZ;
+				t.Origin = c.GetEndPoint(0); t.BasisX = x; t.BasisY = up.CrossProduct(x).Normalize(); t.BasisZ = x.CrossProduct(t.BasisY);
+			}
+			return t;
+		}
+	}
+	public class AnalyticalModelStick(Document document) : AnalyticalModel(document) { }
+	public class AnalyticalModelColumn(Document document) : AnalyticalModelStick(document) { }
+	public class AnalyticalModelSurface(Document document) : AnalyticalModel(document)
+	{
+		public AnalyticalAlignmentMethod AlignmentMethod { get; set; }
+		public SurfaceElementProjectionZ ProjectionZ { get; set; }
+		public int GetCurveIndex(Curve curve) => Curves.IndexOf(curve);
 	}
 }
