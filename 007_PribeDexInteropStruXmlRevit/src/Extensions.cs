@@ -11,13 +11,11 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using PribeDex.Interop.StruXml.Data;
-using PribeDex.Interop.StruXml.Data.Core;
 using PribeDex.Interop.StruXml.Data.Geometry;
-using PribeDex.Interop.StruXml.Extensions;
 using PribeDex.Interop.StruXml.Revit.Data;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
+using PribeDex.Interop.StruXml.Revit.ViewModels.Import;
 using Element = Autodesk.Revit.DB.Element;
-using Material = PribeDex.Interop.StruXml.Data.Core.Material;
 using UnitSystem = Autodesk.Revit.DB.DisplayUnit;
 
 namespace PribeDex.Interop.StruXml.Revit
@@ -76,6 +74,17 @@ namespace PribeDex.Interop.StruXml.Revit
         public static double FeetToMeter(this double d)
         {
             return d * Statics.Feet;
+        }
+
+        /// <summary>
+        /// Adds one version per item, carrying its Guid and Last_change; a null list adds nothing.
+        /// </summary>
+        public static void AddListToResult<T>(this List<UpdateElementVersion> result, List<T> list)
+            where T : ICommonProperties
+        {
+            if (list == null) return;
+            foreach (T item in list)
+                result.Add(new UpdateElementVersion { ItemStruXml = item, Guid = item.Guid, LastChange = item.Last_change });
         }
 
         public static double MilliMeterToFeet(this double d)

@@ -1,4 +1,5 @@
 using System;
+using PribeDex.Interop.StruXml.Mapping.Annotations;
 
 // ReSharper disable CheckNamespace
 // ReSharper disable InconsistentNaming

@@ -3,7 +3,7 @@ using System;
 using Autodesk.Revit.DB;
 
 using PribeDex.Interop;
-using PribeDex.Interop.Log;
+using static PribeDex.Interop.Log;
 
 namespace PribeDex.Interop.StruXml.Revit.FamilyCreation
 {
@@ -67,22 +67,22 @@ namespace PribeDex.Interop.StruXml.Revit.FamilyCreation
         }
 
         /// <summary>
-        /// Logged as Information with a fixed success text, so callers only pass the element name
+        /// Logged as Success with a fixed success text, so callers only pass the element name
         /// and id.
         /// </summary>
         protected void SuccessReport(string name, string id)
         {
-            log(null, new LogEntry(MessageType.Information, "'" + name + "' '" + id + "' 'Element successfully imported.'"));
+            log(null, new LogEntry(MessageType.Success, "'" + name + "' '" + id + "' 'Element successfully imported.'"));
         }
 
         protected void SuccessReport(string name, string id, string message)
         {
-            log(null, new LogEntry(MessageType.Information, "'" + name + "' '" + id + "' '" + message + "'"));
+            log(null, new LogEntry(MessageType.Success, "'" + name + "' '" + id + "' '" + message + "'"));
         }
 
         protected void SuccessReport(string name, string type, string id, string message)
         {
-            log(null, new LogEntry(MessageType.Information, "'" + name + "' '" + type + "' '" + id + "' '" + message + "'"));
+            log(null, new LogEntry(MessageType.Success, "'" + name + "' '" + type + "' '" + id + "' '" + message + "'"));
         }
     }
 }

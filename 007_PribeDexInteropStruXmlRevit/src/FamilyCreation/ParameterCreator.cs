@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace PribeDex.Interop.StruXml.Revit.FamilyCreation;
+using Data = PribeDex.Interop.StruXml.Data;
 
  /// <summary>
  /// Maps an exchange-format section to family dimension values in Revit internal units (feet),

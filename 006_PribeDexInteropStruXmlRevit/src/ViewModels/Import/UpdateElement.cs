@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using PribeDex.Interop.StruXml.Data.Library;
 using System;
 using System.ComponentModel;
 

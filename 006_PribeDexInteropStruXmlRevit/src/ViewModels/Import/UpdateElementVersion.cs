@@ -4,6 +4,7 @@ using System.ComponentModel;
 
 namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 {
+    using Data = PribeDex.Interop.StruXml.Data;
     public class UpdateElementVersion : INotifyPropertyChanged
     {
         // Položky klasě.

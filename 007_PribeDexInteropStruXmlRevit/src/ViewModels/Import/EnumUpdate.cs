@@ -13,6 +13,6 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
     /// </summary>
     public enum UpdateEvent
     {
-        Unchanged, Created, Modified, Removed
+        Unchanged, Created, Modified, Removed, Original
     }
 }
