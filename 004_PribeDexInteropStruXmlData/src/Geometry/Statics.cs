@@ -104,7 +104,7 @@ namespace PribeDex.Interop.StruXml.Data.Geometry
             return a < b - AngleAccuracy;
         }
 
-        public static bool LessEqualByDistance(double a, double b)
+        public static bool LessEqualByDistance(this double a, double b)
         {
             // True when a is below b or within the tolerance above it, e.g. 1.000009 vs 1.0 gives
             // true.
