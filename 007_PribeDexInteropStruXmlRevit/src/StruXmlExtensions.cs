@@ -39,12 +39,12 @@ namespace PribeDex.Interop.StruXml.Revit
         /// </param>
         public static List<Curve> ToCurve(this Edge_type edge)
         {
-            if (edge.Type == Edgetype.line)
+            if (edge.Type == Edgetype.Line)
             {
                 // A line edge reads only its first two points. Any further points are ignored.
                 return new List<Curve>() { Line.CreateBound(edge.Point[0].ToXYZ(), edge.Point[1].ToXYZ()) };
             }
-            if (edge.Type == Edgetype.arc_by_center)
+            if (edge.Type == Edgetype.Arc)
             {
                 // A single point means centre form, with radius, angles and axes. Otherwise the
                 // edge is taken as a three-point arc.
@@ -69,7 +69,7 @@ namespace PribeDex.Interop.StruXml.Revit
                     return new List<Curve>() { Arc.Create(edge.Point[0].ToXYZ(), edge.Point[2].ToXYZ(), edge.Point[1].ToXYZ()) };
                 }
             }
-            else if (edge.Type == Edgetype.circle_by_center)
+            else if (edge.Type == Edgetype.Circle)
             {
                 // A full circle is built as two half arcs through points at 0, 90, 180 and 270
                 // degrees around the centre. A three-point arc cannot close on itself. The radius

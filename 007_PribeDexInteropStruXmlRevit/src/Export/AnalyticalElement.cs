@@ -54,6 +54,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			get { return type; }
 		}
 
+		/// <summary>
+		/// The same element with its type as TType, or null when the type is no TType; callers drop
+		/// those with TrimNull.
+		/// </summary>
+		public static AnalyticalElement<TType> Cast(AnalyticalElement<Element> element)
+			=> element.Type is TType type ? new AnalyticalElement<TType>(element.Model, type, element.Host) : null;
+
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private string DebuggerDisplay
 		{

@@ -12,7 +12,7 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
         }
         /// <summary>
         /// Enum.TryParse is case-sensitive here. Numeric text also parses, even to values the enum
-        /// does not define. Null or unmatched text gives Undefined.
+        /// does not define. Null or unmatched text gives Na (n/a).
         /// </summary>
         public ActiveCode(string code, bool isDefaultCode)
         {
@@ -22,7 +22,7 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
             }
             else
             {
-                this.code = Eurocodetype.Undefined;
+                this.code = Eurocodetype.Na;
             }
             this.isDefaultCode = isDefaultCode;
         }
