@@ -30,7 +30,8 @@ namespace Autodesk.Revit.DB
 		public Family OwnerFamily { get; internal set; }
 		public ProjectInfo ProjectInformation => projectInformation ??= new ProjectInfo(this);
 		public Settings Settings { get; } = new Settings();
-		public BindingMap ParameterBindings { get; } = new BindingMap();
+		BindingMap parameterBindings;
+		public BindingMap ParameterBindings => parameterBindings ??= new BindingMap(this);
 		public void Regenerate() { }
 		public ElementId GetDefaultElementTypeId(ElementTypeGroup group) => ElementId.InvalidElementId;
 		public Document EditFamily(Family family) => family.FamilyDocument ?? new Document(Application, true) { OwnerFamily = family };
@@ -140,6 +141,8 @@ namespace Autodesk.Revit.DB
 	public class BindingMap
 	{
 		readonly Dictionary<Definition, Binding> items = new Dictionary<Definition, Binding>();
+		readonly Document document;
+		internal BindingMap(Document document) { this.document = document; }
 		public int Size => items.Count;
 		public bool Contains(Definition key) => items.ContainsKey(key);
 		public bool Insert(Definition key, Binding item) => Insert(key, item, BuiltInParameterGroup.INVALID);
@@ -147,6 +150,10 @@ namespace Autodesk.Revit.DB
 		{
 			if (items.ContainsKey(key)) return false;
 			items[key] = item;
+			// The elements of the bound categories carry the new parameter, as text, without a value.
+			if (item is ElementBinding binding)
+				foreach (var e in document.Elements.Where(e => e.Category != null && binding.Categories.Any(c => c.Id == e.Category.Id)))
+					e.Parameters.Insert(new Parameter(key.Name, StorageType.String));
 			return true;
 		}
 		public bool Insert(Definition key, Binding item, ForgeTypeId groupTypeId) => Insert(key, item);

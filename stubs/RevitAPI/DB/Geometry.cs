@@ -304,6 +304,7 @@ namespace Autodesk.Revit.DB
 		public int Size => items.Count;
 		public bool IsEmpty => items.Count == 0;
 		public EdgeArray get_Item(int i) => items[i];
+		[System.Runtime.CompilerServices.IndexerName("Items")] public EdgeArray this[int i] => items[i];
 		public void Append(EdgeArray e) => items.Add(e);
 		public IEnumerator<EdgeArray> GetEnumerator() => items.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
