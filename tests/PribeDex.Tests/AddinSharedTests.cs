@@ -41,6 +41,16 @@ namespace PribeDex.Tests
         }
 
         [Fact]
+        public void ResourceTextsFormatWithTheElementTokens()
+        {
+            var texts = PribeDex.Interop.StruXml.Revit.Properties.Resources.ResourceManager.GetResourceSet(System.Globalization.CultureInfo.InvariantCulture, true, true);
+            var count = 0;
+            foreach (System.Collections.DictionaryEntry text in texts)
+                Assert.NotEmpty(string.Format((string)text.Value, "Beam", "B1", "7", ++count));
+            Assert.Equal(35, count);
+        }
+
+        [Fact]
         public void SharedParameterIsCarriedByAnElementOfItsCategory()
         {
             var app = new RevitApplication { SharedParametersFilename = "PribeDex.txt" };
