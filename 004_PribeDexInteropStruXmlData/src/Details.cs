@@ -200,6 +200,11 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("stiffness_matrix_2_type", Namespace = "urn:pribedex")]
     public class Stiffness_matrix_2_type
     {
+        [XmlAttribute("xz")]
+        public double Xz { get; set; }
+
+        [XmlAttribute("yz")]
+        public double Yz { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -207,6 +212,17 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("stiffness_matrix_4_type", Namespace = "urn:pribedex")]
     public class Stiffness_matrix_4_type
     {
+        [XmlAttribute("xx")]
+        public double Xx { get; set; }
+
+        [XmlAttribute("xy")]
+        public double Xy { get; set; }
+
+        [XmlAttribute("yy")]
+        public double Yy { get; set; }
+
+        [XmlAttribute("gxy")]
+        public double Gxy { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]

@@ -171,6 +171,15 @@ namespace PribeDex.Interop.StruXml.Data
         [XmlAttribute("name")]
         public string Name { get; set; }
 
+        [XmlIgnore]
+        public Stiff_base_type Mov_x { get => Group?.Mov_x; set => Set(ItemsChoiceType6.Stiffness_X, value); }
+
+        [XmlIgnore]
+        public Stiff_base_type Mov_y { get => Group?.Mov_y; set => Set(ItemsChoiceType6.Stiffness_Y, value); }
+
+        [XmlIgnore]
+        public Stiff_base_type Mov_z { get => Group?.Mov_z; set => Set(ItemsChoiceType6.Stiffness_Z, value); }
+
         public void Set(ItemsChoiceType6 item, Stiff_base_type value)
         {
             switch (item)

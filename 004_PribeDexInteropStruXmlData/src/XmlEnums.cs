@@ -37,6 +37,9 @@ namespace PribeDex.Interop.StruXml.Data
     {
         [XmlEnum("rolled")]
         Rolled,
+
+        [XmlEnum("cold_worked")]
+        Cold_worked,
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]

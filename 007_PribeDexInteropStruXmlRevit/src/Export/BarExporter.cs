@@ -1,10 +1,8 @@
 using Autodesk.Revit.DB.Structure;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Revit.Common;
-using PribeDex.Interop.StruXml.Revit.WPF;
 using System;
 using System.Collections.Generic;
-using PribeDex.Interop.W2UI;
 using Autodesk.Revit.DB;
 
 namespace PribeDex.Interop.StruXml.Revit.Export
@@ -35,7 +33,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 Name = name,
                 Last_change = DateTime.UtcNow,
                 Guid = Guid.NewGuid().ToString(),
-                Action = Modification_type.Newobject,
+                Action = Modification_type.Added,
                 Complex_material = material.Guid,
                 Complex_section = section.Guid,
                 Ecc_calc = true,
@@ -54,13 +52,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         /// <param name="section">The checked section.</param>
         private Steelmadetype CheckFDMat(Section_type section)
         {
-            if (section.Fdmat == Fd_mat_type.Hot_rolled)
+            if (section.Fdmat == Fd_mat_type.Item0)
             {
-                return Steelmadetype.Hotrolled;
+                return Steelmadetype.Rolled;
             }
-            else if (section.Fdmat == Fd_mat_type.Cold_formed)
+            else if (section.Fdmat == Fd_mat_type.Item1)
             {
-                return Steelmadetype.Coldformed;
+                return Steelmadetype.Cold_worked;
             }
             // Any other value, including an unset one, gives the enum's zero value.
             return default(Steelmadetype);
@@ -83,7 +81,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 // units the rotate call expects.
                 return localY.Rotated(heading, -rotation);
             }
-            else if (edge.Type == Edgetype.Arc || edge.Type == Edgetype.Nurbs)
+            else if (edge.Type == Edgetype.Arc || edge.Type == Edgetype.Spline)
             {
                 // Arcs take half the end angle, so the axis points at the arc's midpoint; every
                 // other curve type here is turned by π radians. Example: an arc with an end angle

@@ -58,7 +58,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			{
 				Last_change = identity.LastChangedDate,
 				Type = _Data.Beamtype.Beam,
-				Action = _Data.Modification_type.Initial,
+				Action = _Data.Modification_type.Added,
 				Guid = identity.Guid.ToString()
 			};
 			barPart.Connectivity = GetConnectivity(analyticalElement);

@@ -52,7 +52,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			{
 				Last_change = identity.LastChangedDate,
 				Type = _Data.Beamtype.Column,
-				Action = _Data.Modification_type.Initial,
+				Action = _Data.Modification_type.Added,
 				Guid = identity.Guid.ToString()
 			};
 			barPart.Connectivity = GetConnectivity(analyticalElement);

@@ -37,12 +37,12 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             // A stored identity means a modification of the same object; without one a new Guid is
             // made and the cover is sent as created.
-            var modification = Modification_type.modify;
+            var modification = Modification_type.Modified;
             var identity = AnalyticalSchemas.GetEntity<PribeDex.Interop.StruXml.Revit.SchemaData.Identity>(revitElement);
             if (identity is null)
             {
                 identity = new PribeDex.Interop.StruXml.Revit.SchemaData.Identity(System.Guid.NewGuid(), StruXmlTime.Now, false);
-                modification = Modification_type.create;
+                modification = Modification_type.Added;
             }
             else
             {

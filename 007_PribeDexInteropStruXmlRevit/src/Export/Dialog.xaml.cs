@@ -13,6 +13,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         public Dialog()
         {
             InitializeComponent();
+            DataContextChanged += (s, e) => { if (e.NewValue is ViewModel vm) vm.Close = Close; };
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.Linq;
 
 namespace PribeDex.Interop.StruXml.Revit.Export
 {
+    using Data = PribeDex.Interop.StruXml.Data;
     /// <summary>
     /// Writes analytical panels as diaphragm records. Only horizontal panels are accepted.
     /// </summary>
@@ -34,7 +35,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             }
 
             //Parse Action
-            Data.Modification_type action = Data.Modification_type.Modification_type_modify;
+            Data.Modification_type action = Data.Modification_type.Modified;
 
             //Get Identity
             SchemaData.Identity identity = SchemaData.AnalyticalSchemas.GetEntity<SchemaData.Identity>(revitElement);
@@ -45,7 +46,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 // A panel without stored identity gets a new Guid and is written as an addition.
                 // Otherwise the stored identity is reused and written as a modification.
                 identity = new SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now, false);
-                action = Data.Modification_type.Modification_type_add;
+                action = Data.Modification_type.Added;
             }
             else identity.HasChanged = false;
 

@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Revit.Common;
-using PribeDex.Interop.StruXml.Revit.Export.Tools;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 using System;
 using System.Collections.Generic;

@@ -37,14 +37,14 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             // An element that already carries a stored identity is sent as a modification of the
             // same object, so re-exports keep their Guid.
-            var modification = Modification_type.modify;
+            var modification = Modification_type.Modified;
             var identity = AnalyticalSchemas.GetEntity<PribeDex.Interop.StruXml.Revit.SchemaData.Identity>(revitElement);
             if (identity is null)
             {
                 // An element with no identity gets a fresh Guid and the current time, and is
                 // marked as a new object.
                 identity = new PribeDex.Interop.StruXml.Revit.SchemaData.Identity(System.Guid.NewGuid(), StruXmlTime.Now, false);
-                modification = Modification_type.create;
+                modification = Modification_type.Added;
             }
             else
             {

@@ -72,10 +72,10 @@ internal class LineLoadExporter : LoadExporter
         // an identity keeps its Guid and is marked Modified.
         var identity = lineLoadRevit.GetEntity<Identity>();
 
-        var modification = Modification_type.New;
+        var modification = Modification_type.Added;
         if (identity == null)
         {
-            identity = new Identity(System.Guid.NewGuid(), PribeDex.Interop.StruXmlTime.Now);
+            identity = new Identity(System.Guid.NewGuid(), PribeDex.Interop.StruXmlTime.Now, false);
         }
         else
         {
@@ -99,8 +99,8 @@ internal class LineLoadExporter : LoadExporter
 
         var startPointRevit = lineLoadRevit.StartPoint;
         var endPointRevit = lineLoadRevit.EndPoint;
-        var startPoint = startPointRevit.ToPoint3D(isRounded: true);
-        var endPoint = endPointRevit.ToPoint3D(isRounded: true);
+        var startPoint = startPointRevit.ToPoint3D(convertToMeters: true);
+        var endPoint = endPointRevit.ToPoint3D(convertToMeters: true);
 
         // Values are converted to SI and passed through GildByEpsilon before the zero tests below,
         // so the tests run on the converted values.
@@ -114,7 +114,7 @@ internal class LineLoadExporter : LoadExporter
 
         // An arc keeps its own normal; a straight edge derives one from the rounded start-to-end
         // direction.
-        var normal = edge.Type == Edgetype.arc ? edge.Normal : (endPoint - startPoint).Normalized().GetSimpleNormalVector();
+        var normal = edge.Type == Edgetype.Arc ? edge.Normal : (endPoint - startPoint).Normalized().GetSimpleNormalVector();
 
         SetLoadComponentGuids(identity);
 

@@ -46,13 +46,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             }
 
             Identity identity = AnalyticalSchemas.GetEntity<Identity>(boundaryConditions);
-            Modification_type modificationType = Modification_type.MODIFIED;
+            Modification_type modificationType = Modification_type.Modified;
             // An element with no stored identity gets a new GUID and is reported as added; one
             // that has an identity keeps its GUID and is reported as modified.
             if (identity == null)
             {
                 identity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
-                modificationType = Modification_type.ADDED;
+                modificationType = Modification_type.Added;
             }
             else
             {
@@ -82,7 +82,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             XYZ x = (curve.GetEnd() - curve.GetStart()).Normalize();
             // Straight edges take global Z as the reference direction; arcs take the edge normal,
             // so y lies in the arc plane.
-            XYZ z = edge.Type == Edgetype.STRAIGHT ? XYZ.BasisZ : new XYZ(edge.Normal.X,
+            XYZ z = edge.Type == Edgetype.Line ? XYZ.BasisZ : new XYZ(edge.Normal.X,
                     edge.Normal.Y, edge.Normal.Z);
             XYZ y = x.CrossProduct(z);
 
@@ -106,7 +106,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 Edge = edge
             };
 
-            retval.Normal = edge.Type == Edgetype.STRAIGHT ? Point_type_3d.UnitZ : edge.Normal;
+            retval.Normal = edge.Type == Edgetype.Line ? Point_type_3d.UnitZ : edge.Normal;
             retval.Name = fdName;
             retval.Guid = identity.Guid.ToString();
             retval.Action = modificationType;

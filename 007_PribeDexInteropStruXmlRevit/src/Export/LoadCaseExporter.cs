@@ -32,14 +32,14 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             // Get existing identity and test for changes.
             var identity = AnalyticalSchemas.GetEntity<Identity>(revitStripFooting);
-            var action = Modification_type.Update;
+            var action = Modification_type.Modified;
             // With no stored identity the load case is new: it gets a fresh Guid and the current
             // time and is reported as Create. Otherwise the stored Guid is reused and it is
             // reported as Update.
             if (identity == null)
             {
                 identity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
-                action = Modification_type.Create;
+                action = Modification_type.Added;
             }
             else
             {

@@ -26,7 +26,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // uniform thickness.
             return (new Slab_part_type(true)
             {
-                Action = Modification_type.exist,
+                Action = Modification_type.Modified,
                 Contour = contours,
                 Alignment = Ver_align.Bottom,
                 Name = name,

@@ -64,8 +64,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             {
                 Slab_part = new List<Slab_part_type>() { part },
                 Last_change = identity.LastChangedDate,
-                Action = Modification_type.exist,
-                Type = Slabtype.Slab,
+                Action = Modification_type.Modified,
+                Type = Slabtype.Plate,
                 Guid = identity.Guid.ToString(),
                 Name = oldId
             };

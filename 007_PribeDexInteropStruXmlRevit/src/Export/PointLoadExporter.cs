@@ -43,14 +43,14 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             }
 
             var entity = AnalyticalSchemas.GetEntity<Identity>(pointLoadRevit);
-            var action = Modification_type.modify;
+            var action = Modification_type.Modified;
             if (entity == null)
             {
                 // An element with no stored identity is new to the exchange file. It gets a fresh
                 // Guid and the current time, and every load built from it is marked as an add
                 // instead of a modify.
                 entity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
-                action = Modification_type.add;
+                action = Modification_type.Added;
             }
             else
             {
@@ -108,7 +108,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionX,
                     Load = new Location_value(loc, force.X),
-                    Load_type = Force_load_type.force,
+                    Load_type = Force_load_type.Force,
                     Load_case = selectedLoadCase.Guid,
                     Last_change = entity.LastChangedDate,
                     Hash_order_id = (hashOrderId++).ToString(),
@@ -125,7 +125,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionY,
                     Load = new Location_value(loc, force.Y),
-                    Load_type = Force_load_type.force,
+                    Load_type = Force_load_type.Force,
                     Load_case = selectedLoadCase.Guid,
                     Last_change = entity.LastChangedDate,
                     Hash_order_id = (hashOrderId++).ToString(),
@@ -142,7 +142,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionZ,
                     Load = new Location_value(loc, force.Z),
-                    Load_type = Force_load_type.force,
+                    Load_type = Force_load_type.Force,
                     Load_case = selectedLoadCase.Guid,
                     Last_change = entity.LastChangedDate,
                     Hash_order_id = (hashOrderId++).ToString(),
@@ -159,7 +159,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionX,
                     Load = new Location_value(loc, moment.X),
-                    Load_type = Force_load_type.moment,
+                    Load_type = Force_load_type.Moment,
                     Load_case = selectedLoadCase.Guid,
                     Last_change = entity.LastChangedDate,
                     Hash_order_id = (hashOrderId++).ToString(),
@@ -176,7 +176,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionY,
                     Load = new Location_value(loc, moment.Y),
-                    Load_type = Force_load_type.moment,
+                    Load_type = Force_load_type.Moment,
                     Load_case = selectedLoadCase.Guid,
                     Last_change = entity.LastChangedDate,
                     Hash_order_id = (hashOrderId++).ToString(),
@@ -193,7 +193,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionZ,
                     Load = new Location_value(loc, moment.Z),
-                    Load_type = Force_load_type.moment,
+                    Load_type = Force_load_type.Moment,
                     Load_case = selectedLoadCase.Guid,
                     Last_change = entity.LastChangedDate,
                     Hash_order_id = (hashOrderId++).ToString(),

@@ -43,13 +43,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             }
 
             Identity identity = AnalyticalSchemas.GetEntity<Identity>(boundaryConditions);
-            Modification_type modificationType = Modification_type.MODIFIED;
+            Modification_type modificationType = Modification_type.Modified;
             // Without a stored identity a new GUID is made and the action is ADDED; otherwise the
             // stored GUID is reused and the action is MODIFIED.
             if (identity == null)
             {
                 identity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
-                modificationType = Modification_type.ADDED;
+                modificationType = Modification_type.Added;
             }
             else
             {
@@ -68,7 +68,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 Guid = identity.Guid.ToString(),
                 Action = modificationType,
                 Group = stiffnesGroup,
-                Position = boundaryConditions.Point.ToPoint3D(convert: true)
+                Position = boundaryConditions.Point.ToPoint3D(convertToMeters: true)
             };
 
             // Identity is written back only after the entry is built, so it is stored only for

@@ -42,7 +42,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             Storey_type retval = new Storey_type()
             {
                 Last_change = identity.LastChangedDate,
-                Action = Modification_type.MODIFIED,
+                Action = Modification_type.Modified,
                 Guid = identity.Guid.ToString(),
                 Direction = new Point_type_2d(1, 0),
                 Origo = new Point_type_3d(ModelBox.Min.X, ModelBox.Min.Y, level.Elevation.FeetToMeter()),

@@ -43,19 +43,19 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             }
 
             var identityData = areaLoadRevit.GetEntity<Revit.SchemaData.Identity>();
-            var action = Modification_type.Add;
+            var action = Modification_type.Added;
             if (identityData == null)
             {
                 // First export: a new Guid and timestamp are created, and the entries go out as
                 // Add.
-                identityData = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now);
+                identityData = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now, false);
             }
             else
             {
                 // An identity already stored on the element means the load was exported before. It
                 // is sent as an Update, and its changed flag is cleared for this run.
                 identityData.HasChanged = false;
-                action = Modification_type.Update;
+                action = Modification_type.Modified;
             }
 
             var loadCase = loadCases.FirstOrNull(lc => lc.Name == areaLoadRevit.LoadCaseName);
@@ -134,7 +134,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         Region = region,
                         Direction = Statics.DirectionX,
                         Load = locations,
-                        Load_type = Force_load_type.Force_per_area,
+                        Load_type = Force_load_type.Force,
                         Load_projection = loadProjectionAbsolute,
                         Hash_order_id = (hashOrderId++).ToString(),
                         Load_case = loadCase.Guid,
@@ -157,7 +157,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         Region = region,
                         Direction = Statics.DirectionY,
                         Load = locations,
-                        Load_type = Force_load_type.Force_per_area,
+                        Load_type = Force_load_type.Force,
                         Load_projection = loadProjectionAbsolute,
                         Hash_order_id = (hashOrderId++).ToString(),
                         Load_case = loadCase.Guid,
@@ -179,7 +179,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         Region = region,
                         Direction = Statics.DirectionZ,
                         Load = locations,
-                        Load_type = Force_load_type.Force_per_area,
+                        Load_type = Force_load_type.Force,
                         Load_projection = loadProjectionAbsolute,
                         Hash_order_id = (hashOrderId++).ToString(),
                         Load_case = loadCase.Guid,

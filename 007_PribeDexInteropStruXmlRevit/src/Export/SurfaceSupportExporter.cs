@@ -39,11 +39,11 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // The identity is read before validation so that error results can still refer to the
             // element's identity.
             var identity = AnalyticalSchemas.GetEntity<PribeDex.Interop.StruXml.Revit.SchemaData.Identity>(baseElement);
-            var modification = Modification_type.modify;
+            var modification = Modification_type.Modified;
             if (identity is null)
             {
                 identity = new PribeDex.Interop.StruXml.Revit.SchemaData.Identity(System.Guid.NewGuid(), StruXmlTime.Now, false);
-                modification = Modification_type.create;
+                modification = Modification_type.Added;
             }
             else
             {
@@ -68,7 +68,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             if (identity is null)
             {
-                modification = Modification_type.create;
+                modification = Modification_type.Added;
                 identity = new PribeDex.Interop.StruXml.Revit.SchemaData.Identity(System.Guid.NewGuid(), StruXmlTime.Now, false);
             }
             else

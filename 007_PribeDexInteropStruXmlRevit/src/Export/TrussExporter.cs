@@ -35,30 +35,30 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             var matAndSec = GetMaterialAndSection(tEle);
             // Both material and section must resolve; identity data is still written back before
             // returning the error.
-            if (!matAndSec.Material || !matAndSec.Section)
+            if (!matAndSec.Item1 || !matAndSec.Item2)
             {
                 AnalyticalSchemas.SetUpdatedIdentityData(tEle, identity);
                 return Error(revitElement, identity, "Missing or unmapped material and section!");
             }
             // Only one message survives: a section message replaces a material message, so the
             // material one is lost when both are present.
-            if (matAndSec.Material.Message != null)
-                message = matAndSec.Material.Message;
-            if (matAndSec.Section.Message != null)
-                message = matAndSec.Section.Message;
+            if (matAndSec.Item1.Message != null)
+                message = matAndSec.Item1.Message;
+            if (matAndSec.Item2.Message != null)
+                message = matAndSec.Item2.Message;
 
             Edge_type[] edge_Types = tEle.GetCurve().ToEdge();
 
             string name = GetFDId(revitElement, "T");
 
             // Only the first edge from the curve is used, so the bar always has exactly one part.
-            var barpart = GetBarPart(edge_Types[0], matAndSec.Section.Value, matAndSec.Material.Value, tEle.CrossSectionRotation, name);
+            var barpart = GetBarPart(edge_Types[0], matAndSec.Item2.Value, matAndSec.Item1.Value, tEle.CrossSectionRotation, name);
 
             Bar_type truss = new(true)
             {
                 Last_change = identity.LastChangedDate,
                 Type = Beamtype.Truss,
-                Action = Modification_type.Insert,
+                Action = Modification_type.Added,
                 Guid = identity.Guid.ToString()
             };
             truss.Bar_part = new List<Bar_part_type> { barpart };
