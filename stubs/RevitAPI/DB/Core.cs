@@ -131,7 +131,7 @@ namespace Autodesk.Revit.DB
 			Parameters.FirstOrDefault(p => p.Definition is InternalDefinition d && d.BuiltInParameter == builtIn && builtIn != BuiltInParameter.INVALID);
 		public Parameter LookupParameter(string name) => Parameters.FirstOrDefault(p => p.Definition.Name == name);
 		public ICollection<ElementId> GetMaterialIds(bool returnPaintMaterials) => new List<ElementId>();
-		public GeometryElement get_Geometry(Options options) => new GeometryElement();
+		public virtual GeometryElement get_Geometry(Options options) => new GeometryElement();
 		AnalyticalModel analyticalModel;
 		// Revit 2015-era API: a stick model for located family instances, a surface model for walls and floors.
 		public AnalyticalModel GetAnalyticalModel()

@@ -94,7 +94,7 @@ namespace Autodesk.Revit.DB.Structure
 		public CurveLoop GetOuterContour() => OuterContour;
 	}
 
-	public class AnalyticalPanel(Document document) : AnalyticalSurfaceBase(document)
+	public partial class AnalyticalPanel(Document document) : AnalyticalSurfaceBase(document)
 	{
 		public static AnalyticalPanel Create(Document document, CurveLoop loop) => new AnalyticalPanel(document) { OuterContour = loop };
 		public double Thickness { get; set; }

@@ -1,0 +1,22 @@
+// Stand-in for the Revit API (the analytical panel geometry the export reads): written from how PribeDex calls it.
+using System.Collections.Generic;
+
+namespace Autodesk.Revit.DB.Structure
+{
+	public partial class AnalyticalPanel
+	{
+		// One planar face bounded by the panel's outer contour, as the coarse geometry of a panel.
+		public override GeometryElement get_Geometry(Options options)
+		{
+			if (OuterContour == null) return new GeometryElement();
+			var t = GetTransform();
+			var face = new PlanarFace(t.Origin, t.BasisZ);
+			var edges = new EdgeArray();
+			foreach (var c in OuterContour) edges.Append(new Edge(c));
+			face.EdgeLoops.Append(edges);
+			var solid = new Solid();
+			solid.Faces.Append(face);
+			return new GeometryElement(new List<GeometryObject> { solid });
+		}
+	}
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using PribeDex.Interop.StruXml.Data;
+using PribeDex.Interop.StruXml.Revit.Common;
+using PribeDex.Interop.StruXml.Revit.Export;
+using Xunit;
+using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
+
+namespace PribeDex.Tests
+{
+    /// <summary>
+    /// The export wizard driven through its view model, as the dialog's buttons drive it, on a stand-in model.
+    /// </summary>
+    public class ExportTests
+    {
+        static string TempFile() => Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pribedex-tests")).FullName, Guid.NewGuid() + ".struxml");
+
+        static T Add<T>(T element, BuiltInCategory category) where T : Element
+        {
+            element.Category = element.Document.Settings.Categories.get_Item(category);
+            return element;
+        }
+
+        /// <summary>A beam and a column of steel HEA 200, a concrete floor, a level, a grid and a dead load case with a point load.</summary>
+        static (ViewModel, string library) Model(bool mapBeamMaterial)
+        {
+            var document = new Document(new RevitApplication());
+            var steel = (Material)document.GetElement(Material.Create(document, "Steel S235"));
+            steel.MaterialCategory = "Metal";
+            var otherSteel = (Material)document.GetElement(Material.Create(document, "Steel unmapped"));
+            otherSteel.MaterialCategory = "Metal";
+            var concrete = (Material)document.GetElement(Material.Create(document, "Concrete C25/30"));
+            concrete.MaterialClass = "Concrete";
+            var family = new Family(document) { Name = "HEA", StructuralMaterialType = StructuralMaterialType.Steel };
+            var hea = new FamilySymbol(document) { Name = "HEA 200", FamilyId = family.Id };
+
+            var beam = Add(AnalyticalMember.Create(document, Line.CreateBound(new XYZ(0, 0, 10), new XYZ(20, 0, 10))), BuiltInCategory.OST_BeamAnalytical);
+            beam.Name = "Beam"; beam.StructuralRole = AnalyticalStructuralRole.StructuralRoleBeam;
+            beam.MaterialId = (mapBeamMaterial ? steel : otherSteel).Id; beam.SectionTypeId = hea.Id;
+            var column = Add(AnalyticalMember.Create(document, Line.CreateBound(new XYZ(0, 0, 0), new XYZ(0, 0, 10))), BuiltInCategory.OST_ColumnAnalytical);
+            column.Name = "Column"; column.StructuralRole = AnalyticalStructuralRole.StructuralRoleColumn;
+            column.MaterialId = steel.Id; column.SectionTypeId = hea.Id;
+
+            var corners = new[] { new XYZ(0, 0, 10), new XYZ(20, 0, 10), new XYZ(20, 10, 10), new XYZ(0, 10, 10) };
+            var loop = CurveLoop.Create(corners.Select((p, i) => (Curve)Line.CreateBound(p, corners[(i + 1) % 4])).ToList());
+            var floor = Add(AnalyticalPanel.Create(document, loop), BuiltInCategory.OST_AnalyticalPanel);
+            floor.Name = "Floor"; floor.StructuralRole = AnalyticalStructuralRole.StructuralRoleFloor;
+            floor.MaterialId = concrete.Id; floor.Thickness = 0.656;
+
+            Add(Level.Create(document, 10), BuiltInCategory.OST_Levels);
+            Add(Autodesk.Revit.DB.Grid.Create(document, Line.CreateBound(new XYZ(0, -5, 0), new XYZ(0, 15, 0))), BuiltInCategory.OST_Grids).Name = "A";
+            var loadCase = Add(LoadCase.Create(document, "Dead", ElementId.InvalidElementId, LoadCaseCategory.Dead), BuiltInCategory.OST_LoadCases);
+            var load = Add(PointLoad.Create(document, new XYZ(10, 0, 10), new XYZ(0, 0, -1000), XYZ.Zero, null, null), BuiltInCategory.OST_PointLoads);
+            load.LoadCaseId = loadCase.Id;
+
+            var library = new Database("library");
+            library.AddElement(new Material_type { Guid = Guid.NewGuid().ToString(), Name = "S235", Steel = new Material_typeSteel() });
+            library.AddElement(new Material_type { Guid = Guid.NewGuid().ToString(), Name = "C25/30", Concrete = new Material_typeConcrete() });
+            library.AddElement(new Section_type { Guid = Guid.NewGuid().ToString(), Name = "HEA 200", Fdmat = Fd_mat_type.Item0 });
+            var libraryPath = TempFile();
+            library.Save(libraryPath);
+
+            var app = new UIApplication(document.Application) { ActiveUIDocument = new UIDocument(document) };
+            return (new ViewModel(app, new SavedData()), libraryPath);
+        }
+
+        static void Map(List<MappingElement> mapping, string revit, List<StruXmlElement> options, string struXml) =>
+            mapping.Single(m => m.RevitElement.Text == revit).StruXmlElement = options.Single(o => o.Text == struXml);
+
+        /// <summary>Settings, conversion, material and section mapping, export: the buttons of the wizard in turn.</summary>
+        static Database Export(ViewModel vm, string library, bool mapBeamMaterial)
+        {
+            vm.SettingsNextButton();
+            Assert.Equal(ViewModel.Tab.Conversion, vm.SelectedTab);
+            vm.ConversionNextButton();
+            vm.LoadMaterialLibrary(library);
+            Map(vm.MaterialMapping, "Steel S235", vm.MaterialOptions, "S235");
+            Map(vm.MaterialMapping, "Concrete C25/30", vm.MaterialOptions, "C25/30");
+            Assert.Equal(mapBeamMaterial ? 2 : 3, vm.MaterialMapping.Count);
+            vm.MaterialMappingNextButton();
+            vm.LoadSectionLibrary(library);
+            Map(vm.SectionMapping, "HEA: HEA 200", vm.SectionOptions, "HEA 200");
+            vm.FilePath = TempFile();
+            vm.SectionMappingExportButton();
+            Assert.Equal(ViewModel.Tab.Report, vm.SelectedTab);
+            return Database.Load(vm.FilePath);
+        }
+
+        [Fact]
+        public void ExportWritesBarsSlabStoreyAxisAndLoad()
+        {
+            var (vm, library) = Model(true);
+            var database = Export(vm, library, true);
+
+            Assert.DoesNotContain(vm.Log, l => l.Success == LogType.Error);
+            Assert.Equal(new[] { Beamtype.Beam, Beamtype.Column }, database.Entities.Bar.Select(b => b.Type).OrderBy(t => t));
+            Assert.Equal("HEA 200", database.Sections.Section.Single().Name);
+            Assert.Equal(new[] { "C25/30", "S235" }, database.Materials.Material.Select(m => m.Name).OrderBy(n => n));
+            var slab = database.Entities.Slab.Single();
+            Assert.Equal(Slabtype.Plate, slab.Type);
+            Assert.Equal(0.656 * 0.3048, slab.Slab_part[0].Thickness[0].Val, 6);
+            Assert.Equal(10 * 0.3048, database.Entities.Storeys.Single().Origo.Z, 6);
+            Assert.Equal("A", database.Entities.Axes.Single().Prefix);
+            Assert.Equal("Dead", database.Entities.Loads.Load_case.Single().Name);
+            Assert.Single(database.Entities.Loads.Point_load);
+        }
+
+        [Fact]
+        public void UnmappedBeamMaterialIsReportedAndTheBeamLeftOut()
+        {
+            var (vm, library) = Model(false);
+            var database = Export(vm, library, false);
+
+            Assert.Contains(vm.Log, l => l.Success == LogType.Error && l.Message.StartsWith("Beam;") && l.Message.Contains("material"));
+            Assert.Equal(Beamtype.Column, database.Entities.Bar.Single().Type);
+        }
+    }
+}
