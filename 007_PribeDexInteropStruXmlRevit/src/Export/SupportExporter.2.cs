@@ -6,6 +6,8 @@ using PribeDex.Interop.StruXml.Revit.Common;
 using Autodesk.Revit.DB.Structure;
 using PribeDex.Interop.StruXml.Revit.Export.Interfaces;
 using DB = Autodesk.Revit.DB;
+using static Autodesk.Revit.DB.Extensions;
+using PribeDex.RevitVersion;
 using PribeDex.Interop.StruXml.Revit.Properties;
 
 namespace PribeDex.Interop.StruXml.Revit.Export;
@@ -51,14 +53,14 @@ internal abstract class SupportExporter<T>(ViewModel settings, ITransformationSe
 			return null;
 		}
 
-		DB.BuiltInParameter[] restraints = GetMotionBoundaryRestraints(boundaryConditionsType);
+		DB.BuiltInParameter[] restraints = SupportExporter.GetMotionBoundaryRestraints(boundaryConditionsType);
 		double[] restraintValues = new double[3];
 		for (int i = 0; i < 3; i++)
 		{
 			switch (boundaryDirections[i])
 			{
 				case BoundaryDirection.Rigid:
-					restraintValues[i] = Statics.MotionRigidPoint;
+					restraintValues[i] = Statics.MotionRigid;
 					continue;
 				case BoundaryDirection.Free:
 					restraintValues[i] = Statics.Free;
@@ -100,14 +102,14 @@ internal abstract class SupportExporter<T>(ViewModel settings, ITransformationSe
 			return null;
 		}
 
-		DB.BuiltInParameter[] restraints = GetRotationBoundaryRestraints(boundaryConditionsType);
+		DB.BuiltInParameter[] restraints = SupportExporter.GetRotationBoundaryRestraints(boundaryConditionsType);
 		double[] restraintValues = new double[3];
 		for (int i = 0; i < 3; i++)
 		{
 			switch (boundaryDirections[i])
 			{
 				case BoundaryDirection.Rigid:
-					restraintValues[i] = Statics.RotationRigidPoint;
+					restraintValues[i] = Statics.RotationRigid;
 					continue;
 				case BoundaryDirection.Free:
 					restraintValues[i] = Statics.Free;
@@ -128,7 +130,7 @@ internal abstract class SupportExporter<T>(ViewModel settings, ITransformationSe
 			}
 			// Reached only for Invalid, which for line supports means an unset Y or Z rotation; it
 			// is treated as rigid.
-			restraintValues[i] = Statics.RotationRigidPoint;
+			restraintValues[i] = Statics.RotationRigid;
 		}
 		return new DB.XYZ(restraintValues[0], restraintValues[1], restraintValues[2]);
 	}
