@@ -85,6 +85,11 @@ namespace PribeDex.Interop.StruXml.Revit
 			}
 		}
 
+		/// <summary>
+		/// The document opened last, from which SchemaData erases old schemas.
+		/// </summary>
+		internal static Document OpenedDocument { get; set; }
+
 		internal ElementChanged ElementChangedUpdater
 		{
 			get
@@ -144,6 +149,41 @@ namespace PribeDex.Interop.StruXml.Revit
 			return Result.Succeeded;
 		}
 		
+		/// <summary>
+		/// The add-in's folders keep the one layout of the library and mapping paths below, so the
+		/// Revit application does not change them.
+		/// </summary>
+		internal static string GetAddinAppDataFolder(Autodesk.Revit.ApplicationServices.Application app)
+		{
+			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"PribeDex\Interop\Revit");
+		}
+
+		internal static string GetAddinCommonAppDataFolder(Autodesk.Revit.ApplicationServices.Application app)
+		{
+			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"PribeDex\Interop\Revit");
+		}
+
+		/// <summary>
+		/// The standard follows from the code (see Database), so the file is the code's library.
+		/// </summary>
+		internal static string GetMaterialLibraryPath(Autodesk.Revit.ApplicationServices.Application app, Environment.SpecialFolder folder, Standardtype standardtype, Eurocodetype eurocodetype)
+		{
+			return GetMaterialLibraryPath(folder, eurocodetype);
+		}
+
+		internal static string GetSectionLibraryPath(Autodesk.Revit.ApplicationServices.Application app, Environment.SpecialFolder folder)
+		{
+			return GetSectionLibraryPath(folder);
+		}
+
+		/// <summary>
+		/// The family templates (*.rft) in the folder; a missing folder has none.
+		/// </summary>
+		internal static List<string> GetFamilyTemplatePaths(string folder)
+		{
+			return Directory.Exists(folder) ? Directory.GetFiles(folder, "*.rft").ToList() : new List<string>();
+		}
+
 		internal static string GetMaterialLibraryPath(Environment.SpecialFolder folder, Eurocodetype eurocodetype)
 		{
 			string eurocodeFilename;
@@ -339,34 +379,52 @@ namespace PribeDex.Interop.StruXml.Revit
 		{
 			switch (eurocode)
 			{
-				case Eurocodetype.None:
+				case Eurocodetype.Common:
 					return "Eurocode";
 
-				case Eurocodetype.Hungarian:
+				case Eurocodetype.H:
 					return "Eurocode_Hungarian";
 
-				case Eurocodetype.Danish:
+				case Eurocodetype.DK:
 					return "Eurocode_Danish";
 
-				case Eurocodetype.Swedish:
+				case Eurocodetype.S:
 					return "Eurocode_Swedish";
 
-				case Eurocodetype.Norwegian:
+				case Eurocodetype.N:
 					return "Eurocode_Norwegian";
 
-				case Eurocodetype.Finnish:
+				case Eurocodetype.FIN:
 					return "Eurocode_Finnish";
 
-				case Eurocodetype.British:
+				case Eurocodetype.GB:
 					return "Eurocode_British";
 
-				case Eurocodetype.German:
+				case Eurocodetype.D:
 					return "Eurocode_German";
 
-				case Eurocodetype.Polish:
+				case Eurocodetype.PL:
 					return "Eurocode_Polish";
 
-				case Eurocodetype.CodeIndependent:
+				case Eurocodetype.RO:
+					return "Eurocode_Romanian";
+
+				case Eurocodetype.EST:
+					return "Eurocode_Estonian";
+
+				case Eurocodetype.LV:
+					return "Eurocode_Latvian";
+
+				case Eurocodetype.NL:
+					return "Eurocode_Dutch";
+
+				case Eurocodetype.B:
+					return "Eurocode_Belgian";
+
+				case Eurocodetype.E:
+					return "Eurocode_Spanish";
+
+				case Eurocodetype.Na:
 					return "Code_Independent";
 
 				default:
@@ -389,6 +447,7 @@ namespace PribeDex.Interop.StruXml.Revit
 		
 		private static void OnDocumentOpened(object sender, DocumentOpenedEventArgs e)
 		{
+			OpenedDocument = e.Document;
 			// OST_StructuralFoundation is listed twice; duplicate ids only rewrite the same map
 			// entry.
 			List<Element> elementsToUpdate = e.Document.GetElements(

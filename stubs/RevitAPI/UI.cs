@@ -115,7 +115,11 @@ namespace Autodesk.Revit.UI
 			return added;
 		}
 		public IList<RibbonItem> GetItems() => items.ToList();
+		public void AddSeparator() { }
 	}
+
+	// Revit's own tabs; they always exist.
+	public enum Tab { AddIns, Analyze }
 
 	public class UIControlledApplication
 	{
@@ -135,6 +139,12 @@ namespace Autodesk.Revit.UI
 			panels.Add(panel);
 			return panel;
 		}
+		public RibbonPanel CreateRibbonPanel(Tab tab, string panelName)
+		{
+			if (!tabs.ContainsKey(tab.ToString())) tabs[tab.ToString()] = new List<RibbonPanel>();
+			return CreateRibbonPanel(tab.ToString(), panelName);
+		}
+		public List<RibbonPanel> GetRibbonPanels(Tab tab) => tabs.TryGetValue(tab.ToString(), out var panels) ? panels.ToList() : new List<RibbonPanel>();
 		public List<RibbonPanel> GetRibbonPanels(string tabName) =>
 			tabs.TryGetValue(tabName, out var panels) ? panels.ToList() : throw new Exceptions.ArgumentException("The tab does not exist.");
 	}

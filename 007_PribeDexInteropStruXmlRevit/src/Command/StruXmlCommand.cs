@@ -135,13 +135,13 @@ namespace PribeDex.Interop.StruXml.Revit.Command
             catch
             { }
 
-            // Every Eurocode variant has its own EN material library; GOST has only the NA one.
+            // Every Eurocode variant has its own EC material library; AIS has only the n/a one.
             foreach (Eurocodetype eurocodetype in Enum.GetValues(typeof(Eurocodetype)))
             {
-                this.EraseStoredMaterialLibrary(Standardtype.EN, eurocodetype);
+                this.EraseStoredMaterialLibrary(Standardtype.EC, eurocodetype);
             }
 
-            this.EraseStoredMaterialLibrary(Standardtype.GOST, Eurocodetype.NA);
+            this.EraseStoredMaterialLibrary(Standardtype.AIS, Eurocodetype.Na);
         }
 
         #endregion

@@ -14,7 +14,7 @@ namespace PribeDex.Interop.StruXml.Revit.Command
     /// their own transactions before changing the model.
     /// </summary>
     [Transaction(TransactionMode.Manual), Regeneration(RegenerationOption.Manual)]
-    internal class StruXmlUpdate : IExternalCommand
+    internal class StruXmlUpdate : StruXmlCommand
     {
         private const Eurocodetype DefaultCode = (Eurocodetype)15;
 
@@ -27,11 +27,12 @@ namespace PribeDex.Interop.StruXml.Revit.Command
         public static string ToolTip=> "Update the model using a struxml file.";
 
 
-        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        public override Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             try
             {
-                StruXmlExport.AddinVersionChecker();
+                base.Execute(commandData, ref message, elements);
+                AddinVersionChecker();
                 Document doc = commandData.Application.ActiveUIDocument.Document;
 
                 // When the project has no stored code setting, a fresh one marked as default is
