@@ -1,7 +1,9 @@
 namespace PribeDex.Interop.StruXml.Data
 {
     using System.CodeDom.Compiler;
+    using System.Collections;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Xml.Serialization;
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -31,6 +33,18 @@ namespace PribeDex.Interop.StruXml.Data
                 Surface_reinforcement = new List<Surface_rf_type>();
             }
         }
+
+        /// <summary>
+        /// The number of entities of every kind, the foundations' contents included.
+        /// </summary>
+        [XmlIgnore]
+        public int Count => (Foundations?.Sum(f => f.CountAllContained()) ?? 0) + new IList[]
+        {
+            Bar, Slab, Panel, Storeys, Axes, Reference_planes, Bar_reinforcement, Surface_reinforcement,
+            Supports?.Point_support, Supports?.Line_support, Supports?.Surface_support,
+            Loads?.Point_load, Loads?.Line_load, Loads?.Pressure_load, Loads?.Surface_load, Loads?.Load_case, Loads?.Load_combination,
+            Advancedfem?.Cover, Advancedfem?.Building_cover, Advancedfem?.Virtual_shell, Advancedfem?.Diaphragm, Advancedfem?.Connected_points,
+        }.Sum(list => list?.Count ?? 0);
 
         [XmlElement("bar")]
         public List<Bar_type> Bar { get; set; }

@@ -506,6 +506,10 @@ namespace PribeDex.Interop.StruXml.Data {
             this._anyAttribute = new System.Collections.Generic.List<System.Xml.XmlAttribute>();
         }
         
+        /// <summary>The material's one filled kind (Concrete, Steel, ...).</summary>
+        [XmlIgnore]
+        public object Item => (object)Concrete ?? (object)Steel ?? (object)Timber ?? (object)Brick ?? (object)Masonry ?? (object)Stratum ?? (object)Custom ?? Reference;
+
         public string GetMaterialClass() {
             if (Concrete != null)
                 return "concrete";

@@ -215,6 +215,13 @@ namespace Autodesk.Revit.DB
 		internal override bool Passes(Element e) => e.Category != null && e.Category.Id.Value == category;
 	}
 
+	public class ElementMulticategoryFilter : ElementFilter
+	{
+		readonly List<long> categories;
+		public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories) { this.categories = categories.Select(c => (long)c).ToList(); }
+		internal override bool Passes(Element e) => e.Category != null && categories.Contains(e.Category.Id.Value);
+	}
+
 	public class ElementClassFilter : ElementFilter
 	{
 		readonly Type type;
@@ -228,6 +235,11 @@ namespace Autodesk.Revit.DB
 		readonly List<Func<Element, bool>> filters = new List<Func<Element, bool>>();
 		public FilteredElementCollector(Document document) { this.document = document; }
 		public FilteredElementCollector(Document document, ElementId viewId) : this(document) { }
+		public FilteredElementCollector(Document document, ICollection<ElementId> elementIds) : this(document)
+		{
+			if (elementIds.Count == 0) throw new Exceptions.ArgumentException("The collection of element ids is empty.");
+			With(e => elementIds.Contains(e.Id));
+		}
 		FilteredElementCollector With(Func<Element, bool> f) { filters.Add(f); return this; }
 		public FilteredElementCollector OfClass(Type type) => With(type.IsInstanceOfType);
 		public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));

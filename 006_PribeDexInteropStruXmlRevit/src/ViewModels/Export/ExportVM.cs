@@ -434,7 +434,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
                 MakeBaseStageForUpdate = args.MakeBaseStageForUpdate
             };
 
-            var database = args.Exporter.Export(args.Eurocode.GetCodeStandard(), args.FirstTimeExport, materialMap,
+            var database = args.Exporter.Export(CodeStandard.GetCodeStandard(args.Eurocode), args.FirstTimeExport, materialMap,
                 sectionMap,
                 updateProgress, exportSettings);
 
@@ -533,7 +533,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
 
             try
             {
-                var database = exportArgs.Exporter.Export(exportArgs.Eurocode.GetCodeStandard(), exportArgs.FirstTimeExport, materialMap, sectionMap, updateProgress, exportSettings);
+                var database = exportArgs.Exporter.Export(CodeStandard.GetCodeStandard(exportArgs.Eurocode), exportArgs.FirstTimeExport, materialMap, sectionMap, updateProgress, exportSettings);
 
                 var exportedEntities = database == null ? 0 : database.Entities.Count;
 
@@ -580,6 +580,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
         {
             var materialMap = new MaterialMap();
             materialMap.Load(Application.GetMaterialMappingPath(eurocode));
+            materialMap.Materials = Application.GetNativeMaterials(eurocode);
             return materialMap;
         }
 

@@ -8,12 +8,13 @@ using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using PribeDex.Interop.MaterialMap;
+using static PribeDex.Interop.MaterialMap;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Mapping.Annotations;
 using PribeDex.Interop.StruXml.Mapping.ViewModels;
 using PribeDex.Interop.StruXml.Revit.Export;
 using Material = PribeDex.Interop.MaterialMap.Material;
+using Pair = PribeDex.Interop.MaterialMap.Pair;
 
 namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
 {
@@ -196,6 +197,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
             get { return "Elements with unmapped materials will not be exported."; }
         }
 
+        public bool ExportUnmapped { get; set; }
+
         public bool OnlySelected
         {
             get { return onlySelected; }
@@ -275,6 +278,41 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
             }
 
             return groupedPairs;
+        }
+
+        /// <summary>
+        /// The "Export as" value of a floor or its analytical panel; unset gives the default, Floor.
+        /// </summary>
+        public static string GetFloorIdentifier(Element element)
+        {
+            return GetIdentifier(element, WallFloorSettingsVMBase.FloorCategoryNames[0]);
+        }
+
+        /// <summary>
+        /// The "Export as" value of a wall or its analytical panel; unset gives the default, Wall.
+        /// </summary>
+        public static string GetWallIdentifier(Element element)
+        {
+            return GetIdentifier(element, WallFloorSettingsVMBase.WallCategoryNames[0]);
+        }
+
+        /// <summary>
+        /// Fictitious shells, diaphragms and covers are exported without a material.
+        /// </summary>
+        public static bool FloorHaveMaterialByIdentifier(string identifier)
+        {
+            return identifier != "Fictitious shell" && identifier != "Diaphragm" && identifier != "Cover";
+        }
+
+        public static bool WallHaveMaterialByIdentifier(string identifier)
+        {
+            return identifier != "Cover";
+        }
+
+        private static string GetIdentifier(Element element, string defaultValue)
+        {
+            string value = element.LookupParameter(WallFloorSettingsVMBase.ParameterName)?.AsString();
+            return string.IsNullOrEmpty(value) ? defaultValue : value;
         }
 
         public bool ImportLibraryCanExecute()
@@ -596,9 +634,9 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
 
                         using (FilteredElementCollector collector4 = getCollector())
                         {
-                            collector4.OfClass(typeof(ContFootingType));
+                            collector4.OfClass(typeof(WallFoundationType));
                             revitMaterials.AddRange(
-                                collector4.OfType<ContFootingType>().Select(contFootingType =>
+                                collector4.OfType<WallFoundationType>().Select(contFootingType =>
                                     {
                                         var material =
                                             contFootingType.GetParameterValue(ParameterHandler.FindMaterialParameter, (Autodesk.Revit.DB.Material) null);

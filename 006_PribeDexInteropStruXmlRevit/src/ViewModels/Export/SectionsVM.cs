@@ -12,7 +12,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
     using global::PribeDex.Interop.StruXml.Data;
     using global::PribeDex.Interop.StruXml.Mapping.Annotations;
     using global::PribeDex.Interop.StruXml.Mapping.ViewModels;
-    using global::PribeDex.Interop.SectionMap;
+    using static global::PribeDex.Interop.SectionMap;
+    using Pair = global::PribeDex.Interop.SectionMap.Pair;
 
     /// <summary>
     /// Maps each beam and column type in the Revit model (the "foreign" side) to a FEM-Design
@@ -323,6 +324,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
                 return "Elements with unmapped sections will not be exported.";
             }
         }
+
+        public bool ExportUnmapped { get; set; }
 
         public bool OnlySelected
         {
