@@ -328,6 +328,9 @@ namespace PribeDex.Interop.StruXml.Data
         [XmlAttribute("id")]
         public int Id { get; set; }
 
+        [XmlAttribute("id_is_letter")]
+        public bool Id_is_letter { get; set; }
+
         public string GetIdString()
         {
             return Prefix + Id;

@@ -255,6 +255,12 @@ namespace PribeDex.Interop.StruXml.Data
         [XmlElement("ecc")]
         public Ecc_value_type Ecc { get; set; }
 
+        [XmlElement("end")]
+        public Empty_type End { get; set; }
+
+        [XmlAttribute("pos")]
+        public double Pos { get; set; }
+
         [XmlAttribute("guid")]
         public string Guid { get; set; }
     }
@@ -269,6 +275,12 @@ namespace PribeDex.Interop.StruXml.Data
 
         [XmlAttribute("guid")]
         public string Guid { get; set; }
+
+        [XmlAttribute("last_change", DataType = "dateTime")]
+        public System.DateTime Last_change { get; set; }
+
+        [XmlAttribute("action")]
+        public Modification_type Action { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -278,6 +290,9 @@ namespace PribeDex.Interop.StruXml.Data
     {
         [XmlAttribute("guid")]
         public string Guid { get; set; }
+
+        [XmlAttribute("pos")]
+        public int Pos { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]

@@ -310,6 +310,9 @@ namespace PribeDex.Interop.StruXml.Data
         [XmlElement("rigidity")]
         public Rigidity_data_type2 Rigidity { get; set; }
 
+        [XmlElement("ref")]
+        public List<Reference_type> Ref { get; set; } = new List<Reference_type>();
+
         [XmlAttribute("guid")]
         public string Guid { get; set; }
 
@@ -347,6 +350,29 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("timber_factors_type", Namespace = "urn:pribedex")]
     public class Timber_factors_type
     {
+        [XmlAttribute("gamma_m_u")]
+        public double Gamma_m_u { get; set; }
+
+        [XmlAttribute("gamma_m_as")]
+        public double Gamma_m_as { get; set; }
+
+        [XmlAttribute("kdef_u")]
+        public double Kdef_U { get; set; }
+
+        [XmlAttribute("kdef_sq")]
+        public double Kdef_Sq { get; set; }
+
+        [XmlAttribute("kdef_sf")]
+        public double Kdef_Sf { get; set; }
+
+        [XmlAttribute("kdef_sc")]
+        public double Kdef_Sc { get; set; }
+
+        [XmlAttribute("service_class")]
+        public string Service_class { get; set; }
+
+        [XmlAttribute("system_factor")]
+        public double System_factor { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -354,6 +380,23 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("service_class_factors", Namespace = "urn:pribedex")]
     public class Service_class_factors
     {
+        [XmlAttribute("kdef")]
+        public double Kdef { get; set; }
+
+        [XmlAttribute("kmod_permanent")]
+        public double Kmod_permanent { get; set; }
+
+        [XmlAttribute("kmod_long_term")]
+        public double Kmod_long_term { get; set; }
+
+        [XmlAttribute("kmod_medium_term")]
+        public double Kmod_medium_term { get; set; }
+
+        [XmlAttribute("kmod_short_term")]
+        public double Kmod_short_term { get; set; }
+
+        [XmlAttribute("kmod_instantaneous")]
+        public double Kmod_instantaneous { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -367,6 +410,15 @@ namespace PribeDex.Interop.StruXml.Data
         [XmlElement("strength")]
         public Tp_datatypeStrength Strength { get; set; }
 
+        [XmlElement("service_class_0_factors")]
+        public Service_class_factors Service_class_0_factors { get; set; }
+
+        [XmlElement("service_class_1_factors")]
+        public Service_class_factors Service_class_1_factors { get; set; }
+
+        [XmlElement("service_class_2_factors")]
+        public Service_class_factors Service_class_2_factors { get; set; }
+
         [XmlAttribute("description")]
         public string Description { get; set; }
 
@@ -379,6 +431,35 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("Tp_datatypeStiffness", AnonymousType = true, Namespace = "urn:pribedex")]
     public class Tp_datatypeStiffness
     {
+        [XmlAttribute("em_k0")]
+        public double Em_k0 { get; set; }
+
+        [XmlAttribute("em_k90")]
+        public double Em_k90 { get; set; }
+
+        [XmlAttribute("et_k0")]
+        public double Et_k0 { get; set; }
+
+        [XmlAttribute("et_k90")]
+        public double Et_k90 { get; set; }
+
+        [XmlAttribute("ec_k0")]
+        public double Ec_k0 { get; set; }
+
+        [XmlAttribute("ec_k90")]
+        public double Ec_k90 { get; set; }
+
+        [XmlAttribute("gr_k0")]
+        public double Gr_k0 { get; set; }
+
+        [XmlAttribute("gr_k90")]
+        public double Gr_k90 { get; set; }
+
+        [XmlAttribute("gv_k")]
+        public double Gv_k { get; set; }
+
+        [XmlAttribute("rho")]
+        public double Rho { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
@@ -386,5 +467,31 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("Tp_datatypeStrength", AnonymousType = true, Namespace = "urn:pribedex")]
     public class Tp_datatypeStrength
     {
+        [XmlAttribute("fm_k0")]
+        public double Fm_k0 { get; set; }
+
+        [XmlAttribute("fm_k90")]
+        public double Fm_k90 { get; set; }
+
+        [XmlAttribute("ft_k0")]
+        public double Ft_k0 { get; set; }
+
+        [XmlAttribute("ft_k90")]
+        public double Ft_k90 { get; set; }
+
+        [XmlAttribute("fc_k0")]
+        public double Fc_k0 { get; set; }
+
+        [XmlAttribute("fc_k90")]
+        public double Fc_k90 { get; set; }
+
+        [XmlAttribute("fr_k0")]
+        public double Fr_k0 { get; set; }
+
+        [XmlAttribute("fr_k90")]
+        public double Fr_k90 { get; set; }
+
+        [XmlAttribute("fv_k")]
+        public double Fv_k { get; set; }
     }
 }

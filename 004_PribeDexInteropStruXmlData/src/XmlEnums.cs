@@ -61,6 +61,12 @@ namespace PribeDex.Interop.StruXml.Data
     {
         [XmlEnum("beam")]
         Beam,
+
+        [XmlEnum("generic")]
+        Generic,
+
+        [XmlEnum("transfer")]
+        Transfer,
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]

@@ -50,6 +50,19 @@ namespace PribeDex.Interop.StruXml.Data {
         
         [System.Xml.Serialization.XmlElementAttribute("rigidity_group")]
         public Rigidity_group_type2 Rigidity_group { get; set; }
+
+        public void Set(ItemsChoiceType5 item, Stiff_base_type value)
+        {
+            switch (item)
+            {
+                case ItemsChoiceType5.Stiffness_X: Mov_x = value; break;
+                case ItemsChoiceType5.Stiffness_Y: Mov_y = value; break;
+                case ItemsChoiceType5.Stiffness_Z: Mov_z = value; break;
+                case ItemsChoiceType5.Stiffness_Rot_X: Rot_x = value; break;
+                case ItemsChoiceType5.Stiffness_Rot_Y: Rot_y = value; break;
+                case ItemsChoiceType5.Stiffness_Rot_Z: Rot_z = value; break;
+            }
+        }
         
         [System.ComponentModel.DefaultValueAttribute(Detach_type.Empty)]
         [System.Xml.Serialization.XmlAttributeAttribute("detach")]

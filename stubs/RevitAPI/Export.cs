@@ -20,3 +20,8 @@ namespace Autodesk.Revit.DB.Structure
 		}
 	}
 }
+
+namespace Autodesk.Revit.Exceptions
+{
+	public class InapplicableDataException(string message) : ArgumentException(message) { }
+}

@@ -18,7 +18,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         /// </summary>
         public static Releases GetReleases(AnalyticalModel analyticalModel)
         {
-            BuiltInCategory category = analyticalModel.Category.GetBuiltInCategory();
+            BuiltInCategory category = analyticalModel.GetBuiltInCategory();
 
             // Beams and braces read both end releases. A parameter value of 1 means that degree of
             // freedom is released, and any other value means it is fixed.
@@ -228,7 +228,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     // This applies only to contours after the first whose normal matches the first
                     // contour's normal within angular tolerance.
-                    if (normal.AngleAccuracyEqual(firstNormal))
+                    if (normal.EqualByAngle(firstNormal))
                     {
                         // Force normal accuracy.
                         contour.InvertRounding();
@@ -322,9 +322,9 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         case SurfaceElementProjectionZ.Average:
                             return Ver_align.Center;
                         case SurfaceElementProjectionZ.Bottom:
-                            return Ver_align.Lower_level;
+                            return Ver_align.Bottom;
                         case SurfaceElementProjectionZ.HostFace:
-                            return Ver_align.Upper_level;
+                            return Ver_align.Top;
                         default:
                             // Projection values not listed above are rejected rather than
                             // defaulted.
@@ -378,9 +378,9 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                             // direction gives Upper_level, the opposite gives Lower_level, and any
                             // other direction throws.
                             if (n2 == n1)
-                                return Ver_align.Upper_level;
+                                return Ver_align.Top;
                             if (n2 == -n1)
-                                return Ver_align.Lower_level;
+                                return Ver_align.Bottom;
                             throw new ArgumentException(string.Format(Resources.UnsupportedAnalyticalProjection, surface.ProjectionZ));
                         }
                     }

@@ -91,16 +91,16 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			}
 			catch (System.SystemException)
 			{
-				Report(LogEntry.Error(info, CreateShowElementAction(link), Resources.ElementExportFailedWithError, Common.Summarize(baseInfo, "Missing stiffness data.")));
+				Report(LogEntry.Error(info, CreateShowElementAction(link), Resources.ElementExportFailedWithError, PribeDex.Interop.Common.Summarize(baseInfo, "Missing stiffness data.")));
 				return null;
 			}
 
 			var data = ((AnalyticalLinkType)stiffness).GetSimple_stiffness_type();
 
-			var action = Modification_type.Updated;
+			var action = Modification_type.Modified;
 			if (identity == null)
 			{
-				action = Modification_type.Inserted;
+				action = Modification_type.Added;
 				// A newly created identity is stored on the link before the item is built, so the
 				// next export sees it as updated rather than inserted.
 				identity = new Identity(Guid.NewGuid(), global::PribeDex.Interop.StruXmlTime.Now, false);

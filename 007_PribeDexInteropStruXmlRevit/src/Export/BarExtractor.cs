@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using PribeDex.Interop.MaterialMap;
-using PribeDex.Interop.SectionMap;
+using static PribeDex.Interop.MaterialMap;
+using static PribeDex.Interop.SectionMap;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Mapping.Annotations;
@@ -14,6 +14,7 @@ using Point_type_2d = PribeDex.Interop.StruXml.Data.Point_type_2d;
 using Point_type_3d = PribeDex.Interop.StruXml.Data.Point_type_3d;
 using QuadraticMatrix3 = PribeDex.Interop.StruXml.Data.Geometry.QuadraticMatrix3;
 using Geometry          = PribeDex.Interop.StruXml.Data.Geometry;
+using Material = Autodesk.Revit.DB.Material;
 
 namespace PribeDex.Interop.StruXml.Revit.Export {
     internal class BarExtractor:BaseExtractor {
@@ -102,7 +103,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             }
 
             //Too short
-            if (barEdge.Length().EqualZeroByDistanceAccuracy()) {
+            if (barEdge.Length().NullByDistance()) {
                 Report(LogEntry.Error(reportRow, CreateShowElementAction(familyInstance), Properties.Resources.BarTooShort, reportNotion));
                 return null;
             }
@@ -171,7 +172,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             // always exported as a New pair. Otherwise both are reset and reconciled by
             // Identity.Improve before being written back.
             if ((modelIdentity == null) || (hostIdentity == null)) {
-                action = Modification_type.New;
+                action = Modification_type.Added;
                 hostIdentity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
                 modelIdentity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
             }
@@ -256,7 +257,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             // location curve and no Y/Z offset is set. Justification code 2 on both axes needs no
             // eccentricity, so it returns true with the physical eccentricity left at its default.
             if (beamModelPoints.First == beamPoints.First && beamModelPoints.Second == beamPoints.Second && 
-                (num3.EqualZeroByDistanceAccuracy() && num4.EqualZeroByDistanceAccuracy())) {
+                (num3.NullByDistance() && num4.NullByDistance())) {
                 if (num1 == 2 && num2 == 2) {
                     return true;
                 }
@@ -277,7 +278,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             // The eccentricity is only computed when the analytical curve and the location curve
             // have the same heading. Otherwise this returns false, and ProcessBeam marks the row
             // as a warning while still exporting the bar.
-            if(!Geometry.Statics.AngleAccuracyEqual(beamModelOrigHeading, beamOrigHeading)) {
+            if(!Geometry.Statics.EqualByAngle(beamModelOrigHeading, beamOrigHeading)) {
                 return false;
             }
 
@@ -365,7 +366,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             Point_type_3d point_3d2 = boundingBoxXyz.Max.ToPoint3D(true);
             bool zeroSection = ((lMin + point_3d2) / 2.0).IsNullVectorByDistance();
             if (beamModelPoints.First == beamPoints.First && beamModelPoints.Second == beamPoints.Second && 
-                (num3.EqualZeroByDistanceAccuracy() && num4.EqualZeroByDistanceAccuracy())) {
+                (num3.NullByDistance() && num4.NullByDistance())) {
                 if (num1 == 2 && num2 == 2) {
                     return true;
                 }
@@ -380,7 +381,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             var beamModelOrigHeading = beamModelPoints.First.Heading(beamModelPoints.Second);
             var beamOrigHeading = beamPoints.First.Heading(beamPoints.Second);
 
-            if(!Geometry.Statics.AngleAccuracyEqual(beamModelOrigHeading, beamOrigHeading)) {
+            if(!Geometry.Statics.EqualByAngle(beamModelOrigHeading, beamOrigHeading)) {
                 return false;
             }
 
@@ -565,7 +566,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             }
 
             //Too short
-            if (barEdge.Length().EqualZeroByDistanceAccuracy()) {
+            if (barEdge.Length().NullByDistance()) {
                 Report(LogEntry.Error(reportRow, CreateShowElementAction(familyInstance), Properties.Resources.BarTooShort, reportNotion));
                 return null;
             }
@@ -611,7 +612,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             //Validate action
             Modification_type action = Modification_type.Modified;
             if ((modelIdentity == null) || (hostIdentity == null)) {
-                action = Modification_type.New;
+                action = Modification_type.Added;
                 hostIdentity=new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
                 modelIdentity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
             }

@@ -6,7 +6,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 {
 	using MaterialMap = global::PribeDex.Interop.MaterialMap;
 	using SectionMap = global::PribeDex.Interop.SectionMap;
-	using ExportSettings = global::PribeDex.Interop.StruXml.Revit.Export.ExportSettings;
+	using ExportSettings = global::PribeDex.Interop.StruXml.Revit.ExportSettings;
 	using PribeDex.Interop.StruXml.Data;
 	using Autodesk.Revit.UI;
 	using Autodesk.Revit.DB;

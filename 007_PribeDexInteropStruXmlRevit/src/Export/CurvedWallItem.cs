@@ -143,8 +143,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             {
                 List<VerticalCylinderPoint> hit = new List<VerticalCylinderPoint>();
 
-                if (AngleAccuracyEqual(line.A.Angle, angle)) hit.Add(line.A);
-                if (AngleAccuracyEqual(line.B.Angle, angle)) hit.Add(line.B);
+                if (Statics.EqualByAngle(line.A.Angle, angle)) hit.Add(line.A);
+                if (Statics.EqualByAngle(line.B.Angle, angle)) hit.Add(line.B);
 
                 points.AddRange(hit);
             }
@@ -179,13 +179,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // Start im Strahl, also wird der Endpunkt zum Strahl gesucht
             if (isStart && !isEnd)
                 // ist Linie gleichen Winkels wie der Strahl dann den Punkte belassen
-                if (!AngleAccuracyEqual(start_angle, line.A.Angle))
+                if (!Statics.EqualByAngle(start_angle, line.A.Angle))
                     return new VerticalCylinderLine(PointOnLine(line, start_angle), line.B);
                     
 
             // end im Strahl, also wird der Startpunkt zum Strahl gesucht
             if (!isStart)
-                if (isEnd &&!AngleAccuracyEqual(end_angle, line.B.Angle))
+                if (isEnd &&!Statics.EqualByAngle(end_angle, line.B.Angle))
                     return new VerticalCylinderLine(line.A, PointOnLine(line, end_angle));
                 
 
@@ -232,7 +232,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             double distance = ReverseClockwiseAngle(start_angle, point.Angle);
 
             // bin ich am Rand, einfach alles belassen
-            if (AngleAccuracyEqual(distance, 0) || AngleAccuracyEqual(distance, angle_range_size))
+            if (Statics.EqualByAngle(distance, 0) || Statics.EqualByAngle(distance, angle_range_size))
             {
                 // Points on a boundary ray already lie on the plane, so they keep their radius.
                 newPoint = new VerticalCylinderPoint(point.Angle, point.Radius, point.Z);
@@ -256,4 +256,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             return cylinder.ConvertWithoutCylinderRadius(newPoint);
         }
     }
+
+    /// <summary>How much of a line lies in an angle range.</summary>
+    enum Containment { all, part, none }
 }

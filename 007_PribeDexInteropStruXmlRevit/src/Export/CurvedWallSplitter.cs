@@ -52,7 +52,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // Centre and radius come from the first horizontal arc only; a wall with no such arc
             // throws here, so callers should check IsCurvedWall first.
             this.center = this.horizontalCurves[0].Point[0];
-            this.radius = this.horizontalCurves[0].Radius;
+            this.radius = this.horizontalCurves[0].Radius.Value;
         }
 
         private void SetAngleRange()
@@ -67,8 +67,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             if (edgeType.X_axis.Y < 0.0)
                 baseAngle *= -1.0;
 
-            double start_angle = edgeType.Start_angle + baseAngle;
-            double end_angle = edgeType.End_angle + baseAngle;
+            double start_angle = edgeType.Start_angle.Value + baseAngle;
+            double end_angle = edgeType.End_angle.Value + baseAngle;
             Calculation.AngleIn2Pi(ref start_angle);
             Calculation.AngleIn2Pi(ref end_angle);
 
@@ -84,8 +84,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 double currentBaseAngle = Point_type_2d.VectorsAngle(horizontalCurve.X_axis.To2DZ(), AxisHeading2D.X);
                 if (horizontalCurve.X_axis.Y < 0.0)
                     currentBaseAngle *= -1.0;
-                double start = horizontalCurve.Start_angle + currentBaseAngle;
-                double end = horizontalCurve.End_angle + currentBaseAngle;
+                double start = horizontalCurve.Start_angle.Value + currentBaseAngle;
+                double end = horizontalCurve.End_angle.Value + currentBaseAngle;
                 Calculation.AngleIn2Pi(ref start);
                 Calculation.AngleIn2Pi(ref end);
                 pairList.Add(new Pair<double, double>(start, end));
@@ -102,13 +102,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 // Keeps the range start that lies the shortest counter-clockwise turn after the
                 // location curve's start angle, and the range end that lies the shortest turn
                 // before its end angle.
-                double revClockwiseAngle1 = Calculation.ReverseClockwiseAngle(edgeType.Start_angle, pair.First);
+                double revClockwiseAngle1 = Calculation.ReverseClockwiseAngle(edgeType.Start_angle.Value, pair.First);
                 if (revClockwiseAngle1 < num3)
                 {
                     num3 = revClockwiseAngle1;
                     num1 = pair.First;
                 }
-                double revClockwiseAngle2 = Calculation.ReverseClockwiseAngle(pair.Second, edgeType.End_angle);
+                double revClockwiseAngle2 = Calculation.ReverseClockwiseAngle(pair.Second, edgeType.End_angle.Value);
                 if (revClockwiseAngle2 < num4)
                 {
                     num4 = revClockwiseAngle2;
@@ -170,7 +170,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             double num2 = !(this.start_angle <= this.end_angle) ? this.end_angle + 6.283185307179586 - this.start_angle : this.end_angle - this.start_angle;
             // A span equal to a full turn within angle accuracy is reduced by 2π, so it ends up
             // near zero.
-            if (Statics.AngleAccuracyEqual(num2, 6.283185307179586))
+            if (Statics.EqualByAngle(num2, 6.283185307179586))
                 num2 -= 6.283185307179586;
             // Item count is the span divided by the resolution size, rounded up, so no item is
             // wider than ArcItemSizeByResolution; e.g. span 1.0 and size 0.3 gives 3.33, so 4
@@ -190,7 +190,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             {
                 foreach (PribeDex.Interop.StruXml.Data.Edge_type edge in contour.Edge)
                 {
-                    if (edge.Type == Edgetype.Linear)
+                    if (edge.Type == Edgetype.Line)
                         this.straightLines.Add(new PribeDex.Interop.StruXml.Data.Edge_type(edge));
                     else if (edge.Type == Edgetype.Arc && Point_type_3d.AbsEqualByEpsilonAngleAccuracy(edge.Normal, AxisHeading3D.Z))
                     {

@@ -43,7 +43,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // "nothing exported".
             if (!firstTimeExport && !identity.HasChanged)
             {
-                reportProgress(100, new LogEntry(Log.MessageType.Information,
+                reportProgress(100, new LogEntry(Log.MessageType.General,
                     "Could not detect any changes in the document."));
                 return null;
             }
@@ -182,9 +182,9 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
                 // Loads refer to the processed load cases, so load cases are extracted first.
                 var loadExtractor = new LoadExtractor(baseExtractorParams, loadCases);
-                var pointLoads = loadExtractor.ProcessPointLoads(LoadExtractor.SelectLoadsByType<PointLoad>(analyticalCollector.Loads));
-                var lineLoads = loadExtractor.ProcessLineLoads(LoadExtractor.SelectLoadsByType<LineLoad>(analyticalCollector.Loads));
-                var surfaceLoads = loadExtractor.ProcessAreaLoads(LoadExtractor.SelectLoadsByType<AreaLoad>(analyticalCollector.Loads));
+                var pointLoads = loadExtractor.ProcessPointLoads(analyticalCollector.Loads.OfType<PointLoad>());
+                var lineLoads = loadExtractor.ProcessLineLoads(analyticalCollector.Loads.OfType<LineLoad>());
+                var surfaceLoads = loadExtractor.ProcessAreaLoads(analyticalCollector.Loads.OfType<AreaLoad>());
 
                 var loadComboExtractor = new LoadCombinationExtractor(baseExtractorParams);
                 var loadCombos = loadComboExtractor.ProcessLoadCombinations(analyticalCollector.LoadCombinations);
@@ -281,7 +281,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             var guids = new Dictionary<string, string>();
             foreach (var bar in database.Entities.Bar)
             {
-                bar.Items.ForEachOfType<Bar_part_type>(barPart =>
+                bar.Bar_part.ForEach(barPart =>
                 {
                     if (barPart.Complex_composite != null)
                     {
@@ -311,7 +311,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                                   Composite_section = cs,
                                   Guid = pair.Value,
                                   Last_change = DateTime.Now,
-                                  Action = Modification_type.Create
+                                  Action = Modification_type.Added
                               };
 
                 database.Composites.Complex_composite.Add(complex);

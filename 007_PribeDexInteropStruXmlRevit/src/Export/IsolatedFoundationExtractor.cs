@@ -102,12 +102,12 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 return null;
             }
 
-            var modificationType = Modification_type.modify;
+            var modificationType = Modification_type.Modified;
             // If either identity is missing, both get fresh GUIDs and the record is sent as an
             // add, so the pair never mixes an old and a new identity.
             if (modelIdentity == null || instanceIdentity == null)
             {
-                modificationType = Modification_type.add;
+                modificationType = Modification_type.Added;
                 instanceIdentity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
                 modelIdentity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
             }
@@ -140,7 +140,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             {
                 Connection_point = connectionPoint,
                 Direction = new Point_type_3d(1, 0, 0),
-                Item = polyhedron,
+                Polyhedron = polyhedron,
                 Guid = instanceIdentity.Guid.ToString(),
                 Last_change = instanceIdentity.LastChangedDate,
                 Action = modificationType,

@@ -52,13 +52,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             var nature = loadCase.NatureId;
             var loadCaseNature = uiDocument.Document.GetElement(nature);
             var name = loadCase.Name;
-            var modificationType = Modification_type.modify;
+            var modificationType = Modification_type.Modified;
 
             // A case without a stored identity gets a new GUID and is sent as an add. Otherwise it
             // is sent as a modify and its change flag is cleared.
             if (identity == null)
             {
-                modificationType = Modification_type.add;
+                modificationType = Modification_type.Added;
                 identity = new Identity(System.Guid.NewGuid(), StruXmlTime.Now, false);
             }
             else

@@ -52,13 +52,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // Nested combinations are flattened here before the identity check.
             var loadCase = GetCases(loadCombination);
             var name = loadCombination.Name;
-            var modificationType = Modification_type.modify;
+            var modificationType = Modification_type.Modified;
 
             // A missing identity means a new GUID and an add action. An existing one is sent as a
             // modify with its change flag cleared.
             if (identity == null)
             {
-                modificationType = Modification_type.add;
+                modificationType = Modification_type.Added;
                 identity = new Identity(System.Guid.NewGuid(), StruXmlTime.Now, false);
             }
             else

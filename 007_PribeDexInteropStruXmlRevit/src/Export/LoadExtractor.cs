@@ -131,7 +131,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 return null;
             }
             string loadCaseGuid = GetLoadCaseGuid(pointLoad.LoadCaseName);
-            Point_type_3d position = pointLoad.Point.ToPoint3D(fromMetry: true);
+            Point_type_3d position = pointLoad.Point.ToPoint3D(convertToMeters: true);
             // The exact type comparison excludes subclasses of AnalyticalModel. For a matching
             // host, the host's point is added to the load point. Position (1,0,0) on a host point
             // (2,3,0) exports as (3,3,0).
@@ -139,7 +139,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             {
                 try
                 {
-                    Point_type_3d hostPoint = pointLoad.HostElement.GetPoint().ToPoint3D(fromMetry: true);
+                    Point_type_3d hostPoint = pointLoad.HostElement.GetPoint().ToPoint3D(convertToMeters: true);
                     position += hostPoint;
                 }
                 catch (InapplicableDataException)
@@ -148,14 +148,14 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             }
             // Values are converted without length scaling, unlike the point coordinates above,
             // which are converted with it.
-            Point_type_3d force = UnitConverter.RevitForceToSI1(pointLoad.ForceVector).ToPoint3D(fromMetry: false).GildByEpsilon();
-            Point_type_3d moment = UnitConverter.RevitMomentToSI1(pointLoad.MomentVector).ToPoint3D(fromMetry: false).GildByEpsilon();
-            Modification_type action = Modification_type.Modify;
+            Point_type_3d force = UnitConverter.RevitForceToSI1(pointLoad.ForceVector).ToPoint3D(convertToMeters: false).GildByEpsilon();
+            Point_type_3d moment = UnitConverter.RevitMomentToSI1(pointLoad.MomentVector).ToPoint3D(convertToMeters: false).GildByEpsilon();
+            Modification_type action = Modification_type.Modified;
             // A load with no stored identity gets a new Guid and is sent as Add. An existing one
             // is sent as Modify with its change flag cleared.
             if (entity == null)
             {
-                action = Modification_type.Add;
+                action = Modification_type.Added;
                 entity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
             }
             else
@@ -312,14 +312,14 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             bool isProjected = lineLoad.IsProjected;
             XYZ startPoint = lineLoad.StartPoint;
             XYZ endPoint = lineLoad.EndPoint;
-            Point_type_3d start = startPoint.ToPoint3D(fromMetry: true);
-            Point_type_3d end = endPoint.ToPoint3D(fromMetry: true);
+            Point_type_3d start = startPoint.ToPoint3D(convertToMeters: true);
+            Point_type_3d end = endPoint.ToPoint3D(convertToMeters: true);
             // The line conversions use the second variant of the unit helpers, the point
             // conversions above use the first and the area conversions below use the third.
-            Point_type_3d force1 = UnitConverter.RevitForceToSI2(lineLoad.ForceVector1).ToPoint3D(fromMetry: false).GildByEpsilon();
-            Point_type_3d force2 = UnitConverter.RevitForceToSI2(lineLoad.ForceVector2).ToPoint3D(fromMetry: false).GildByEpsilon();
-            Point_type_3d moment1 = UnitConverter.RevitMomentToSI2(lineLoad.MomentVector1).ToPoint3D(fromMetry: false).GildByEpsilon();
-            Point_type_3d moment2 = UnitConverter.RevitMomentToSI2(lineLoad.MomentVector2).ToPoint3D(fromMetry: false).GildByEpsilon();
+            Point_type_3d force1 = UnitConverter.RevitForceToSI2(lineLoad.ForceVector1).ToPoint3D(convertToMeters: false).GildByEpsilon();
+            Point_type_3d force2 = UnitConverter.RevitForceToSI2(lineLoad.ForceVector2).ToPoint3D(convertToMeters: false).GildByEpsilon();
+            Point_type_3d moment1 = UnitConverter.RevitMomentToSI2(lineLoad.MomentVector1).ToPoint3D(convertToMeters: false).GildByEpsilon();
+            Point_type_3d moment2 = UnitConverter.RevitMomentToSI2(lineLoad.MomentVector2).ToPoint3D(convertToMeters: false).GildByEpsilon();
             // The edge is resolved before the identity is created or changed. A failure here
             // leaves the stored entity untouched and reports an error instead.
             Edge_type edge = GetEdge(lineLoad, startPoint, endPoint);
@@ -333,10 +333,10 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // Arcs carry their own plane normal. Straight edges derive one from the start-to-end
             // direction, so coincident end points give a zero-length direction to normalize.
             Point_type_3d normal = (edge.Type == Edgetype.Arc) ? edge.Normal : (end - start).Normalized().GetSimpleNormalVector();
-            Modification_type action = Modification_type.Modify;
+            Modification_type action = Modification_type.Modified;
             if (entity == null)
             {
-                action = Modification_type.Add;
+                action = Modification_type.Added;
                 entity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
             }
             else
@@ -544,23 +544,23 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // forces, are added only when the load reports that many, so a one-point load exports
             // one value per axis.
             int numRefPoints = areaLoad.NumRefPoints;
-            Point_type_3d point1 = areaLoad.GetRefPoint(0).ToPoint3D(fromMetry: true);
-            Point_type_3d force1 = UnitConverter.RevitForceToSI3(areaLoad.ForceVector1).ToPoint3D(fromMetry: false).GildByEpsilon();
+            Point_type_3d point1 = areaLoad.GetRefPoint(0).ToPoint3D(convertToMeters: true);
+            Point_type_3d force1 = UnitConverter.RevitForceToSI3(areaLoad.ForceVector1).ToPoint3D(convertToMeters: false).GildByEpsilon();
             // Unused points and forces stay as null vectors, so they never mark an axis as
             // present.
             Point_type_3d point2 = Point_type_3d.NullVector;
             Point_type_3d force2 = Point_type_3d.NullVector;
             if (numRefPoints > 1)
             {
-                point2 = areaLoad.GetRefPoint(1).ToPoint3D(fromMetry: true);
-                force2 = UnitConverter.RevitForceToSI3(areaLoad.ForceVector2).ToPoint3D(fromMetry: false).GildByEpsilon();
+                point2 = areaLoad.GetRefPoint(1).ToPoint3D(convertToMeters: true);
+                force2 = UnitConverter.RevitForceToSI3(areaLoad.ForceVector2).ToPoint3D(convertToMeters: false).GildByEpsilon();
             }
             Point_type_3d point3 = Point_type_3d.NullVector;
             Point_type_3d force3 = Point_type_3d.NullVector;
             if (numRefPoints > 2)
             {
-                point3 = areaLoad.GetRefPoint(2).ToPoint3D(fromMetry: true);
-                force3 = UnitConverter.RevitForceToSI3(areaLoad.ForceVector3).ToPoint3D(fromMetry: false).GildByEpsilon();
+                point3 = areaLoad.GetRefPoint(2).ToPoint3D(convertToMeters: true);
+                force3 = UnitConverter.RevitForceToSI3(areaLoad.ForceVector3).ToPoint3D(convertToMeters: false).GildByEpsilon();
             }
             // A missing region aborts the load after forces are read but before the identity
             // changes.
@@ -572,10 +572,10 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 Report(LogEntry.Error(entry, CreateShowElementAction(areaLoad), Resources.ElementExportFailedWithError, errorTokens.ToArray()));
                 return null;
             }
-            Modification_type action = Modification_type.Modify;
+            Modification_type action = Modification_type.Modified;
             if (entity == null)
             {
-                action = Modification_type.Add;
+                action = Modification_type.Added;
                 entity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
             }
             else

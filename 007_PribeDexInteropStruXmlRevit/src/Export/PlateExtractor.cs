@@ -4,13 +4,11 @@ using System.Linq;
 using System.Xml.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using PribeDex.Interop.MaterialMap;
-using PribeDex.Interop.StruXml.Revit.ExportUserSettings;
+using static PribeDex.Interop.MaterialMap;
 using PribeDex.Interop.StruXml.Revit.Properties;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
-using PribeDex.Interop.StruXml.Revit.Other;
 using PribeDex.Interop.StruXml.Revit.ViewModels.Export;
 using MaterialsVM = PribeDex.Interop.StruXml.Revit.ViewModels.Export.MaterialsVM;
 using PribeDex.Interop.StruXml.Revit.ViewModels;
@@ -89,7 +87,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         report,
                         CreateShowElementAction( analyticalModel ),
                         Resources.ElementExportFailedWithError,
-                        schemaIdentifier.Summarize( ioe.Message ) ) );
+                        PribeDex.Interop.Common.Summarize(schemaIdentifier, ioe.Message) ) );
                 }
                 return null;
             }
@@ -99,7 +97,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     report,
                     CreateShowElementAction( analyticalModel ),
                     Resources.ElementExportFailedWithError,
-                    schemaIdentifier.Summarize( ae.Message ) ) );
+                    PribeDex.Interop.Common.Summarize(schemaIdentifier, ae.Message) ) );
                 return null;
             }
             catch ( BadGeometryException bge )
@@ -108,7 +106,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     report,
                     CreateShowElementAction( analyticalModel ),
                     Resources.ElementExportFailedWithError,
-                    schemaIdentifier.Summarize( bge.Message ) ) );
+                    PribeDex.Interop.Common.Summarize(schemaIdentifier, bge.Message) ) );
                 return null;
             }
 
@@ -162,12 +160,12 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             // Both identities must exist for the element to count as already exported. If either
             // is missing, both are replaced with fresh ones and the action becomes add.
-            Modification_type action = Modification_type.modify;
+            Modification_type action = Modification_type.Modified;
 
             // Identifies new floor.
             if ( modelIdentity == null || hostIdentity == null )
             {
-                action = Modification_type.add;
+                action = Modification_type.Added;
                 hostIdentity = new Identity( Guid.NewGuid(), StruXmlTime.Now, false );
                 modelIdentity = new Identity( Guid.NewGuid(), StruXmlTime.Now, false );
             }
@@ -598,8 +596,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             var wall = host as Wall;
             var locWall = wall.Location as LocationCurve;
 
-            var start = locWall.Curve.GetStart().ToPoint3D( document: true );
-            var dir = ( locWall.Curve.GetEnd().ToPoint3D( document: true ) - start ).Normalized();
+            var start = locWall.Curve.GetStart().ToPoint3D(convertToMeters: true);
+            var dir = ( locWall.Curve.GetEnd().ToPoint3D(convertToMeters: true) - start ).Normalized();
 
             // For a flipped wall the local x is reversed, so the local frame follows the wall's
             // orientation indicators. Local y is global Z, and z is x × Z.
@@ -713,7 +711,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     report,
                     CreateShowElementAction( analyticalModel ),
                     Resources.ElementExportFailedWithError,
-                    schemaIdentifier.Summarize( ae.Message ) ) );
+                    PribeDex.Interop.Common.Summarize(schemaIdentifier, ae.Message) ) );
                 return null;
             }
 
@@ -761,12 +759,12 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             #region Create or recognize identity
 
-            Modification_type action = Modification_type.modify;
+            Modification_type action = Modification_type.Modified;
 
             // Identifiese new wall .
             if ( modelIdentity == null || hostIdentity == null )
             {
-                action = Modification_type.add;
+                action = Modification_type.Added;
                 hostIdentity = new Identity( Guid.NewGuid(), StruXmlTime.Now, false );
                 modelIdentity = new Identity( Guid.NewGuid(), StruXmlTime.Now, false );
             }
@@ -887,8 +885,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     var panelNames = SetItemGuids( ref hostIdentity, regions.Count );
 
                     var locWall = wall.Location as LocationCurve;
-                    var start = locWall.Curve.GetStart().ToPoint3D( document: true );
-                    var end = locWall.Curve.GetEnd().ToPoint3D( document: true );
+                    var start = locWall.Curve.GetStart().ToPoint3D(convertToMeters: true);
+                    var end = locWall.Curve.GetEnd().ToPoint3D(convertToMeters: true);
 
                     for ( int i = 0; i < regions.Count; i++ )
                     {
@@ -1150,7 +1148,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         {
                             Guid = Guid.NewGuid().ToString(),
                             Last_change = DateTime.UtcNow,
-                            Action = Modification_type.add,
+                            Action = Modification_type.Added,
                             Name = "CE." + ( ++counter ).ToString(),
                             Moving_local = true,
                             Joined_start_point = true,

@@ -5,11 +5,10 @@ namespace PribeDex.Interop.StruXml.Revit.Export
     using System.Linq;
     using Autodesk.Revit.DB;
     using Autodesk.Revit.DB.Structure;
-    using PribeDex.Interop.MaterialMap;
+    using static PribeDex.Interop.MaterialMap;
     using PribeDex.Interop.StruXml.Data;
     using PribeDex.Interop.StruXml.Revit.Properties;
     using PribeDex.Interop.StruXml.Revit.SchemaData;
-    using PribeDex.Interop.StruXml.Revit.StraightforwardApi;
 
     /// <summary>
     /// Converts Revit data into STD data.
@@ -140,7 +139,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // foundation is marked New, so host and model never mix old and new identities.
             if (upToDateModelIdentity == null || upToDateHostIdentity == null)
             {
-                modState = Modification_type.New;
+                modState = Modification_type.Added;
                 upToDateHostIdentity = new Identity(Guid.NewGuid(), PribeDex.Interop.StruXmlTime.Now, false);
                 upToDateModelIdentity = new Identity(Guid.NewGuid(), PribeDex.Interop.StruXmlTime.Now, false);
             }

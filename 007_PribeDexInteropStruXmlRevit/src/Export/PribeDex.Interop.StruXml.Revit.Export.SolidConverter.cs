@@ -6,7 +6,6 @@ namespace PribeDex.Interop.StruXml.Revit.Export
     using Autodesk.Revit.DB;
     using PribeDex.Interop.StruXml.Data;
     using PribeDex.Interop.StruXml.Data.Geometry;
-    using PribeDex.Interop.StruXml.Revit.StraightforwardApi;
     using Curve = Autodesk.Revit.DB.Curve;
     using Solid = Autodesk.Revit.DB.Solid;
 

@@ -58,9 +58,9 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // Builds a rectangle in the plane: one side runs from the bubble end to the free end,
             // and the other side is the cross product of the normal with that span. The second
             // side is as long as the first, so a plane 5 units long yields a 5 by 5 square.
-            var start = referencePlane.BubbleEnd.ToPoint3D(vertical: true);
-            var end = referencePlane.FreeEnd.ToPoint3D(vertical: true);
-            var widthV = referencePlane.Normal.ToPoint3D(vertical: false) % (start - end);
+            var start = referencePlane.BubbleEnd.ToPoint3D(convertToMeters: true);
+            var end = referencePlane.FreeEnd.ToPoint3D(convertToMeters: true);
+            var widthV = referencePlane.Normal.ToPoint3D(convertToMeters: false) % (start - end);
             var end2 = end + widthV;
             var end3 = start + widthV;
 
@@ -75,14 +75,14 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 }
             };
 
-            Modification_type action = Modification_type.CHANGED;
+            Modification_type action = Modification_type.Modified;
 
             // A plane without a stored identity is exported as new, with a fresh Guid; an existing
             // one is exported as changed, and its changed flag is cleared once it has been
             // written.
             if (entity == null)
             {
-                action = Modification_type.NEW;
+                action = Modification_type.Added;
                 entity = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
             }
             else

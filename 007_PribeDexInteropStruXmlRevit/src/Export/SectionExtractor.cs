@@ -48,18 +48,18 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             Section_type result = new Section_type(true)
             {
-                Region_group = GetRegionGroup(newgo, fs.Family.FamilyCategoryId == new ElementId(BuiltInCategory.OST_StructuralFraming)),
+                Region_group = GetRegionGroup(newgo, fs.Family.FamilyCategoryId == new ElementId(BuiltInCategory.OST_StructuralFraming)).Region,
                 Guid = sectionPair.Native.Id,
-                Action = Modification_type.CHANGED,
+                Action = Modification_type.Modified,
                 Last_change = System.DateTime.Now,
-                Type = Sectiontype.GENERIC,
+                Type = Sectiontype.Generic,
                 Name = sectionPair.Native.Name,
                 Fd_name_code = "Revit " + sectionPair.SectionMaterial_.ToString() + " Sections",
                 Fd_name_type = fs.FamilyName,
                 Fd_name_size = sectionPair.Native.Name,
-                Fdmat = sectionPair.SectionMaterial_ == SectionMap.SectionMaterial.Steel ? Fd_mat_type.STEEL :
-                        sectionPair.SectionMaterial_ == SectionMap.SectionMaterial.Concrete ? Fd_mat_type.CONCRETE :
-                        sectionPair.SectionMaterial_ == SectionMap.SectionMaterial.Timber ? Fd_mat_type.TIMBER : Fd_mat_type.CUSTOM
+                Fdmat = sectionPair.SectionMaterial_ == SectionMap.SectionMaterial.Steel ? Fd_mat_type.Item0 :
+                        sectionPair.SectionMaterial_ == SectionMap.SectionMaterial.Concrete ? Fd_mat_type.Item3 :
+                        sectionPair.SectionMaterial_ == SectionMap.SectionMaterial.Timber ? Fd_mat_type.Item4 : Fd_mat_type.Item_1
             };
 
             var debugParam = new string[] { "Section",
@@ -143,7 +143,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // When the first edge's end does not meet the second edge's start, the loops are taken
             // to run backward, and every contour in every region has its edge list reversed. Only
             // the list order is reversed; each edge keeps its own start and end.
-            if (newRGS.Region[0].Contour[0].Edge.Count > 1 && !Statics.DistanceAccuracyEqual(newRGS.Region[0].Contour[0].Edge[0].End, newRGS.Region[0].Contour[0].Edge[1].Start))
+            if (newRGS.Region[0].Contour[0].Edge.Count > 1 && !Statics.EqualByDistance(newRGS.Region[0].Contour[0].Edge[0].End, newRGS.Region[0].Contour[0].Edge[1].Start))
                 foreach (var r in newRGS.Region)
                     foreach (var c in r.Contour)
                         c.Edge.Reverse();

@@ -5,6 +5,7 @@ using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 using PribeDex.RevitVersion;
+using PribeDex.Interop.StruXml.Revit.Annotations;
 using CurveType = Autodesk.Revit.DB.Structure.AnalyticalCurveType;
 
 namespace PribeDex.Interop.StruXml.Revit.Export
@@ -159,7 +160,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			if(spmyIdentity == null)
 			{
 				modificationType = Modification_type.Added;
-				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now);
+				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now, false);
 			}
 			else
 				spmyIdentity.HasChanged = false;
@@ -174,7 +175,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 Name = SupportName,
                 Guid = spmyIdentity.Guid.ToString(),
                 Action = modificationType,
-                Item = data,
+                Group = data,
                 Position = model.Point.ToPoint3D()
             };
 			reportItemData.AttributeOperation = ExtendedReportItemData.Exported;
@@ -258,7 +259,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			if(spmyIdentity == null)
 			{
 				modificationType = Modification_type.Added;
-				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now);
+				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now, false);
 			}
 			else
 				spmyIdentity.HasChanged = false;
@@ -276,7 +277,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 							  Name= fdName, 
 							  Guid= spmyIdentity.Guid.ToString(), 
 							  Action = modificationType, 
-							  Item= dataRigidChangeable,
+							  Group= dataRigidChangeable,
 							  Position = point
 						  };          
 			reportItemData.AttributeOperation = ExtendedReportItemData.Exported;
@@ -322,7 +323,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			if(spmyIdentity == null)
 			{
 				modificationType = Modification_type.Added;
-				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now);
+				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now, false);
 			}
 			else
 				spmyIdentity.HasChanged = false;
@@ -364,7 +365,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 							  Name= SupportName, 
 							  Guid= spmyIdentity.Guid.ToString(), 
 							  Action = modificationType, 
-							  Item= data
+							  Group= data
 						  };
 			reportItemData.AttributeOperation = ExtendedReportItemData.Exported;
 			Report(LogEntry.Success(reportItemData, CreateShowElementAction(model), Properties.Resources.ElementSuccessfullyExported, fdArguments));
@@ -435,7 +436,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			if(spmyIdentity == null)
 			{
 				modificationType = Modification_type.Added;
-				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now);
+				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now, false);
 			}
 			else
 				spmyIdentity.HasChanged = false;
@@ -454,7 +455,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 							  Name= fdName, 
 							  Guid= spmyIdentity.Guid.ToString(),
 							  Action = modificationType, 
-							  Item = dataRigidChangeable
+							  Group = dataRigidChangeable
 						  };
 			reportItemData.AttributeOperation = ExtendedReportItemData.Exported;
 			Report(LogEntry.Success(reportItemData, CreateShowElementAction(model), Properties.Resources.ElementSuccessfullyExported, fdArguments));
@@ -506,7 +507,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			if(spmyIdentity == null)
 			{
 				modificationType = Modification_type.Added;
-				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now);				
+				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now, false);				
 			}
 			else
 				spmyIdentity.HasChanged = false;
@@ -592,8 +593,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			if(spmyIdentity == null || floorSpmyIdentity == null)
 			{
 				modificationType = Modification_type.Added;
-				floorSpmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now);				
-				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now);
+				floorSpmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now, false);				
+				spmyIdentity = new Revit.SchemaData.Identity(Guid.NewGuid(), StruXmlTime.Now, false);
 			}
 			else
 			{

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using PribeDex.Interop.ExportAPI;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Mapping.Annotations;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
@@ -103,13 +102,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
 				                           {
 					                           Guid = sectionId.ToString(),
 					                           Last_change = StruXmlTime.Now,
-					                           Action = Modification_type.New,
+					                           Action = Modification_type.Added,
 					                           Name = fdName,
 					                           Type = Sectiontype.Transfer,
 					                           Fd_name_code = "Concrete sections",
 					                           Fd_name_type = "Rectangle",
 					                           Fd_name_size = height_width,
-					                           Region_group = regionGroupElement
+					                           Region_group = regionGroupElement.Region
 				                           };
 				databaseSections.Section.Add(elementType);
 				sectionGuid = sectionId.ToString();
@@ -129,7 +128,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
 					                                                {
 						                                                Pos = 0,
 						                                                Guid = sectionGuid,
-						                                                Ecc = ecc,
+						                                                Ecc = new Ecc_value_type(ecc),
 						                                                End = new Empty_type()
 					                                                };
 			//4. vytvorit nový prvek komplexní prut v rámci profilech: 
@@ -213,15 +212,15 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
 			XYZ direction = (curveArray[0].GetStart() - curveArray[0].GetEnd()).Normalize();
 			// Straight edges take global Z as the normal; for an arc the edge's own normal is
 			// used, so the local Y axis lies in the arc's plane.
-			XYZ normal = curve.Type == Edgetype.Linear ? XYZ.BasisZ : new XYZ(curve.Normal.X, curve.Normal.Y, curve.Normal.Z);
+			XYZ normal = curve.Type == Edgetype.Line ? XYZ.BasisZ : new XYZ(curve.Normal.X, curve.Normal.Y, curve.Normal.Z);
 			
 			XYZ localY = direction.CrossProduct(normal);
 			Point_type_3d axis = new Point_type_3d(localY.X, localY.Y, localY.Z);
-			Modification_type modification = Modification_type.Modify;
+			Modification_type modification = Modification_type.Modified;
 			// If either identity is missing, both get fresh guids and the element is exported as
 			// new, so the host and the model always change together.
 			if (modelIdentity == null || hostIdentity == null) {
-				modification			 = Modification_type.New;
+				modification			 = Modification_type.Added;
 				hostIdentity			 = new Identity(System.Guid.NewGuid(), StruXmlTime.Now, false);		
 				modelIdentity = new Identity(System.Guid.NewGuid(), StruXmlTime.Now, false);
 			}
