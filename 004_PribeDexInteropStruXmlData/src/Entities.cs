@@ -58,6 +58,9 @@ namespace PribeDex.Interop.StruXml.Data
         [XmlElement("anchor_point")]
         public Point_type_3d Anchor_point { get; set; }
 
+        [XmlElement("local_pos")]
+        public Point_type_3d Local_pos { get; set; }
+
         [XmlElement("direction")]
         public Point_type_3d Direction { get; set; }
 
@@ -138,6 +141,11 @@ namespace PribeDex.Interop.StruXml.Data
                     External_stiffness = value;
                     break;
             }
+        }
+
+        public void Set(ItemsChoiceType2 item, Simple_stiffness_type value)
+        {
+            Set(item, Stiffness_type.Of(value.Mov_x, value.Mov_y, value.Mov_z));
         }
 
         public void Set(ItemsChoiceType2 item, Rigidity_data_type3 value)

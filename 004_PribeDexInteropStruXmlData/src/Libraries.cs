@@ -84,6 +84,11 @@ namespace PribeDex.Interop.StruXml.Data
 
         [XmlAttribute("z_pos")]
         public double Z_pos { get; set; }
+
+        public static Stiffness_type Of(Stiff_base_type x, Stiff_base_type y, Stiff_base_type z) => new Stiffness_type
+        {
+            X_neg = x?.Neg ?? 0, X_pos = x?.Pos ?? 0, Y_neg = y?.Neg ?? 0, Y_pos = y?.Pos ?? 0, Z_neg = z?.Neg ?? 0, Z_pos = z?.Pos ?? 0
+        };
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]

@@ -322,6 +322,11 @@ namespace PribeDex.Interop.StruXml.Data
         [XmlAttribute("action")]
         public Modification_type Action { get; set; }
 
+        public void Set(ItemsChoiceType7 item, Simple_stiffness_type value)
+        {
+            Set(item, new Rigidity_data_type2 { Motions = Stiffness_type.Of(value.Mov_x, value.Mov_y, value.Mov_z), Rotations = Stiffness_type.Of(value.Rot_x, value.Rot_y, value.Rot_z) });
+        }
+
         public void Set(ItemsChoiceType7 item, Rigidity_data_type2 value)
         {
             switch (item)

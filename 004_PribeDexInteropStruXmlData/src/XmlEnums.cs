@@ -40,6 +40,12 @@ namespace PribeDex.Interop.StruXml.Data
 
         [XmlEnum("cold_worked")]
         Cold_worked,
+
+        [XmlEnum("concrete")]
+        Concrete,
+
+        [XmlEnum("wood")]
+        Wood,
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]

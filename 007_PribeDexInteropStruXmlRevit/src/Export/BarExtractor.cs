@@ -164,7 +164,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             FixArcLocalY(barEdge, ref localY);
 
             //Releases
-            var releases = analyticalModel.GetReleases().CreateConnectivityList();
+            var releases = AnalyticalDataExtractor.GetReleases(analyticalModel).CreateConnectivityList();
 
             //Validate action
             Modification_type action=Modification_type.Modified;
@@ -221,7 +221,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             bar.Guid = hostIdentity.Guid.ToString();
 
             //Add element to the bar
-            bar.Items.Add(barPart);
+            bar.Bar_part.Add(barPart);
 
             //Report
             reportRow.AttributeOperation = ExtendedReportItemData.Exported;
@@ -278,7 +278,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             // The eccentricity is only computed when the analytical curve and the location curve
             // have the same heading. Otherwise this returns false, and ProcessBeam marks the row
             // as a warning while still exporting the bar.
-            if(!Geometry.Statics.EqualByAngle(beamModelOrigHeading, beamOrigHeading)) {
+            if(!Statics.EqualByAngle(beamModelOrigHeading, beamOrigHeading)) {
                 return false;
             }
 
@@ -350,7 +350,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             // same handedness. The sign is -1 when the start cross vector points below the
             // horizontal, beyond the angle tolerance.
             var azimuthCorrectSign =
-                firstSectionCrossVector.Z < -Geometry.Statics.AngleAccuracy ?
+                firstSectionCrossVector.Z < -Statics.AngleAccuracy ?
                     -1 : 1;
 
             firstSectionCrossVector *= azimuthCorrectSign;
@@ -381,7 +381,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             var beamModelOrigHeading = beamModelPoints.First.Heading(beamModelPoints.Second);
             var beamOrigHeading = beamPoints.First.Heading(beamPoints.Second);
 
-            if(!Geometry.Statics.EqualByAngle(beamModelOrigHeading, beamOrigHeading)) {
+            if(!Statics.EqualByAngle(beamModelOrigHeading, beamOrigHeading)) {
                 return false;
             }
 
@@ -432,14 +432,14 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             if(sectionList.Count!=0) {
                 // Wood and Concrete native sections map to the matching made-type. Anything else,
                 // including a guid not found here, is reported as Steel.
-                if(sectionList[0].Fdmat == Fd_mat_type.Wood) {
+                if(sectionList[0].Fdmat == Fd_mat_type.Item4) {
                     return Steelmadetype.Wood;
                 }
-                if(sectionList[0].Fdmat == Fd_mat_type.Concrete) {
+                if(sectionList[0].Fdmat == Fd_mat_type.Item3) {
                     return Steelmadetype.Concrete;
                 }
             }
-            return Steelmadetype.Steel;
+            return Steelmadetype.Rolled;
         }
 
         /// <summary>
@@ -487,7 +487,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
         /// </summary>
         public static void FixArcLocalY(Edge_type edge, ref Point_type_3d localY) {
             if (edge.Type == Edgetype.Arc) {
-                localY.Rotate(edge.Normal, Point_type_3d.NullVector, Geometry.Calculation.ReverseClockwiseAngle(edge.Start_angle, edge.End_angle)/2);
+                localY.Rotate(edge.Normal, Point_type_3d.NullVector, Calculation.ReverseClockwiseAngle(edge.Start_angle.Value, edge.End_angle.Value)/2);
             }
         }
         /// <summary>
@@ -496,7 +496,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
         /// </summary>
         public static void FixArcLocalY_ToEnd(Edge_type edge, ref Point_type_3d localY) {
             if (edge.Type == Edgetype.Arc) {
-                localY.Rotate(edge.Normal, Point_type_3d.NullVector, Geometry.Calculation.ReverseClockwiseAngle(edge.Start_angle, edge.End_angle));
+                localY.Rotate(edge.Normal, Point_type_3d.NullVector, Calculation.ReverseClockwiseAngle(edge.Start_angle.Value, edge.End_angle.Value));
             }
         }
 
@@ -607,7 +607,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             }
 
             //Releases
-            var releases = analyticalModel.GetReleases().CreateConnectivityList();
+            var releases = AnalyticalDataExtractor.GetReleases(analyticalModel).CreateConnectivityList();
 
             //Validate action
             Modification_type action = Modification_type.Modified;
@@ -657,7 +657,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
             bar.Guid = hostIdentity.Guid.ToString();
 			
             //Add element to the bar
-            bar.Items.Add(barPart);
+            bar.Bar_part.Add(barPart);
             // A non-zero column location mark still exports the column, but adds a slanted-column
             // warning before the success entry.
             if(familyInstance.get_Parameter(BuiltInParameter.COLUMN_LOCATION_MARK).AsInteger()!=0) {

@@ -139,7 +139,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             {
                 try
                 {
-                    Point_type_3d hostPoint = pointLoad.HostElement.GetPoint().ToPoint3D(convertToMeters: true);
+                    Point_type_3d hostPoint = (pointLoad.HostElement as Element as AnalyticalModel).GetPoint().ToPoint3D(convertToMeters: true);
                     position += hostPoint;
                 }
                 catch (InapplicableDataException)
@@ -180,7 +180,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionX,
                     Load = new Location_value(position, force.X),
-                    Load_type = Force_load_type.Point_load,
+                    Load_type = Force_load_type.Force,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
                     Last_change = entity.LastChangedDate,
@@ -198,7 +198,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionY,
                     Load = new Location_value(position, force.Y),
-                    Load_type = Force_load_type.Point_load,
+                    Load_type = Force_load_type.Force,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
                     Last_change = entity.LastChangedDate,
@@ -215,7 +215,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionZ,
                     Load = new Location_value(position, force.Z),
-                    Load_type = Force_load_type.Point_load,
+                    Load_type = Force_load_type.Force,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
                     Last_change = entity.LastChangedDate,
@@ -234,7 +234,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionX,
                     Load = new Location_value(position, moment.X),
-                    Load_type = Force_load_type.Point_torque,
+                    Load_type = Force_load_type.Moment,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
                     Last_change = entity.LastChangedDate,
@@ -251,7 +251,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionY,
                     Load = new Location_value(position, moment.Y),
-                    Load_type = Force_load_type.Point_torque,
+                    Load_type = Force_load_type.Moment,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
                     Last_change = entity.LastChangedDate,
@@ -268,7 +268,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     Direction = Statics.DirectionZ,
                     Load = new Location_value(position, moment.Z),
-                    Load_type = Force_load_type.Point_torque,
+                    Load_type = Force_load_type.Moment,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
                     Last_change = entity.LastChangedDate,
@@ -370,7 +370,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     Normal = normal,
                     Load_dir = loadDir,
                     Load = forceXValues,
-                    Load_type = Force_load_type.Point_load,
+                    Load_type = Force_load_type.Force,
                     Load_projection = isProjected,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
@@ -396,7 +396,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     Normal = normal,
                     Load_dir = loadDir,
                     Load = forceYValues,
-                    Load_type = Force_load_type.Point_load,
+                    Load_type = Force_load_type.Force,
                     Load_projection = isProjected,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
@@ -422,7 +422,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     Normal = normal,
                     Load_dir = loadDir,
                     Load = forceZValues,
-                    Load_type = Force_load_type.Point_load,
+                    Load_type = Force_load_type.Force,
                     Load_projection = isProjected,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
@@ -448,7 +448,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     Normal = normal,
                     Load_dir = loadDir,
                     Load = momentXValues,
-                    Load_type = Force_load_type.Point_torque,
+                    Load_type = Force_load_type.Moment,
                     Load_projection = isProjected,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
@@ -474,7 +474,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     Normal = normal,
                     Load_dir = loadDir,
                     Load = momentYValues,
-                    Load_type = Force_load_type.Point_torque,
+                    Load_type = Force_load_type.Moment,
                     Load_projection = isProjected,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
@@ -500,7 +500,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     Normal = normal,
                     Load_dir = loadDir,
                     Load = momentZValues,
-                    Load_type = Force_load_type.Point_torque,
+                    Load_type = Force_load_type.Moment,
                     Load_projection = isProjected,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
@@ -611,7 +611,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     Region = region,
                     Direction = Statics.DirectionX,
                     Load = forceXValues,
-                    Load_type = Force_load_type.Point_load,
+                    Load_type = Force_load_type.Force,
                     Load_projection = isProjected,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
@@ -642,7 +642,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     Region = region,
                     Direction = Statics.DirectionY,
                     Load = forceYValues,
-                    Load_type = Force_load_type.Point_load,
+                    Load_type = Force_load_type.Force,
                     Load_projection = isProjected,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
@@ -673,7 +673,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     Region = region,
                     Direction = Statics.DirectionZ,
                     Load = forceZValues,
-                    Load_type = Force_load_type.Point_load,
+                    Load_type = Force_load_type.Force,
                     Load_projection = isProjected,
                     Hash_order_id = hashOrderId.ToString(),
                     Load_case = loadCaseGuid,
@@ -784,7 +784,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 }
             }
             // Host curves are searched by end points, since a host may hold several curves.
-            AnalyticalModel hostElement = lineLoad.HostElement;
+            AnalyticalModel hostElement = lineLoad.HostElement as Element as AnalyticalModel;
             if (hostElement != null)
             {
                 List<Curve> analyticalCurves = hostElement.GetCurves(AnalyticalCurveType.RawCurves).ToList();
@@ -819,7 +819,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             if (areaLoad.HostElement != null)
             {
                 // Index 0 is assumed present in the returned outer list.
-                List<Contour_type> contours = AnalyticalDataExtractor.GetSlabContours(areaLoad.HostElement)[0];
+                List<Contour_type> contours = AnalyticalDataExtractor.GetSlabContours(areaLoad.HostElement as Element as AnalyticalModel)[0];
                 if (contours.Count != 0)
                 {
                     return new Region_type(contours);

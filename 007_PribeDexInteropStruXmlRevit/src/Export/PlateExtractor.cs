@@ -11,6 +11,8 @@ using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Revit.ViewModels.Export;
 using MaterialsVM = PribeDex.Interop.StruXml.Revit.ViewModels.Export.MaterialsVM;
+using Material = Autodesk.Revit.DB.Material;
+using Pair = PribeDex.Interop.MaterialMap.Pair;
 using PribeDex.Interop.StruXml.Revit.ViewModels;
 
 namespace PribeDex.Interop.StruXml.Revit.Export
@@ -326,7 +328,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         {
             Point_type_3d center = contours.CenterXY();
 
-            var p1 = new Slab_part_type( process: true ) // Create new plate part
+            var p1 = new Slab_part_type( true ) // Create new plate part
             {
                 Action = action,
                 Contour = contours,
@@ -346,12 +348,12 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             p1.Thickness.Add( new Location_value( center.X, center.Y, center.Z, thickness ) );
 
-            return new Slab_type( process: true ) // Create new floor item
+            return new Slab_type( true ) // Create new floor item
             {
                 Slab_part = new List<Slab_part_type>() { p1 },
                 Last_change = hostIdentity.LastChangedDate,
                 Action = action,
-                Type = Slabtype.plate,
+                Type = Slabtype.Plate,
                 Guid = hostGuid
             };
         }
@@ -426,7 +428,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             panel.Guid = guid;
             panel.Complex_material = complexMaterial;
             panel.Complex_section = sectionGuid;
-            panel.Type = Paneltype.concrete;
+            panel.Type = Paneltype.Concrete;
             // The gap is 0.003, in the model's length units.
             panel.Gap = 0.003;
             panel.Orthotropy = 1.0;
@@ -483,7 +485,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             var panel = new Panel_type()
             {
-                Type = Paneltype.timber,
+                Type = Paneltype.Timber,
                 External_moving_local = true,
                 Panelname = "A",
                 Gap = 0.01,
@@ -495,7 +497,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 Last_change = identity.LastChangedDate,
                 Action = action,
                 Name = name,
-                Item = applicationData,
+                Timber_application_data = applicationData,
                 Region = region,
                 Direction = spanDirection,
                 Anchor_point = anchorPoint,
@@ -998,7 +1000,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         {
             Point_type_3d center = contours.Center( matrix );
 
-            var p1 = new Slab_part_type( process: true ) // Create new plate part
+            var p1 = new Slab_part_type( true ) // Create new plate part
             {
                 Action = action,
                 Contour = contours,
@@ -1018,12 +1020,12 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             p1.Thickness.Add( new Location_value( center.X, center.Y, center.Z, thickness ) );
 
-            return new Slab_type( process: true ) // Create new wall item
+            return new Slab_type( true ) // Create new wall item
             {
                 Slab_part = new List<Slab_part_type>() { p1 },
                 Last_change = hostIdentity.LastChangedDate,
                 Action = action,
-                Type = Slabtype.wall,
+                Type = Slabtype.Wall,
                 Guid = hostGuid
             };
         }
@@ -1136,7 +1138,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         double value = stiffBaseValue;
                         var stiffness = new Stiffness_with_friction()
                         {
-                            Detach = Detach_type.non,
+                            Detach = Detach_type.Empty,
                             Mov_x = new Stiff_base_type( value ),
                             Mov_y = new Stiff_base_type( value ),
                             Mov_z = new Stiff_base_type( value ),
@@ -1177,7 +1179,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             var rightIdParameter = ( wall as Element ).LookupParameter( WallEdgeConnectionsVM.RightIdName );
 
             var bounding = new BoundingCuboid( outerContour.Edge.Select( x => x.Start ).ToList() );
-            var outerEdges = outerContour.Edge.Where( x => x.Type == Edgetype.line ).ToList();
+            var outerEdges = outerContour.Edge.Where( x => x.Type == Edgetype.Line ).ToList();
 
             // The top and bottom boxes are the bounding box collapsed to its max or min Z. Only
             // line edges with both points on that plane are picked.
@@ -1239,16 +1241,16 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     // For a curved piece, a side is connected only if its first point lies on the
                     // wall's start or end in plan.
-                    if ( leftEdges[0].Point[0].DistanceAccuracyEqualXY( start ) ||
-                        leftEdges[0].Point[0].DistanceAccuracyEqualXY( end ) )
+                    if ( leftEdges[0].Point[0].EqualByDistanceXY( start ) ||
+                        leftEdges[0].Point[0].EqualByDistanceXY( end ) )
                     {
                         ApplyEdgeConnection( leftParameter, leftIdParameter, leftEdges );
                     }
                 }
                 if ( rightEdges.Count() > 0 )
                 {
-                    if ( rightEdges[0].Point[0].DistanceAccuracyEqualXY( start ) ||
-                        rightEdges[0].Point[0].DistanceAccuracyEqualXY( end ) )
+                    if ( rightEdges[0].Point[0].EqualByDistanceXY( start ) ||
+                        rightEdges[0].Point[0].EqualByDistanceXY( end ) )
                     {
                         ApplyEdgeConnection( rightParameter, rightIdParameter, rightEdges );
                     }

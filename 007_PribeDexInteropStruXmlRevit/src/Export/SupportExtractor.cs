@@ -315,7 +315,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 				return null;
             // Only BOUNDARY_LINEAR_RESTRAINT_ROT_X exists for line conditions, so the X rotation
             // stiffness is copied to Y and Z. All three rotations then carry the same value.
-            var stiffRotX = data.Get<Stiff_base_type>(ItemsChoiceType5.Stiffness_Rot_X);
+            var stiffRotX = data.Rot_x;
 			data.Set(ItemsChoiceType5.Stiffness_Rot_Y, stiffRotX);
 			data.Set(ItemsChoiceType5.Stiffness_Rot_Z, stiffRotX);
 			
@@ -524,9 +524,9 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 							  Region = new Region_type {Contour = contourList}
 						  };
             // Only X, Y and Z stiffness are set on surface supports.
-            ret.Set(ItemsChoiceType6.Stiffness_X, new Stiff_base_type { Neg = stiffness.X, Pos = stiffness.X });
-            ret.Set(ItemsChoiceType6.Stiffness_Y, new Stiff_base_type { Neg = stiffness.Y, Pos = stiffness.Y });
-            ret.Set(ItemsChoiceType6.Stiffness_Z, new Stiff_base_type { Neg = stiffness.Z, Pos = stiffness.Z });
+            ret.Set(ItemsChoiceType6.Stiffness_X, new Stiff_base_type { Neg = stiffness.Value.X, Pos = stiffness.Value.X });
+            ret.Set(ItemsChoiceType6.Stiffness_Y, new Stiff_base_type { Neg = stiffness.Value.Y, Pos = stiffness.Value.Y });
+            ret.Set(ItemsChoiceType6.Stiffness_Z, new Stiff_base_type { Neg = stiffness.Value.Z, Pos = stiffness.Value.Z });
 
 			reportItemData.AttributeOperation = ExtendedReportItemData.Exported;
 			Report(LogEntry.Success(reportItemData, CreateShowElementAction(model), Properties.Resources.ElementSuccessfullyExported, fdArguments));
@@ -715,7 +715,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 		/// Returns null when any direction is unreadable or a spring direction has no stiffness
 		/// value. Callers treat null as an invalid boundary and skip the element.
 		/// </summary>
-		private static Vector3 GetMotion(BoundaryConditions boundaryCondition, BoundaryConditionsType boundaryConditionsType)
+		private static Vector3? GetMotion(BoundaryConditions boundaryCondition, BoundaryConditionsType boundaryConditionsType)
 		{
 		    var boundaryDirections = new[]
 		                                 {
@@ -763,7 +763,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 		/// spring values from radians to degrees. Translational spring values are passed on
 		/// unchanged.
 		/// </summary>
-		private static Vector3 GetRotation(BoundaryConditions boundaryCondition, BoundaryConditionsType boundaryConditionsType)
+		private static Vector3? GetRotation(BoundaryConditions boundaryCondition, BoundaryConditionsType boundaryConditionsType)
 		{
 		    var boundaryDirections = new[]
 		                                 {
@@ -831,14 +831,14 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             // Neg and Pos receive the same value because Revit boundary conditions give no
             // separate stiffness per direction sign.
-            ret.Set(ItemsChoiceType5.Stiffness_X, new Stiff_base_type { Neg = motion.X, Pos = motion.X });
-			ret.Set(ItemsChoiceType5.Stiffness_Rot_X, new Stiff_base_type { Neg = rotation.X, Pos = rotation.X });
+            ret.Set(ItemsChoiceType5.Stiffness_X, new Stiff_base_type { Neg = motion.Value.X, Pos = motion.Value.X });
+			ret.Set(ItemsChoiceType5.Stiffness_Rot_X, new Stiff_base_type { Neg = rotation.Value.X, Pos = rotation.Value.X });
 
-            ret.Set(ItemsChoiceType5.Stiffness_Y, new Stiff_base_type { Neg = motion.Y, Pos = motion.Y });
-			ret.Set(ItemsChoiceType5.Stiffness_Rot_Y, new Stiff_base_type { Neg = rotation.Y, Pos = rotation.Y });
+            ret.Set(ItemsChoiceType5.Stiffness_Y, new Stiff_base_type { Neg = motion.Value.Y, Pos = motion.Value.Y });
+			ret.Set(ItemsChoiceType5.Stiffness_Rot_Y, new Stiff_base_type { Neg = rotation.Value.Y, Pos = rotation.Value.Y });
 
-            ret.Set(ItemsChoiceType5.Stiffness_Z, new Stiff_base_type { Neg = motion.Z, Pos = motion.Z });
-			ret.Set(ItemsChoiceType5.Stiffness_Rot_Z, new Stiff_base_type { Neg = rotation.Z, Pos = rotation.Z });
+            ret.Set(ItemsChoiceType5.Stiffness_Z, new Stiff_base_type { Neg = motion.Value.Z, Pos = motion.Value.Z });
+			ret.Set(ItemsChoiceType5.Stiffness_Rot_Z, new Stiff_base_type { Neg = rotation.Value.Z, Pos = rotation.Value.Z });
 			
 			return ret;
 		}
