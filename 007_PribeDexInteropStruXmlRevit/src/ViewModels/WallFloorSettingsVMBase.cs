@@ -10,13 +10,13 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
 	{
 		public static String ParameterName = "Export as";
 
-		private static readonly List<BuiltInCategory> floorCategories = new List<BuiltInCategory>()
+		protected static readonly List<BuiltInCategory> floorCategories = new List<BuiltInCategory>()
 		{
 			BuiltInCategory.OST_Floors,
             BuiltInCategory.OST_FloorAnalytical,
 		};
 
-		private static readonly List<BuiltInCategory> wallCategories = new List<BuiltInCategory>()
+		protected static readonly List<BuiltInCategory> wallCategories = new List<BuiltInCategory>()
 		{
 			BuiltInCategory.OST_Walls,
             BuiltInCategory.OST_WallAnalytical,
@@ -39,6 +39,26 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
 		}
 
 		/// <summary>
+		/// The value the settings window applies, one of the category names.
+		/// </summary>
+		public string SelectedName { get; set; }
+
+		/// <summary>
+		/// Writes SelectedName to the parameter of the elements of the categories: the selected ones or all.
+		/// </summary>
+		protected void Apply(List<BuiltInCategory> categories, bool selectedOnly)
+		{
+			var document = application.ActiveUIDocument.Document;
+			var elements = selectedOnly ?
+				application.ActiveUIDocument.Selection.GetElementIds().Select(document.GetElement).Where(e => e?.Category != null && categories.Contains(e.GetBuiltInCategory())) :
+				document.GetElements(categories);
+			foreach (var element in elements)
+			{
+				element.LookupParameter(ParameterName)?.Set(SelectedName);
+			}
+		}
+
+		/// <summary>
 		/// Should be called whenever changes to parameters value are allowed to occur, 
 		/// so when the from switching from Framework to StruXml or from opening a doc that has no such parameters yet, the params are created with default values
 		/// </summary>
@@ -54,6 +74,9 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
 
 			try
 			{
+				var definition = paramHandler.RawCreateSharedParameter(ParameterName, ParameterName, "StruXML", SpecTypeId.String.Text);
+				paramHandler.BindParameter(definition, floorCategories.Concat(wallCategories).ToList(), GroupTypeId.IdentityData);
+
 				// Floors and walls share one parameter name, but each category set gets its own
 				// default value.
 				paramHandler.SetParameterIfEmpty(ParameterName, floorCategories, FloorCategoryNames[0]);
@@ -64,7 +87,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
 			{
 				tag.RollBack();
 
-                System.Windows.MessageBox.Show("You should create a shared parameter file first!", "Shared Parameter File Missing", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
+                ShowError("You should create a shared parameter file first!", "Shared Parameter File Missing");
 				
                 return false;
 			}
@@ -72,7 +95,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
 			{
 				tag.RollBack();
 
-                System.Windows.MessageBox.Show("Unknown error!", "Unknown error!", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
+                ShowError("Unknown error!", "Unknown error!");
 
                 return false;
 			}
@@ -80,6 +103,12 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
 			tag.Commit();
 
             return true;
+		}
+
+		// A method of its own, so that InitParams also runs where WPF is not loaded (the tests).
+		private static void ShowError(string text, string caption)
+		{
+			System.Windows.MessageBox.Show(text, caption, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
 		}
         
 	}
