@@ -69,7 +69,7 @@ namespace Autodesk.Revit.UI
 		Result OnShutdown(UIControlledApplication application);
 	}
 
-	public class RibbonItemData
+	public partial class RibbonItemData
 	{
 		public RibbonItemData(string name) { Name = name; }
 		public string Name { get; }
