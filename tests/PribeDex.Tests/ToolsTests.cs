@@ -23,6 +23,10 @@ namespace PribeDex.Tests
             var first = StructuralWall(document, type);
             var second = StructuralWall(document, type);
             var ui = Open(document);
+            // the analytical models that the export reads
+            var firstModel = first.GetAnalyticalModel();
+            var secondModel = second.GetAnalyticalModel();
+            firstModel.Category = secondModel.Category = document.Settings.Categories.get_Item(BuiltInCategory.OST_WallAnalytical);
 
             var vm = new WallSettingsVM(ui);
             Assert.True(vm.InitSuccess);
@@ -32,12 +36,15 @@ namespace PribeDex.Tests
             vm.ApplyToAll();
             Assert.Equal("Timber panel", first.LookupParameter("Export as").AsString());
             Assert.Equal("Timber panel", second.LookupParameter("Export as").AsString());
+            Assert.Equal("Timber panel", firstModel.LookupParameter("Export as").AsString());
 
             vm.SelectedName = "Cover";
             ui.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { second.Id });
             vm.ApplyToSelected();
             Assert.Equal("Timber panel", first.LookupParameter("Export as").AsString());
             Assert.Equal("Cover", second.LookupParameter("Export as").AsString());
+            Assert.Equal("Timber panel", firstModel.LookupParameter("Export as").AsString());
+            Assert.Equal("Cover", secondModel.LookupParameter("Export as").AsString());
         }
 
         [Fact]

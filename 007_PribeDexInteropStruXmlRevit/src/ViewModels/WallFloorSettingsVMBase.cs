@@ -44,13 +44,15 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
 		public string SelectedName { get; set; }
 
 		/// <summary>
-		/// Writes SelectedName to the parameter of the elements of the categories: the selected ones or all.
+		/// Writes SelectedName to the parameter of the elements of the categories: the selected ones, with
+		/// their analytical models that the export reads, or all.
 		/// </summary>
 		protected void Apply(List<BuiltInCategory> categories, bool selectedOnly)
 		{
 			var document = application.ActiveUIDocument.Document;
 			var elements = selectedOnly ?
-				application.ActiveUIDocument.Selection.GetElementIds().Select(document.GetElement).Where(e => e?.Category != null && categories.Contains(e.GetBuiltInCategory())) :
+				application.ActiveUIDocument.Selection.GetElementIds().Select(document.GetElement).Where(e => e?.Category != null && categories.Contains(e.GetBuiltInCategory()))
+					.SelectMany(e => new[] { e, e.GetAnalyticalModel() }).Where(e => e != null) :
 				document.GetElements(categories);
 			foreach (var element in elements)
 			{
