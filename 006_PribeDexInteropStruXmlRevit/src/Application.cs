@@ -512,6 +512,19 @@ namespace PribeDex.Interop.StruXml.Revit
 				LargeImage = findImageSmall
 			};
 			panel.AddItem(findButtonData);
+
+			// The tools: wall and floor conversion and the material check, each with its help page (F1)
+			foreach (var (name, text, className, toolTip, help) in new[]
+			{
+				(WallParam.Name, WallParam.Text, WallParam.ClassName, WallParam.ToolTip, WallParam.Help),
+				(FloorParam.Name, FloorParam.Text, FloorParam.ClassName, FloorParam.ToolTip, FloorParam.Help),
+				(SearchMaterials.Name, SearchMaterials.Text, SearchMaterials.ClassName, SearchMaterials.ToolTip, SearchMaterials.Help),
+			})
+			{
+				PushButtonData toolButtonData = new PushButtonData(name, text, assembly, className) { ToolTip = toolTip };
+				toolButtonData.SetContextualHelp(new ContextualHelp(ContextualHelpType.Url, help));
+				panel.AddItem(toolButtonData);
+			}
 		}
 
 		private RibbonPanel GetRibbonPanel(UIControlledApplication application)

@@ -1,7 +1,11 @@
 using System.Collections.Generic;
+using System.Reflection;
+using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using PribeDex.Interop.StruXml.Revit.Command;
 using PribeDex.Interop.StruXml.Revit.ViewModels;
+using PribeDex.Interop.StruXml.Revit.ViewModels.Export;
 using Xunit;
 using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
 
@@ -36,15 +40,28 @@ namespace PribeDex.Tests
             vm.ApplyToAll();
             Assert.Equal("Timber panel", first.LookupParameter("Export as").AsString());
             Assert.Equal("Timber panel", second.LookupParameter("Export as").AsString());
-            Assert.Equal("Timber panel", firstModel.LookupParameter("Export as").AsString());
 
             vm.SelectedName = "Cover";
             ui.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { second.Id });
             vm.ApplyToSelected();
             Assert.Equal("Timber panel", first.LookupParameter("Export as").AsString());
             Assert.Equal("Cover", second.LookupParameter("Export as").AsString());
-            Assert.Equal("Timber panel", firstModel.LookupParameter("Export as").AsString());
-            Assert.Equal("Cover", secondModel.LookupParameter("Export as").AsString());
+            // what the export reads
+            Assert.Equal("Timber panel", MaterialsVM.GetWallIdentifier(firstModel));
+            Assert.Equal("Cover", MaterialsVM.GetWallIdentifier(secondModel));
+        }
+
+        [Fact]
+        public void ToolButtonsNameManualCommandsWithAHelpPage()
+        {
+            var tools = new[] { (WallParam.ClassName, WallParam.Help), (FloorParam.ClassName, FloorParam.Help), (SearchMaterials.ClassName, SearchMaterials.Help) };
+            foreach (var (className, help) in tools)
+            {
+                var type = typeof(WallParam).Assembly.GetType(className);
+                Assert.True(typeof(IExternalCommand).IsAssignableFrom(type));
+                Assert.Equal(TransactionMode.Manual, type.GetCustomAttribute<TransactionAttribute>().Mode);
+                Assert.StartsWith("http", help);
+            }
         }
 
         [Fact]
