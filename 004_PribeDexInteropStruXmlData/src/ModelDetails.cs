@@ -313,6 +313,9 @@ namespace PribeDex.Interop.StruXml.Data
         [XmlElement("ref")]
         public List<Reference_type> Ref { get; set; } = new List<Reference_type>();
 
+        [XmlAttribute("name")]
+        public string Name { get; set; }
+
         [XmlAttribute("guid")]
         public string Guid { get; set; }
 

@@ -1,6 +1,26 @@
 // Stand-in for the Revit API (the analytical panel geometry the export reads): written from how PribeDex calls it.
 using System.Collections.Generic;
 
+namespace Autodesk.Revit.DB
+{
+	public partial class CurveArrArray
+	{
+		[System.Runtime.CompilerServices.IndexerName("Items")] public CurveArray this[int i] => get_Item(i);
+	}
+
+	public class FamilyElementVisibility
+	{
+		public bool IsShownInCoarse { get; set; } = true;
+		public bool IsShownInMedium { get; set; } = true;
+		public bool IsShownInFine { get; set; } = true;
+	}
+
+	public partial class GenericForm
+	{
+		public FamilyElementVisibility GetVisibility() => new FamilyElementVisibility();
+	}
+}
+
 namespace Autodesk.Revit.DB.Structure
 {
 	public partial class AnalyticalPanel

@@ -69,7 +69,7 @@ namespace PribeDex.Tests
             return (new ViewModel(app, new SavedData()), libraryPath);
         }
 
-        static void Map(List<MappingElement> mapping, string revit, List<StruXmlElement> options, string struXml) =>
+        static void Map(IEnumerable<MappingElement> mapping, string revit, List<StruXmlElement> options, string struXml) =>
             mapping.Single(m => m.RevitElement.Text == revit).StruXmlElement = options.Single(o => o.Text == struXml);
 
         /// <summary>Settings, conversion, material and section mapping, export: the buttons of the wizard in turn.</summary>

@@ -36,6 +36,8 @@ namespace PribeDex.Interop.StruXml.Revit.Common
     {
         public object Element_ { get; }
         public string Text { get; }
+        public Material_type Material => Element_ as Material_type;
+        public Section_type Section => Element_ as Section_type ?? (Element_ as StruXmlSection)?.SectionType;
 
         public StruXmlElement(object element)
         {

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Revit.Export.Mapping.Mat;
@@ -45,7 +48,7 @@ abstract class BarExporter<T> : BaseExporter<T>
             Name = name,
             Last_change = identity.LastChangedDate,
             Guid = barPartGuid,
-            Action = Modification_type.Create,
+            Action = Modification_type.Added,
             Complex_material = material.Guid,
             Complex_section = section.Guid,
             Ecc_calc = true,
@@ -63,9 +66,9 @@ abstract class BarExporter<T> : BaseExporter<T>
     /// </summary>
     private static Steelmadetype CheckFDMat(Section_type section)
     {
-        if (section.Fdmat == Fd_mat_type.Steel) return Steelmadetype.HOT_ROLLED;
-        if (section.Fdmat == Fd_mat_type.ColdFormed) return Steelmadetype.COLD_FORMED;
-        return Steelmadetype.UNKNOWN;
+        if (section.Fdmat == Fd_mat_type.Item0) return Steelmadetype.Rolled;
+        if (section.Fdmat == Fd_mat_type.Item1) return Steelmadetype.Cold_worked;
+        return Steelmadetype.Rolled;
     }
 
     protected (Result<Material_type> material, Result<Section_type> section) GetMaterialAndSection(AnalyticalMember analyticalMember)

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using PribeDex.Interop.StruXml.Revit.Export.Interfaces;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
@@ -68,7 +71,7 @@ class FoundationSlabExporter : BaseExporter<Sffoundation_type>
 
         var result = new Sffoundation_type
         {
-            Action = Modification_type.Create,
+            Action = Modification_type.Added,
             Slab_part = concreteSlabPart,
             Name = floor.Name,
             Last_change = identityData.LastChangedDate,
@@ -122,7 +125,7 @@ class FoundationSlabExporter : BaseExporter<Sffoundation_type>
             {
                 // Opens the family document to read its extrusions; only the first extrusion is
                 // measured, and families without one are skipped.
-                var extrusions = settings.Document.EditFamily(familyInstance.Symbol.Family).GetElementsOfType<Extrusion>();
+                var extrusions = settings.Document.EditFamily(familyInstance.Symbol.Family).GetElements<Extrusion>();
                 if (extrusions.Count == 0) continue;
 
                 Extrusion extrusion = extrusions[0];
@@ -195,7 +198,7 @@ class FoundationSlabExporter : BaseExporter<Sffoundation_type>
 
             var result = new Sffoundation_type
             {
-                Action = Modification_type.Create,
+                Action = Modification_type.Added,
                 Slab_part = concreteSlabPart,
                 Name = familyInstance.Name,
                 Last_change = identityData.LastChangedDate,

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 
 namespace PribeDex.Interop.StruXml.Revit.Export;

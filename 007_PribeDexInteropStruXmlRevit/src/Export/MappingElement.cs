@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PribeDex.Interop.StruXml.Revit.Common;
 
 namespace PribeDex.Interop.StruXml.Revit.Export;
@@ -15,4 +16,15 @@ internal class MappingElement
         RevitElement = revitElement;
         StruXmlElement = struXmlElement;
     }
+}
+
+/// <summary>
+/// A section mapping row: the members that use the Revit section type, and the source and target
+/// of the mapping as the generic exporters read them.
+/// </summary>
+internal class SectionMappingElement(RevitElement revitElement, StruXmlElement struXmlElement) : MappingElement(revitElement, struXmlElement)
+{
+    public List<Autodesk.Revit.DB.ElementId> ElementIds { get; set; } = new List<Autodesk.Revit.DB.ElementId>();
+    public Mapping.Sec.ISecMapSrc SecMapSrc { get; set; }
+    public Mapping.Sec.ISecMapDst SecMapDst { get; set; }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB.Structure;
 
 using PribeDex.Interop.StruXml.Data;
@@ -24,9 +27,9 @@ internal abstract class PlaneExporter<T>(ViewModel settings, ITransformationServ
         var contourCenter = new BoundingCuboid(contours[0]).Center;
         var slabPart = new Slab_part_type(true)
         {
-            Action = Modification_type.a,
+            Action = Modification_type.Added,
             Contour = contours,
-            Alignment = Ver_align.Middle,
+            Alignment = Ver_align.Center,
             Name = name,
             Hash_order_id = "0",
             Ortho_ratio = 1.0,

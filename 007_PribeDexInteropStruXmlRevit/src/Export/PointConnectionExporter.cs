@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 
@@ -44,7 +47,7 @@ internal class PointConnectionExporter(ViewModel settings, ITransformationServic
             {
                 Guid = identity.Guid.ToString(),
                 Last_change = identity.LastChangedDate,
-                Action = Modification_type.a,
+                Action = Modification_type.Added,
                 Name = fdId,
 
                 Point = point,
@@ -77,23 +80,23 @@ internal class PointConnectionExporter(ViewModel settings, ITransformationServic
         // Each fixed degree of freedom gets the rigid value in both the negative and positive
         // direction; any other fixity state exports as zero stiffness.
         var txM = analyticalLinkType.TranslationX == AnalyticalFixityState.Fixed
-                      ? Statics.MotionRigidPoint
+                      ? Statics.MotionRigid
                       : 0.0;
         var tyM = analyticalLinkType.TranslationY == AnalyticalFixityState.Fixed
-                      ? Statics.MotionRigidPoint
+                      ? Statics.MotionRigid
                       : 0.0;
         var tzM = analyticalLinkType.TranslationZ == AnalyticalFixityState.Fixed
-                      ? Statics.MotionRigidPoint
+                      ? Statics.MotionRigid
                       : 0.0;
 
         var rxR = analyticalLinkType.RotationX == AnalyticalFixityState.Fixed
-                      ? Statics.RotationRigidPoint
+                      ? Statics.RotationRigid
                       : 0.0;
         var ryR = analyticalLinkType.RotationY == AnalyticalFixityState.Fixed
-                      ? Statics.RotationRigidPoint
+                      ? Statics.RotationRigid
                       : 0.0;
         var rzR = analyticalLinkType.RotationZ == AnalyticalFixityState.Fixed
-                      ? Statics.RotationRigidPoint
+                      ? Statics.RotationRigid
                       : 0.0;
 
         var rigidity = new Rigidity_data_type2

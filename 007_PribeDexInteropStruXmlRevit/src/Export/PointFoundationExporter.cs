@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 
@@ -83,7 +86,7 @@ internal class PointFoundationExporter(ViewModel settings, ITransformationServic
                                 "Exporting point foundations with curved geometries is not supported.");
                         polyhedron.Vertices_in_index_order.Add(revitLine.GetStart().ToPoint3D(true));
                         polyhedron.Vertices_in_index_order.Add(revitLine.GetEnd().ToPoint3D(true));
-                        polyhedron.Visible_edge.Add(new Ts_visible_edge_type(index++, index++));
+                        polyhedron.Visible_edge.Add(new Ts_visible_edge_type(new Ts_indexed_vertex_type { Index = index++ }, new Ts_indexed_vertex_type { Index = index++ }));
                     }
                 }
             }
@@ -145,7 +148,7 @@ internal class PointFoundationExporter(ViewModel settings, ITransformationServic
             var material = settings.DefaultConcreteMaterial.Material;
             var foundation = new Ptfoundation_type
             {
-                Action = Modification_type.a,
+                Action = Modification_type.Added,
                 Polyhedron = polyhedron,
                 Connection_point = connectionPoint,
                 Direction = XYZ.BasisX.ToPoint3D(false),

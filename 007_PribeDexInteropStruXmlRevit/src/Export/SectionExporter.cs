@@ -146,7 +146,7 @@ internal class SectionExporter
         foreach (var face in faces) faceOrigin += face.Origin;
         faceOrigin = faceOrigin.Divide(faces.Count());
 
-        var faceToAbsoluteTransform = new Transform(Transform.Identity)
+        var faceToAbsoluteTransform = new Transform(Autodesk.Revit.DB.Transform.Identity)
         {
             BasisX = faces.First().XVector,
             BasisY = faces.First().YVector,
@@ -182,7 +182,7 @@ internal class SectionExporter
     private bool TryGetFdProfileFromSweep(Document familyDocument, out List<List<CurveLoop>> profile)
     {
         profile = null;
-        var sweeps = familyDocument.GetElementsOfType<Sweep>();
+        var sweeps = familyDocument.GetElements<Sweep>();
         if (sweeps.Count == 0) return false;
 
         var bestVisibilitySweeps = GetBestVisibilityGroup(sweeps);
@@ -237,7 +237,7 @@ internal class SectionExporter
         // EditFamily opens a separate family document; only its first sketch is read as the
         // profile.
         var profileFamilyDocument = familyDocument.EditFamily(profileSymbol.Profile.Family);
-        var sketches = profileFamilyDocument.GetElementsOfType<Sketch>();
+        var sketches = profileFamilyDocument.GetElements<Sketch>();
         if (sketches.Count != 0)
         {
             var revitProfileSymbol = sketches.First();
@@ -249,7 +249,7 @@ internal class SectionExporter
     private bool TryGetFdProfileFromExtrusion(Document familyDocument, out List<List<CurveLoop>> profile)
     {
         profile = null;
-        var extrusions = familyDocument.GetElementsOfType<Extrusion>();
+        var extrusions = familyDocument.GetElements<Extrusion>();
         if (extrusions.Count == 0) return false;
 
         var bestVisibilityExtrusions = GetBestVisibilityGroup(extrusions);
@@ -323,7 +323,7 @@ internal class SectionExporter
         {
             Region_group = regionGroup,
             Guid = identity.Guid.ToString(),
-            Action = Modification_type.Create,
+            Action = Modification_type.Added,
             Last_change = identity.LastChangedDate,
             Type = Sectiontype.Beam,
 
@@ -336,10 +336,10 @@ internal class SectionExporter
         // Unrecognised material names map to Unknown rather than failing.
         section.Fdmat = materialType switch
         {
-            "Steel" => Fd_mat_type.Steel,
-            "Concrete" => Fd_mat_type.Concrete,
-            "Timber" => Fd_mat_type.Timber,
-            _ => Fd_mat_type.Unknown,
+            "Steel" => Fd_mat_type.Item0,
+            "Concrete" => Fd_mat_type.Item3,
+            "Timber" => Fd_mat_type.Item4,
+            _ => Fd_mat_type.Item_1,
         };
 
         return section;

@@ -19,6 +19,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
     {
         const string SavedDataFile = "ExportSavedData.json";
         public enum Tab { Settings, Conversion, MaterialMapping, SectionMapping, Report }
+        public enum PositionBases { InternalOrigin, ProjectBasePoint, SurveyPoint }
 
         SavedData savedData;
         Tab selectedTab;
@@ -67,7 +68,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         public List<StruXmlElement> DefaultSectionOptions { get; private set; } = new List<StruXmlElement>();
 
         public List<MappingElement> MaterialMapping { get; private set; } = new List<MappingElement>();
-        public List<MappingElement> SectionMapping { get; private set; } = new List<MappingElement>();
+        public List<SectionMappingElement> SectionMapping { get; private set; } = new List<SectionMappingElement>();
+        public GuidDeduplicator GuidDeduplicator { get; } = new GuidDeduplicator();
 
         public StruXmlElement DefaultConcreteMaterial { get; set; }
         public StruXmlElement DefaultSteelMaterial { get; set; }
@@ -158,22 +160,22 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         IEnumerable<Element> RelatedTo(Func<ConversionSetting.ConvertTo_, bool> has) =>
             Conversions.Where(c => c.Selected && has(c.ConvertTo)).SelectMany(c => c.Related);
 
-        List<MappingElement> Mapping(IEnumerable<Element> revitElements, List<StruXmlElement> options, Dictionary<string, string> saved) =>
-            revitElements.Where(e => e != null).GroupBy(RevitElement.GetText).Select(g => new MappingElement(new RevitElement(g.First()),
-                saved.TryGetValue(g.Key, out var text) ? options.FirstOrDefault(o => o.Text == text) : null)).ToList();
+        List<SectionMappingElement> Mapping(IEnumerable<(Element user, Element type)> revitElements, List<StruXmlElement> options, Dictionary<string, string> saved) =>
+            revitElements.Where(e => e.type != null).GroupBy(e => RevitElement.GetText(e.type)).Select(g => new SectionMappingElement(new RevitElement(g.First().type),
+                saved.TryGetValue(g.Key, out var text) ? options.FirstOrDefault(o => o.Text == text) : null) { ElementIds = g.Select(e => e.user.Id).ToList() }).ToList();
 
         /// <summary>One row per Revit material of the selected elements that carry a material; the saved choice is kept.</summary>
         public void UpdateMaterialMapping()
         {
-            MaterialMapping = Mapping(RelatedTo(c => c.HasMaterial).OfType<AnalyticalElement>().Select(e => Document.GetElement(e.MaterialId) as Material),
-                MaterialOptions, savedData.MaterialMapping);
+            MaterialMapping = Mapping(RelatedTo(c => c.HasMaterial).OfType<AnalyticalElement>().Select(e => ((Element)e, Document.GetElement(e.MaterialId))),
+                MaterialOptions, savedData.MaterialMapping).ToList<MappingElement>();
             Changed(nameof(MaterialMapping));
         }
 
         /// <summary>One row per section type of the selected members; the saved choice is kept.</summary>
         public void UpdateSectionMapping()
         {
-            SectionMapping = Mapping(RelatedTo(c => c.HasSection).OfType<AnalyticalMember>().Select(e => Document.GetElement(e.SectionTypeId) as FamilySymbol),
+            SectionMapping = Mapping(RelatedTo(c => c.HasSection).OfType<AnalyticalMember>().Select(e => ((Element)e, Document.GetElement(e.SectionTypeId))),
                 SectionOptions, savedData.SectionMapping);
             Changed(nameof(SectionMapping));
         }

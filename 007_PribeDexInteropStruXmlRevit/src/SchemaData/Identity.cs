@@ -10,7 +10,7 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
     /// </summary>
     internal class Identity : BaseData
     {
-        private readonly Guid guid;
+        private Guid guid;
         private bool hasChanged;
         private DateTime lastChangedDate;
 
@@ -59,6 +59,7 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
         public Guid Guid
         {
             get { return guid; }
+            set { guid = value; }
         }
 
         public bool HasChanged
@@ -85,6 +86,15 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
                 return string.Empty;
             }
             
+        }
+
+        /// <summary>
+        /// The guid kept under the key; a new one is stored first when there is none.
+        /// </summary>
+        public string GetAdditionalGuid(string key)
+        {
+            if (GetAdditionalData(key) == "") SetAdditionalData(key, Guid.NewGuid().ToString());
+            return GetAdditionalData(key);
         }
 
         public void SetAdditionalData(string key, string data)

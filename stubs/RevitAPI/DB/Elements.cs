@@ -235,7 +235,7 @@ namespace Autodesk.Revit.DB
 		public CurveArrArray Profile { get; internal set; } = new CurveArrArray();
 		public SketchPlane SketchPlane { get; internal set; }
 	}
-	public class GenericForm(Document document) : CombinableElement(document) { }
+	public partial class GenericForm(Document document) : CombinableElement(document) { }
 	public class Extrusion(Document document) : GenericForm(document)
 	{
 		public Sketch Sketch { get; internal set; }
@@ -243,7 +243,7 @@ namespace Autodesk.Revit.DB
 	public class Sweep(Document document) : GenericForm(document)
 	{
 		public Sketch PathSketch { get; internal set; }
-		public SweepProfile ProfileSketch { get; internal set; }
+		public Sketch ProfileSketch { get; internal set; }
 		public FamilySymbolProfile ProfileSymbol { get; internal set; }
 	}
 	public class SweepProfile { }

@@ -432,7 +432,7 @@ namespace Autodesk.Revit.DB
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
-	public class CurveArrArray : IEnumerable<CurveArray>
+	public partial class CurveArrArray : IEnumerable<CurveArray>
 	{
 		readonly List<CurveArray> items = new List<CurveArray>();
 		public int Size => items.Count;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DB = Autodesk.Revit.DB;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
@@ -205,7 +206,7 @@ internal class TransformationService(
 
 	public void SetupTransformAndModelBox(ICollection<DB.ElementId> elementIds)
 	{
-		List<DB.Element> elements = document.GetElements(elementIds);
+		List<DB.Element> elements = elementIds.Select(document.GetElement).ToList();
 		// The inverse turns model coordinates into coordinates relative to the chosen base point.
 		DB.Transform transform = RelativeOriginTransform.Inverse;
 
