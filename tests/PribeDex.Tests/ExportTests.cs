@@ -26,7 +26,7 @@ namespace PribeDex.Tests
             return element;
         }
 
-        /// <summary>A beam and a column of steel HEA 200, a concrete floor, a level, a grid and a dead load case with a point load.</summary>
+        /// <summary>A beam and a column of steel HEA 200, a concrete floor and wall, a level, a grid and a dead load case with a point load.</summary>
         static (ViewModel, string library) Model(bool mapBeamMaterial)
         {
             var document = new Document(new RevitApplication());
@@ -51,6 +51,10 @@ namespace PribeDex.Tests
             var floor = Add(AnalyticalPanel.Create(document, loop), BuiltInCategory.OST_AnalyticalPanel);
             floor.Name = "Floor"; floor.StructuralRole = AnalyticalStructuralRole.StructuralRoleFloor;
             floor.MaterialId = concrete.Id; floor.Thickness = 0.656;
+            var side = new[] { new XYZ(20, 0, 0), new XYZ(20, 10, 0), new XYZ(20, 10, 10), new XYZ(20, 0, 10) };
+            var wall = Add(AnalyticalPanel.Create(document, CurveLoop.Create(side.Select((p, i) => (Curve)Line.CreateBound(p, side[(i + 1) % 4])).ToList())), BuiltInCategory.OST_AnalyticalPanel);
+            wall.Name = "Wall"; wall.StructuralRole = AnalyticalStructuralRole.StructuralRoleWall;
+            wall.MaterialId = concrete.Id; wall.Thickness = 0.656;
 
             Add(Level.Create(document, 10), BuiltInCategory.OST_Levels);
             Add(Autodesk.Revit.DB.Grid.Create(document, Line.CreateBound(new XYZ(0, -5, 0), new XYZ(0, 15, 0))), BuiltInCategory.OST_Grids).Name = "A";
@@ -92,7 +96,7 @@ namespace PribeDex.Tests
         }
 
         [Fact]
-        public void ExportWritesBarsSlabStoreyAxisAndLoad()
+        public void ExportWritesBarsSlabsStoreyAxisAndLoad()
         {
             var (vm, library) = Model(true);
             var database = Export(vm, library, true);
@@ -101,8 +105,8 @@ namespace PribeDex.Tests
             Assert.Equal(new[] { Beamtype.Beam, Beamtype.Column }, database.Entities.Bar.Select(b => b.Type).OrderBy(t => t));
             Assert.Equal("HEA 200", database.Sections.Section.Single().Name);
             Assert.Equal(new[] { "C25/30", "S235" }, database.Materials.Material.Select(m => m.Name).OrderBy(n => n));
-            var slab = database.Entities.Slab.Single();
-            Assert.Equal(Slabtype.Plate, slab.Type);
+            Assert.Equal(new[] { Slabtype.Plate, Slabtype.Wall }, database.Entities.Slab.Select(s => s.Type).OrderBy(t => t));
+            var slab = database.Entities.Slab.First(s => s.Type == Slabtype.Plate);
             Assert.Equal(0.656 * 0.3048, slab.Slab_part[0].Thickness[0].Val, 6);
             Assert.Equal(10 * 0.3048, database.Entities.Storeys.Single().Origo.Z, 6);
             Assert.Equal("A", database.Entities.Axes.Single().Prefix);
