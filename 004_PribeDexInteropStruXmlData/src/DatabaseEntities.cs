@@ -70,6 +70,12 @@ namespace PribeDex.Interop.StruXml.Data
 
         [XmlElement("surface_reinforcement")]
         public List<Surface_rf_type> Surface_reinforcement { get; set; }
+
+        [XmlElement("surface_reinforcement_parameters")]
+        public List<Shell_rf_params_type> Surface_reinforcement_parameters { get; set; }
+
+        [XmlElement("hidden_bar")]
+        public List<Hidden_bar_type> Hidden_bar { get; set; }
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]

@@ -219,6 +219,10 @@ namespace PribeDex.Interop.StruXml.Data
 
         [XmlAttribute("complex_material")]
         public string Complex_material { get; set; }
+
+        /// <summary>The foundation's shape: its polyhedron, or else its extruded solid.</summary>
+        [XmlIgnore]
+        public object Item => (object)Polyhedron ?? Extruded_solid;
     }
 
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]

@@ -5,6 +5,7 @@ using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Revit.Import;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
+using PribeDex.Interop.StruXml.Revit.ViewModels.Import;
 using Autodesk.Revit.UI;
 using System;
 
@@ -12,8 +13,8 @@ namespace PribeDex.Interop.StruXml.Revit.Update
 {
     public class LevelUpdater : BaseReader
     {
-        public LevelUpdater(ExternalCommandData commandData, Action<double?, LogEntry> log)
-            : base(commandData, log)
+        public LevelUpdater(ExternalCommandData commandData, Action<double?, LogEntry> log, SettingsVM importSettings)
+            : base(commandData, log, importSettings)
         {
 
         }

@@ -12,7 +12,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
     {
         readonly ObservableCollection<CodeStandard> codeStandards;
         Eurocodetype selectedCode;
-        Eurocodetype originalCode;
+        Eurocodetype? originalCode;
         bool isDefaultCode;
 
         public ChooseCodeVM(Eurocodetype selectedCode)
@@ -23,10 +23,10 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
         }
 
         /// <summary>
-        /// An originalCode of None means no earlier code is known, so no change warning is ever
+        /// A null originalCode means no earlier code is known, so no change warning is ever
         /// shown.
         /// </summary>
-        public ChooseCodeVM(Eurocodetype selectedCode, bool isDefaultCode, Eurocodetype originalCode = Eurocodetype.None)
+        public ChooseCodeVM(Eurocodetype selectedCode, bool isDefaultCode, Eurocodetype? originalCode = null)
             : this(selectedCode)
         {
             IsDefaultCode = isDefaultCode;
@@ -57,7 +57,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
                 }
                 // Warns only when an earlier code exists and the new choice differs from it.
                 // Changing back to the original code is silent.
-                if (originalCode != Eurocodetype.None && originalCode != value)
+                if (originalCode != null && originalCode != value)
                 {
                     MessageBox.Show("The code was different at previous export/import!", "Changed Code", MessageBoxButton.OK, MessageBoxImage.Warning);
                 }

@@ -2,8 +2,8 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using PribeDex.Interop.MaterialMap;
-using PribeDex.Interop.SectionMap;
+using static PribeDex.Interop.MaterialMap;
+using static PribeDex.Interop.SectionMap;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
@@ -177,7 +177,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             // Angles equal to zero within the accuracy of AngleAccuracyEqual are not written, so
             // the instance keeps its default bend direction.
-            if (!Statics.AngleAccuracyEqual(angle, 0.0))
+            if (!Statics.EqualByAngle(angle, 0.0))
             {
                 instance.get_Parameter(BuiltInParameter.STRUCTURAL_BEND_DIR_ANGLE).Set(angle);
             }
@@ -284,7 +284,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             // example, a computed π/2 gives 0 here, and the column is left unrotated.
             angle -= (Math.PI / 2);
 
-            if (!Statics.AngleAccuracyEqual(angle, 0.0))
+            if (!Statics.EqualByAngle(angle, 0.0))
             {
                 // The axis runs through the file's two edge points, so the column turns about its
                 // own centreline.
@@ -355,7 +355,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             var localY = barPart.Localy;
             double angle = GetSectionRotation(line.GetEndPoint(0).ToPoint3D(), line.GetEndPoint(1).ToPoint3D(), localY);
 
-            if (!Statics.AngleAccuracyEqual(angle, 0.0))
+            if (!Statics.EqualByAngle(angle, 0.0))
             {
                 instance.get_Parameter(BuiltInParameter.STRUCTURAL_BEND_DIR_ANGLE).Set(angle);
             }

@@ -1,21 +1,16 @@
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using PribeDex.Interop.Log;
-using PribeDex.Interop.MaterialMap;
+using static PribeDex.Interop.Log;
+using static PribeDex.Interop.MaterialMap;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Mapping;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 using PribeDex.Interop.StruXml.Revit.ViewModels.Import;
-using PribeDex.Interop.StruXml.Revit.ViewModels.Import.MaterialMapping;
-using PribeDex.Interop.StruXml.Revit.ViewModels.Import.SectionMapping;
-using PribeDex.Interop.StruXml.Utils;
-using PribeDex.Interop.StruXml.Utils.Maps;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WM = PribeDex.Interop.StruXml.Utils.WarningMessages;
 
 namespace PribeDex.Interop.StruXml.Revit.Import
 {
@@ -28,7 +23,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         protected ExternalCommandData commandData;
         protected UIApplication uIApplication;
         protected UIDocument uIDocument;
-        protected Application application;
+        protected Autodesk.Revit.ApplicationServices.Application application;
         protected Document document;
         protected List<Section_type> allSections;
         protected List<Section_type> allMaterials;
@@ -86,21 +81,21 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         }
 
         /// <summary>
-        /// Success entries are logged with MessageType.All rather than a dedicated success type.
+        /// Success entries are logged with MessageType.Success rather than a dedicated success type.
         /// </summary>
         protected void SuccessReport(string name, string id, ExtendedReportItemData itemData)
         {
-            log.Invoke(null, new LogEntry(itemData, MessageType.All, "'" + name + "' '" + id + "' 'Element successfully imported.'"));
+            log.Invoke(null, new LogEntry(itemData, MessageType.Success, "'" + name + "' '" + id + "' 'Element successfully imported.'"));
         }
 
         protected void SuccessReport(string name, string id, string message, ExtendedReportItemData itemData)
         {
-            log.Invoke(null, new LogEntry(itemData, MessageType.All, "'" + name + "' '" + id + "' '" + message + "'"));
+            log.Invoke(null, new LogEntry(itemData, MessageType.Success, "'" + name + "' '" + id + "' '" + message + "'"));
         }
 
         protected void SuccessReport(string name, string type, string id, string message, ExtendedReportItemData itemData)
         {
-            log.Invoke(null, new LogEntry(itemData, MessageType.All, "'" + name + "' '" + type + "' '" + id + "' '" + message + "'"));
+            log.Invoke(null, new LogEntry(itemData, MessageType.Success, "'" + name + "' '" + type + "' '" + id + "' '" + message + "'"));
         }
 
         /// <summary>

@@ -1,20 +1,16 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
-using PribeDex.Interop.Log;
-using PribeDex.Interop.MaterialMap;
+using static PribeDex.Interop.Log;
+using static PribeDex.Interop.MaterialMap;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 using PribeDex.Interop.StruXml.Revit.ViewModels.Import;
-using PribeDex.Interop.StruXml.Revit.ViewModels.Import.SectionMapping;
-using PribeDex.Interop.StruXml.Utils;
-using PribeDex.Interop.StruXml.Utils.Maps;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Media3D;
-using WM = PribeDex.Interop.StruXml.Utils.WarningMessages;
 
 namespace PribeDex.Interop.StruXml.Revit.Import
 {
@@ -37,7 +33,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             for (int i = 0; i < importLevels_c; i++)
             {
-                var storeyIdentity = new Identity(new Guid(storeys[i].Guid), storeys[i].Last_change);
+                var storeyIdentity = new Identity(new Guid(storeys[i].Guid), storeys[i].Last_change, false);
 
                 // The storey Z is divided by Statics.Feet to get the feet Revit expects.
                 double levelLengthInFeet = storeys[i].Origo.Z / Statics.Feet;
@@ -84,7 +80,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
                 Line line = Line.CreateBound(p1, p2);
 
-                Grid grid = Grid.Create(document, line);
+                Autodesk.Revit.DB.Grid grid = Autodesk.Revit.DB.Grid.Create(document, line);
 
                 string name = axis.GetIdString();
 
@@ -98,7 +94,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                 {
                 }
 
-                var gridIdentity = new Identity(new Guid(axis.Guid), axis.Last_change);
+                var gridIdentity = new Identity(new Guid(axis.Guid), axis.Last_change, false);
 
                 grid.SetEntity(gridIdentity);
 
@@ -127,7 +123,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             {
                 Guid = Guid.NewGuid().ToString(),
                 Last_change = DateTime.Now,
-                Action = Modification_type.New,
+                Action = Modification_type.Added,
                 Name = "Base level",
                 Origo = Statics.NullVector
             };

@@ -20,7 +20,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 	/// </summary>
 	public class ImportHandler
 	{
-		public Data.Database Database;
+		public StruXml.Data.Database Database;
 		private OldDatabaseAccessory accessory;
 		private ExternalCommandData commandData;
 		private UIApplication uIApplication;
@@ -130,7 +130,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 							document.Delete(instance.Id);
 							ReportProgress(null,
 										   new LogEntry(item,
-														Log.MessageType.SuccessfulOperation,
+														Log.MessageType.Success,
 														log + " 'Element removed.'"));
 						}
 						catch (Autodesk.Revit.Exceptions.ArgumentException ae)
@@ -483,7 +483,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 		/// Reads the Database field, not the parameter; returns null when the file has no
 		/// foundations.
 		/// </summary>
-		private List<Sffoundation_type> GetFoundationSlabs(Data.Database database)
+		private List<Sffoundation_type> GetFoundationSlabs(StruXml.Data.Database database)
 		{
 			//If there is no foundation in database, we couldn't read foundation slab
 			if (Database.Entities.Foundations != null && Database.Entities.Foundations.Count > 0)
@@ -517,8 +517,8 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				var group = "StruXML";
 				// The parameter is created in the shared parameter file and bound to both
 				// analytical and physical categories.
-				var definition = paramHande.RawCreateSharedParameter(name, description, group, ParameterType.Text, true);
-				paramHande.BindParameter(definition, categories, BuiltInParameterGroup.PG_IDENTITY_DATA);
+				var definition = paramHande.RawCreateSharedParameter(name, description, group, SpecTypeId.String.Text, true);
+				paramHande.BindParameter(definition, categories, GroupTypeId.IdentityData);
 				document.Regenerate();
 			}
 			catch (System.IO.FileNotFoundException)

@@ -4,8 +4,8 @@ namespace PribeDex.Interop.StruXml.Revit.Import
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Data;
-    using Data.Geometry;
+    using StruXml.Data;
+    using StruXml.Data.Geometry;
 
     public static class ImportHelper
     {
@@ -118,7 +118,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                 bool added = false;
                 foreach (var h in heights)
                 {
-                    if (Statics.DistanceAccuracyEqual(p.Z, h[0].Z))
+                    if (Statics.EqualByDistance(p.Z, h[0].Z))
                     {
                         h.Add(p);
                         added = true;
@@ -139,17 +139,17 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             // The top corners must sit directly above the bottom ones, paired in either order; the
             // returned pair is diagonally opposite, as the opening call expects.
-            if (Statics.DistanceAccuracyEqual(heights[0][0].X, heights[1][0].X) &&
-                Statics.DistanceAccuracyEqual(heights[0][0].Y, heights[1][0].Y) &&
-                Statics.DistanceAccuracyEqual(heights[0][1].X, heights[1][1].X) &&
-                Statics.DistanceAccuracyEqual(heights[0][1].Y, heights[1][1].Y))
+            if (Statics.EqualByDistance(heights[0][0].X, heights[1][0].X) &&
+                Statics.EqualByDistance(heights[0][0].Y, heights[1][0].Y) &&
+                Statics.EqualByDistance(heights[0][1].X, heights[1][1].X) &&
+                Statics.EqualByDistance(heights[0][1].Y, heights[1][1].Y))
             {
                 return new Pair<Point_type_3d, Point_type_3d>(heights[0][0], heights[1][1]);
             }
-            if (Statics.DistanceAccuracyEqual(heights[0][0].X, heights[1][1].X) &&
-                Statics.DistanceAccuracyEqual(heights[0][0].Y, heights[1][1].Y) &&
-                Statics.DistanceAccuracyEqual(heights[0][1].X, heights[1][0].X) &&
-                Statics.DistanceAccuracyEqual(heights[0][1].Y, heights[1][0].Y))
+            if (Statics.EqualByDistance(heights[0][0].X, heights[1][1].X) &&
+                Statics.EqualByDistance(heights[0][0].Y, heights[1][1].Y) &&
+                Statics.EqualByDistance(heights[0][1].X, heights[1][0].X) &&
+                Statics.EqualByDistance(heights[0][1].Y, heights[1][0].Y))
             {
                 return new Pair<Point_type_3d, Point_type_3d>(heights[0][0], heights[1][0]);
             }
@@ -172,7 +172,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                         var dp2 = (p2 - p).Length();
                         // A point lies on the segment when its distances to both ends add up to
                         // the segment length, e.g. 1 + 2 = 3.
-                        if (Statics.DistanceAccuracyEqual(d1p + dp2, d12))
+                        if (Statics.EqualByDistance(d1p + dp2, d12))
                         {
                             return true;
                         }

@@ -5,7 +5,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
     using Autodesk.Revit.DB;
     using Autodesk.Revit.DB.Structure;
     using Autodesk.Revit.UI;
-    using Data;
+    using StruXml.Data;
     using Revit.Export;
     using SchemaData;
     using ViewModels.Import;

@@ -60,7 +60,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             XYZ momentComponent = new XYZ(0, 0, 0);
 
             XYZ siForce = (pointLoad.Direction * pointLoad.Load.Val).ToXYZ(false);
-            if (pointLoad.Load_type == Force_load_type.FORCE)
+            if (pointLoad.Load_type == Force_load_type.Force)
             {
                 forceComponent = UnitConverter.SIToRevitForce1(siForce);
             }
@@ -132,7 +132,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                     (lineLoad.Direction * secondLoadPoint.Val).ToXYZ(false)
                 };
 
-            if (lineLoad.Load_type == Force_load_type.FORCE)
+            if (lineLoad.Load_type == Force_load_type.Force)
             {
                 forceComponent[0] = UnitConverter.SIToRevitForce2(siForce[0]);
                 forceComponent[1] = UnitConverter.SIToRevitForce2(siForce[1]);
@@ -146,7 +146,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             bool projection = lineLoad.Load_projection;
             Identity identity = new Identity(new Guid(lineLoad.Guid), lineLoad.Last_change, false);
 
-            if (edge_Target.Type == Edgetype.FREE)
+            if ((curvesByModel ??= document.GetCurvesByModel()).GetHostByCurveM(edge_Target.ToCurve().First()) == null)
             {
                 LineLoad rvt_lineLoad = LineLoad.Create(document, location[0], location[1], forceComponent[0], momentComponent[0], null, null);
                 rvt_lineLoad.SetParameterValue(BuiltInParameter.LOAD_IS_UNIFORM, isUniformLoad.ToInt());
@@ -484,8 +484,8 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
         private XYZ FixForceDirection(XYZ imported, QuadraticMatrix3 coordinateSystem)
         {
-            Point3D pointImported = imported.ToPoint3D(false);
-            Point3D resultPoint = coordinateSystem * pointImported;
+            Point_type_3d pointImported = imported.ToPoint3D(false);
+            Point_type_3d resultPoint = coordinateSystem * pointImported;
             return resultPoint.ToXYZ(false);
         }
 

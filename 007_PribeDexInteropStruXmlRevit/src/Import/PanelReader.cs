@@ -36,7 +36,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 		public void ReadPanel(Panel_type panel)
 		{
 			// Other panel kinds are left to other readers and produce no report entry.
-			if (panel.Type != Paneltype.PROFILED_PANEL) // Skip panels that are not profiled panels
+			if (panel.Type != Paneltype.Profiled_panel) // Skip panels that are not profiled panels
 				return;
 
 			var contour = panel.Region;
@@ -65,7 +65,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
 			// Either orientation of the normal counts as horizontal; a panel whose contour faces
 			// downward is still a floor.
-			if (Statics.AngleAccuracyEqual(norm.Z, 1) || Statics.AngleAccuracyEqual(norm.Z, -1))
+			if (Statics.EqualByAngle(norm.Z, 1) || Statics.EqualByAngle(norm.Z, -1))
 			{
 				CurveArray crv;
 				try
@@ -88,7 +88,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 					// and the lookup retried once, and a second failure is not caught.
 					levels.GetLevelAndOffset(level, out rlevel, out offset);
 				}
-				catch (ArgumentException)
+				catch (System.ArgumentException)
 				{
 					GridAndLevelReader.CreateBaseLevel(commandData, log, levels, importSettings);
 					levels.GetLevelAndOffset(level, out rlevel, out offset);
@@ -135,7 +135,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				var am_idensity = new Identity(Guid.NewGuid(), panel.Last_change, false);
 				AnalyticalSchemas.SetEntity(am, am_idensity);
 			}
-			else if (!Statics.AngleAccuracyEqual(norm.Z, 0))
+			else if (!Statics.EqualByAngle(norm.Z, 0))
 			{
 				CurveArray crv;
 				try
@@ -168,7 +168,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				{
 					levels.GetLevelAndOffset(level, out rlevel, out offset);
 				}
-				catch (ArgumentException)
+				catch (System.ArgumentException)
 				{
 					GridAndLevelReader.CreateBaseLevel(commandData, log, levels, importSettings);
 					levels.GetLevelAndOffset(level, out rlevel, out offset);

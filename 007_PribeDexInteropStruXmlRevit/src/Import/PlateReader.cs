@@ -68,7 +68,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         }
 
         /// <summary>
-        /// Imports planar <see cref="Slab_type"/>s by filtering them by <see cref="Slabtype.Conventional_slab"/> from a <see cref="StruXmlData.Slab"/> collection through a <see cref="StruXmlData.Model"/>.
+        /// Imports planar <see cref="Slab_type"/>s by filtering them by <see cref="Slabtype.Plate"/> from a <see cref="StruXmlData.Slab"/> collection through a <see cref="StruXmlData.Model"/>.
         /// </summary>
         /// <param name="slabs">The <see cref="Slab_type"/>s to import.</param>
         public void ReadPlates(List<Slab_type> slabs)
@@ -77,7 +77,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             foreach (Slab_type p in slabs)
             {
-                if (p.Type == Slabtype.Conventional_slab)
+                if (p.Type == Slabtype.Plate)
                 {
                     ReadPlate(p);
                 }
@@ -89,7 +89,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         }
 
         /// <summary>
-        /// Imports vertical <see cref="Slab_type"/>s by filtering them by <see cref="Slabtype.Panel"/> from a <see cref="StruXmlData.Slab"/> collection through a <see cref="StruXmlData.Model"/>.
+        /// Imports vertical <see cref="Slab_type"/>s by filtering them by <see cref="Slabtype.Wall"/> from a <see cref="StruXmlData.Slab"/> collection through a <see cref="StruXmlData.Model"/>.
         /// </summary>
         /// <param name="slabs">The <see cref="Slab_type"/>s to import.</param>
         public void ReadWalls(List<Slab_type> slabs)
@@ -98,7 +98,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             foreach (Slab_type p in slabs)
             {
-                if (p.Type == Slabtype.Panel)
+                if (p.Type == Slabtype.Wall)
                 {
                     ReadWall(p);
                 }
@@ -210,7 +210,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                 SchemaData.Identity analId = new SchemaData.Identity(new Guid(slabPart.Guid), slabPart.Last_change, false);
                 AnalyticalSchemas.SetEntity(am, analId);
             }
-            else if (!Statics.AngleAccuracyEqual(normal.Z, 0.0))
+            else if (!Statics.EqualByAngle(normal.Z, 0.0))
             {
                 try { curveArr = slabPart.Contour[0].ToCurveArray(); }
                 catch (Autodesk.Revit.Exceptions.ArgumentsInconsistentException)
@@ -348,9 +348,9 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             // The base level is chosen from the lowest contour Z. The base and top offsets are
             // taken relative to it from the lowest and highest Z.
             levels.GetWallLevelAndOffsets(
-                lower_z: lowest,
-                upper_z: high,
-                level: out var level,
+                baseHeight: lowest,
+                topHeight: high,
+                baseLevel: out var level,
                 baseOffset: out var baseOffset,
                 topOffset: out var topOffset);
 
@@ -446,9 +446,9 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             // must be written first.
             am.get_Parameter(BuiltInParameter.ANALYTICAL_PANEL_PLACEMENT_ISCUSTOM).Set(1);
 
-            if (alignment == Ver_align.Lower)
+            if (alignment == Ver_align.Bottom)
                 am.get_Parameter(BuiltInParameter.ANALYTICAL_PANEL_PLACEMENT_CUSTOM).Set(new ElementId(PlacementOriginBottom));
-            else if (alignment == Ver_align.Middle)
+            else if (alignment == Ver_align.Center)
                 am.get_Parameter(BuiltInParameter.ANALYTICAL_PANEL_PLACEMENT_CUSTOM).Set(new ElementId(PlacementOriginCenterline));
             else
                 am.get_Parameter(BuiltInParameter.ANALYTICAL_PANEL_PLACEMENT_CUSTOM).Set(new ElementId(PlacementOriginTop));
@@ -466,7 +466,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             // lands at the source height. Gaps within the feet distance tolerance are ignored.
             double deltaHeight = lowest - baseAnalyticalHeight;
 
-            if (!Statics.DistanceAccuracyEqual_Feet(deltaHeight, 0.0))
+            if (!Statics.EqualByDistance_Feet(deltaHeight, 0.0))
             {
                 var boussole = floor.get_Parameter(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM).AsDouble();
                 floor.get_Parameter(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM).Set(boussole + deltaHeight);
@@ -501,11 +501,11 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             // points towards negative X. Middle maps to the centerline either way.
             if ((x.X) > 0)
             {
-                if (align == Ver_align.Lower)
+                if (align == Ver_align.Bottom)
                 {
                     am.get_Parameter(WallPlacementCustom).Set(new ElementId(PlacementOriginTop));
                 }
-                else if (align == Ver_align.Middle)
+                else if (align == Ver_align.Center)
                 {
                     am.get_Parameter(WallPlacementCustom).Set(new ElementId(PlacementOriginCenterline));
                 }
@@ -516,11 +516,11 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             }
             else
             {
-                if (align == Ver_align.Lower)
+                if (align == Ver_align.Bottom)
                 {
                     am.get_Parameter(WallPlacementCustom).Set(new ElementId(PlacementOriginBottom));
                 }
-                else if (align == Ver_align.Middle)
+                else if (align == Ver_align.Center)
                 {
                     am.get_Parameter(WallPlacementCustom).Set(new ElementId(PlacementOriginCenterline));
                 }
@@ -533,13 +533,13 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             // A Lower or Upper alignment moves the wall sideways by half its width along the panel
             // normal, positive for Lower and negative otherwise. Width is converted to meters
             // before scaling, and ToXYZ turns the vector back into a model-space displacement.
-            if (align != Ver_align.Middle)
+            if (align != Ver_align.Center)
             {
                 Point_type_3d y = slabPart.Local_y;
 
                 // Naissance du mur, é translater pour annuler lee déplacement du mur.
                 var trueWidth = wall.Width.FeetToMeter();
-                XYZ coords = ((x % y).Normalized() * trueWidth / (align == Ver_align.Lower ? 2.0 : -2.0)).ToXYZ(isVector: true);
+                XYZ coords = ((x % y).Normalized() * trueWidth / (align == Ver_align.Bottom ? 2.0 : -2.0)).ToXYZ();
 
                 ElementTransformUtils.MoveElement(document, wall.Id, coords);
 
@@ -624,7 +624,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                             if (pi.Edge.OnEdge(pj.End) && pi.Start != pj.End && pi.End != pj.End)
                                 return true;
                         }
-                        else if (pi.Edge.Type == Edgetype.Elipse)
+                        else if (pi.Edge.Type == Edgetype.Circle)
                         {
                             // For ellipse edges, any line or polyline endpoint lying on the curve
                             // counts, shared endpoints included.

@@ -31,7 +31,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         public void ReadReferencePlane(Refplane_type referencePlane)
         {
             // new Guid throws if the source Guid text is malformed, and nothing here catches it.
-            var identity = new Identity(new Guid(referencePlane.Guid), referencePlane.Last_change);
+            var identity = new Identity(new Guid(referencePlane.Guid), referencePlane.Last_change, false);
             var rep = new ExtendedReportItemData
             {
                 AttributeOperation = ExtendedReportItemData.Imported,
@@ -73,7 +73,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             {
                 // Edges whose ends share X and Y within tolerance are left out. They give no
                 // direction in plan.
-                var vertical = straight.Where(q => !q.Point[0].X.DistanceAccuracyEqual(q.Point[1].X) || !q.Point[0].Y.DistanceAccuracyEqual(q.Point[1].Y)).ToList();
+                var vertical = straight.Where(q => !q.Point[0].X.EqualByDistance(q.Point[1].X) || !q.Point[0].Y.EqualByDistance(q.Point[1].Y)).ToList();
                 setAB(vertical);
 
                 // Both ends drop to the box's lowest Z, so the plane starts at the bottom of the
@@ -104,7 +104,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             {
                 // Points are passed in the order b, a, c. Reversing a and b reverses the plane's
                 // direction.
-                revitReferencePlane = document.Create.NewReferencePlane2(b.ToXYZ(roundZ: true), a.ToXYZ(roundZ: true), c.ToXYZ(roundZ: true), document.ActiveView);
+                revitReferencePlane = document.Create.NewReferencePlane2(b.ToXYZ(), a.ToXYZ(), c.ToXYZ(), document.ActiveView);
             }
             catch
             {
@@ -140,7 +140,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         {
             var ab = (b - a).Resized(1);
 
-            if (ab.Y.EqualZeroByDistanceAccuracy())
+            if (ab.Y.NullByDistance())
             {
                 var abNormed = ab / ab.X.Abs();
 
@@ -159,7 +159,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
                 return;
             }
-            else if (ab.X.EqualZeroByDistanceAccuracy())
+            else if (ab.X.NullByDistance())
             {
                 var abNormed = ab / ab.Y.Abs();
 

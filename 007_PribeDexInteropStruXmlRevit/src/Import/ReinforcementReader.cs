@@ -76,7 +76,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
 		public (string guid, Surface_rf_typeStraight item) GetCoverData(Surface_rf_type reinforcement)
         {
-			Shell_rf_params_type params_ = reinforcementParams.GetByGuid(reinforcement.Surface_reinforcement_parameters.Guid);
+			Shell_rf_params_type params_ = reinforcementParams.Find(x => x.Guid == reinforcement.Surface_reinforcement_parameters.Guid);
 			return (params_.Base_shell.Guid, reinforcement.Item as Surface_rf_typeStraight);
 		}
 
@@ -109,7 +109,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				return;
 			}
 			Surface_rf_typeStraight item = reinforcement.Item as Surface_rf_typeStraight;
-			Shell_rf_params_type params_ = reinforcementParams.GetByGuid(reinforcement.Surface_reinforcement_parameters.Guid);
+			Shell_rf_params_type params_ = reinforcementParams.Find(x => x.Guid == reinforcement.Surface_reinforcement_parameters.Guid);
 			Element host = null;
 			Slab_part_type slab_part = null;
 			Slab_type slab = slabs.GetSlabByPartGuid(params_.Base_shell.Guid);
@@ -144,7 +144,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				ErrorReport("Surface reinforcement", reportData.AttributeID, $"Surface reinforcement creation failed. Curve length is too small for Revit's tolerance.", reportData);
 				return;
 			}			
-			XYZ barDirection = (item.Direction == Direction_type.Direction_x ? params_.X_direction : params_.Y_direction).ToXYZ();
+			XYZ barDirection = (item.Direction == Direction_type.X ? params_.X_direction : params_.Y_direction).ToXYZ();
 			ElementId barTypeId = GetRebarBarTypeId(reinforcement.Wire);
 			if (barTypeId == null)
 			{
@@ -208,7 +208,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				WarningReport("Surface reinforcement", reportData.AttributeID, $"Complex reinforcement geometry: The position of rebars is likely slightly different than in FEM-Design.", reportData.Clone());
             }
 
-			Identity identityData = new Identity(new Guid(reinforcement.Guid), reinforcement.Last_change);
+			Identity identityData = new Identity(new Guid(reinforcement.Guid), reinforcement.Last_change, false);
 			element.SetEntity<Identity>(identityData);
 
 			reportData.AttributeOperation = ExtendedReportItemData.Imported;
@@ -234,15 +234,15 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             {
 				return (contour, false, 0);
 			}
-			if (item.Direction == Direction_type.Direction_y && !params_.X_direction.IsPerpendicular(params_.Y_direction))
+			if (item.Direction == Direction_type.Y && !params_.X_direction.IsPerpendicular(params_.Y_direction))
 			{
 				// Script didn't check for orthonormality earlier. We probably haven't tested enough rotated rectangles.
 				return (contour, false, 0);
 			}
 
-			List<Edge_type> edges = contour[0].Edge.SelectToList(x => new Edge_type(x));
+			List<Edge_type> edges = contour[0].Edge.Select(x => new Edge_type(x)).ToList();
 			
-			Point_type_3d direction = item.Direction == Direction_type.Direction_x ? params_.X_direction : params_.Y_direction;
+			Point_type_3d direction = item.Direction == Direction_type.X ? params_.X_direction : params_.Y_direction;
 			List<Edge_type> newEdges;
 			// The ring is rotated so that edge 0 runs along the bar direction and edges 1 and 3
 			// span the bar layout. If no edge heading equals the direction exactly, the contour is
@@ -268,7 +268,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				return (contour, false, 0);
 			}
 
-			var headings = newEdges.SelectToList(x => x.Heading());
+			var headings = newEdges.Select(x => x.Heading()).ToList();
 			// All four corners must be right angles, otherwise resizing sides 1 and 3 would not
 			// keep a rectangle.
 			if (!(headings[0].IsPerpendicular(headings[1]) && headings[1].IsPerpendicular(headings[2]) && headings[2].IsPerpendicular(headings[3]) && headings[3].IsPerpendicular(headings[0])))
@@ -452,7 +452,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 			Element host = null;
 			if (barType is null)
             {
-				hiddenBar = hiddenBars.GetByGuid(reinforcement.Base_bar.Guid);
+				hiddenBar = hiddenBars.Find(x => x.Guid == reinforcement.Base_bar.Guid);
 				if (hiddenBar != null)
                 {
 					// A hidden bar's host is the slab whose first part matches its base shell.
@@ -525,7 +525,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				}
 			}
 
-			Identity identityData = new Identity(new Guid(reinforcement.Guid), reinforcement.Last_change);
+			Identity identityData = new Identity(new Guid(reinforcement.Guid), reinforcement.Last_change, false);
 			revitReinforemntBar.SetEntity(identityData);
 
 			reportData.AttributeOperation = ExtendedReportItemData.Imported;
@@ -684,9 +684,9 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				Edge_type edge = edges[0];
 				// A closed circular stirrup is opened into three arcs with a gap of twice this
 				// angle around the radius1 direction.
-				double moveAngle = ((wireDiameter > 0.016 ? wireDiameter * 7 : wireDiameter * 4).MeterToFeet() - wireDiameter) / 4 / edge.Radius;
-				Point_type_3d radius1 = edge.Normal.GetSimpleNormalVector() * edge.Radius;
-				Point_type_3d radius2 = (edge.Normal % radius1).Normalized() * edge.Radius;
+				double moveAngle = ((wireDiameter > 0.016 ? wireDiameter * 7 : wireDiameter * 4).MeterToFeet() - wireDiameter) / 4 / edge.Radius.Value;
+				Point_type_3d radius1 = edge.Normal.GetSimpleNormalVector() * edge.Radius.Value;
+				Point_type_3d radius2 = (edge.Normal % radius1).Normalized() * edge.Radius.Value;
 				Point_type_3d inverseRadius1 = radius1.Inverted();
 				Point_type_3d inverseRadius2 = radius2.Inverted();
 				List<Curve> lines = new List<Curve>();

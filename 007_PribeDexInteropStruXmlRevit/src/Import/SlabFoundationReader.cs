@@ -120,9 +120,9 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				throw new Exception();
 
 			analyticalSlab.get_Parameter(BuiltInParameter.ANALYTICAL_MODEL_ALIGNMENT_METHOD).Set(1);
-			if (alignment == Ver_align.top)
+			if (alignment == Ver_align.Top)
 				analyticalSlab.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_PROJECT_FLOOR_PLANE).Set(new ElementId(-2));
-			else if (alignment == Ver_align.center)
+			else if (alignment == Ver_align.Center)
 				analyticalSlab.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_PROJECT_FLOOR_PLANE).Set(new ElementId(-3));
 			else
 				analyticalSlab.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_PROJECT_FLOOR_PLANE).Set(new ElementId(-4));
@@ -132,7 +132,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
 			double bottom = analyticalSlab.get_BoundingBox(null).Min.Z;
 			double difference = lowest - bottom;
-			if (!Statics.DistanceAccuracyEqual_Feet(difference, 0))
+			if (!Statics.EqualByDistance_Feet(difference, 0))
 			{
 				double offset = floor.get_Parameter(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM).AsDouble();
 				floor.get_Parameter(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM).Set(offset + difference);

@@ -252,13 +252,13 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
 			TranslationRotationValue motionTransX = TranslationRotationValue.Fixed;
 			double springModulusX = 0;
-			AreaSupportMotionRigidity(surfaceSupport.GetRigidityDataProxy(surface_support_types).Mov_x, out motionTransX, out springModulusX);
+			AreaSupportMotionRigidity(surfaceSupport.GetRigidityDataProxy(new List<Rigidity_datalib_type2>()).Mov_x, out motionTransX, out springModulusX);
 			TranslationRotationValue motionTransY = TranslationRotationValue.Fixed;
 			double springModulusY = 0;
-			AreaSupportMotionRigidity(surfaceSupport.GetRigidityDataProxy(surface_support_types).Mov_y, out motionTransY, out springModulusY);
+			AreaSupportMotionRigidity(surfaceSupport.GetRigidityDataProxy(new List<Rigidity_datalib_type2>()).Mov_y, out motionTransY, out springModulusY);
 			TranslationRotationValue motionTransZ = TranslationRotationValue.Fixed;
 			double springModulusZ = 0;
-			AreaSupportMotionRigidity(surfaceSupport.GetRigidityDataProxy(surface_support_types).Mov_z, out motionTransZ, out springModulusZ);
+			AreaSupportMotionRigidity(surfaceSupport.GetRigidityDataProxy(new List<Rigidity_datalib_type2>()).Mov_z, out motionTransZ, out springModulusZ);
 
 			// An area condition takes translations only, so any rotational rigidity in the source
 			// is not applied.
@@ -337,12 +337,12 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 		/// </summary>
 		private void SetRigidityType(double value, out TranslationRotationValue translation)
 		{
-			if (value.DistanceAccuracyEqual(Statics.MotionRigid))
+			if (value.EqualByDistance(Statics.MotionRigid))
 			{
 				translation = TranslationRotationValue.Fixed;
 				return;
 			}
-			else if (value.DistanceAccuracyEqual(Statics.Free))
+			else if (value.EqualByDistance(Statics.Free))
 			{
 				translation = TranslationRotationValue.Release;
 				return;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using Autodesk.Revit.DB;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
@@ -25,40 +26,7 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
         {
             InitializeComponent();
 
-            // Maps each element's Guid text, and the Guid of its analytical model if it has one,
-            // to the element's id.
-            var instancesOfInterest = d.GetAllModelElements();
-            map = new Dictionary<string, ElementId>();
-
-            foreach (var e in instancesOfInterest)
-            {
-                Identity identity = AnalyticalSchemas.GetEntity<Identity>(e);
-                if (identity != null)
-                {
-                    try
-                    {
-                        // Add throws on a duplicate key; the first element found keeps the Guid
-                        // and later ones are skipped.
-                        map.Add(identity.Guid.ToString(), e.Id);
-                    }
-                    catch (ArgumentException) { };
-                }
-
-                AnalyticalModel aMod = e.GetAnalyticalModel();
-                if (aMod != null)
-                {
-                    Identity aId = AnalyticalSchemas.GetEntity<Identity>(aMod);
-                    if (aId != null)
-                    {
-                        try
-                        {
-                            map.Add(aId.Guid.ToString(), e.Id);
-                        }
-                        catch (ArgumentException) { };
-                    }
-                }
-            }
-
+            map = GuidSearch.GetMap(d);
 
             txtBoxGuid.Focus();
         }
@@ -76,14 +44,11 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
             {
                 try
                 {
-                    foreach (var kvp in map)
+                    Searched = GuidSearch.Find(map, txtBoxGuid.Text);
+                    if (Searched != null)
                     {
-                        if (Regex.IsMatch(kvp.Key, txtBoxGuid.Text, RegexOptions.IgnoreCase))
-                        {
-                            Searched = kvp.Value;
-                            Close();
-                            return;
-                        }
+                        Close();
+                        return;
                     }
                     OnError();
                 }
@@ -103,5 +68,45 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
             }
         }
 
+    }
+
+    /// <summary>
+    /// The search behind the dialog, apart from the window.
+    /// </summary>
+    internal static class GuidSearch
+    {
+        /// <summary>
+        /// Maps each element's Guid text to the element's id. Since Revit 2023 the analytical
+        /// elements are elements of their own, so they are searched beside the model elements.
+        /// </summary>
+        internal static Dictionary<string, ElementId> GetMap(Document d)
+        {
+            var instancesOfInterest = d.GetAllModelElements().Concat(new FilteredElementCollector(d).OfClass(typeof(AnalyticalElement)));
+            var map = new Dictionary<string, ElementId>();
+
+            foreach (var e in instancesOfInterest)
+            {
+                Identity identity = AnalyticalSchemas.GetEntity<Identity>(e);
+                if (identity != null)
+                {
+                    try
+                    {
+                        // Add throws on a duplicate key; the first element found keeps the Guid
+                        // and later ones are skipped.
+                        map.Add(identity.Guid.ToString(), e.Id);
+                    }
+                    catch (ArgumentException) { };
+                }
+            }
+            return map;
+        }
+
+        /// <summary>
+        /// The text is a regular expression matched against each Guid string, ignoring case, so a
+        /// partial Guid matches and the first matching entry in dictionary order wins; null when
+        /// none matches.
+        /// </summary>
+        internal static ElementId Find(Dictionary<string, ElementId> map, string text) =>
+            map.FirstOrDefault(kvp => Regex.IsMatch(kvp.Key, text, RegexOptions.IgnoreCase)).Value;
     }
 }

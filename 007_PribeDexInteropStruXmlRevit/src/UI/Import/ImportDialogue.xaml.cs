@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Microsoft.Win32;
-using PribeDex.Interop.Common;
+using static PribeDex.Interop.Common;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 using PribeDex.Interop.StruXml.Revit.UI.ExtendedImportReport;
@@ -376,16 +376,16 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
                     {
                         qColumns = entities.Bar.Where(x => x.Type == Beamtype.Column).Count();
                         qBeams = entities.Bar.Where(x => x.Type == Beamtype.Beam).Count();
-                        qBraces = entities.Bar.Where(x => x.Type == Beamtype.Brace).Count();
+                        qBraces = entities.Bar.Where(x => x.Type == Beamtype.Truss).Count();
                     }
                     if (entities.Slab != null)
                     {
                         qWalls = entities.Slab.Where(x => x.Type == Slabtype.Wall).Count();
-                        qFloors = entities.Slab.Where(x => x.Type == Slabtype.Slab).Count();
+                        qFloors = entities.Slab.Where(x => x.Type == Slabtype.Plate).Count();
                     }
                     if (entities.Panel != null)
                     {
-                        qProfiledPanels = entities.Panel.Where(x => x.Type == Paneltype.Panel).Count();
+                        qProfiledPanels = entities.Panel.Where(x => x.Type == Paneltype.Profiled_panel).Count();
                     }
                     // Only the first foundation container is counted.
                     if (entities.Foundations != null && entities.Foundations.Count > 0)

@@ -28,7 +28,7 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
 			{
 				// Clearing the field keeps the handlers from acting on a view model that is no
 				// longer the DataContext.
-				viewModel = null;
+				this.viewModel = null;
 				return;
 			}
 

@@ -26,7 +26,7 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
 			// when the new value is null, return
 			if (e.NewValue == null)
 			{
-				viewModel = null;
+				this.viewModel = null;
 				return;
 			}
 

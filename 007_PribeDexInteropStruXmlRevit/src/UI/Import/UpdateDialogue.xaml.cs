@@ -300,14 +300,14 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
 
                     if (dEntities.Bar != null)
                     {
-                        qColumns = dEntities.Bar.Where(x => x.Type == Beamtype.COLUMN).Count();
-                        qBeams = dEntities.Bar.Where(x => x.Type == Beamtype.BEAM).Count();
-                        qBraces = dEntities.Bar.Where(x => x.Type == Beamtype.BRACE).Count();
+                        qColumns = dEntities.Bar.Where(x => x.Type == Beamtype.Column).Count();
+                        qBeams = dEntities.Bar.Where(x => x.Type == Beamtype.Beam).Count();
+                        qBraces = dEntities.Bar.Where(x => x.Type == Beamtype.Truss).Count();
                     }
                     if (dEntities.Slab != null)
                     {
-                        qWalls = dEntities.Slab.Where(x => x.Type == Slabtype.WALL).Count();
-                        qFloors = dEntities.Slab.Where(x => x.Type == Slabtype.SLAB).Count();
+                        qWalls = dEntities.Slab.Where(x => x.Type == Slabtype.Wall).Count();
+                        qFloors = dEntities.Slab.Where(x => x.Type == Slabtype.Plate).Count();
                     }
                     if (dEntities.Panel != null)
                     {
@@ -576,7 +576,7 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
                                 viewModel.Log.Entries.Clear();
                                 foreach (RevitElementData red in updateVM.CantModify)
                                 {
-                                    viewModel.Log.Add(new LogEntry(Log.MessageType.Note,
+                                    viewModel.Log.Add(new LogEntry(Log.MessageType.Warning,
                                         $"'{red.Name}' '{red.Type}' '{red.RevitId}' " +
                                         "have no StruXml version. The update of " +
                                         "this element will be incorrect.", null));

@@ -8,7 +8,6 @@ using System.Xml.Linq;
 using System.Windows;
 using System.IO;
 using System.Windows.Media.Imaging;
-using PribeDex.Interop.StruXml.Revit.SchemaData.Translators;
 using PribeDex.Interop.StruXml.Revit.ViewModels.Export;
 using System.ComponentModel;
 using PribeDex.Interop.StruXml.Data;
@@ -784,7 +783,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                     {
                         // This assumes a Description property exists. If none is found,
                         // element.Value is read from null.
-                        var element = sect.Property.FirstOrNull(x => x.Name == Composite_prop_name.Description);
+                        var element = sect.Property.FirstOrNull(x => x.Name == Composite_prop_name.Name);
                         ImportBeamSectionMapping.ElementsFD.Add(new FDMappingElement()
                         {
                             Name = element.Value,
@@ -892,7 +891,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 {
                     if (sect.Guid == guid)
                     {
-                        var element = sect.Property.FirstOrNull(x => x.Name == Composite_prop_name.Description);
+                        var element = sect.Property.FirstOrNull(x => x.Name == Composite_prop_name.Name);
                         ImportColumnSectionMapping.ElementsFD.Add(new FDMappingElement()
                         {
                             Name = element.Value,
@@ -915,7 +914,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             ImportFloorTypeMapping = new MappingVM(document);
             // Floor
             CollectRevitFloorTypes(document);
-            CollectFDSlabMaterialsAndThicknesses(Slabtype.slab, ImportFloorTypeMapping);
+            CollectFDSlabMaterialsAndThicknesses(Slabtype.Plate, ImportFloorTypeMapping);
             foreach (FDMappingElement el in ImportFloorTypeMapping.ElementsFD)
             {
                 ImportFloorTypeMapping.ElementMap.Add(new MappingPair(el, null));
@@ -1034,7 +1033,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
         {
             ImportWallTypeMapping = new MappingVM(document);
             CollectRevitWallTypes(document);
-            CollectFDSlabMaterialsAndThicknesses(Slabtype.wall, ImportWallTypeMapping);
+            CollectFDSlabMaterialsAndThicknesses(Slabtype.Wall, ImportWallTypeMapping);
             foreach (FDMappingElement el in ImportWallTypeMapping.ElementsFD)
             {
                 ImportWallTypeMapping.ElementMap.Add(new MappingPair(el, null));
@@ -1478,7 +1477,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             if (database.Entities.Bar != null)
             {
                 return GetSectionGUIDs(database, database.Entities.Bar
-                    .Where(x => x.Type != Beamtype.column).Select(x => x.FirstBarPart().Complex_section).Where(x => x != null)
+                    .Where(x => x.Type != Beamtype.Column).Select(x => x.FirstBarPart().Complex_section).Where(x => x != null)
                     .ToList());
             }
             return new List<string>();
@@ -1489,7 +1488,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             if (database.Entities.Bar != null)
             {
                 return GetCompositeSectionGUIDs(database, database.Entities.Bar
-                    .Where(x => x.Type != Beamtype.column).Select(x => x.FirstBarPart().Complex_composite).Where(x => x != null)
+                    .Where(x => x.Type != Beamtype.Column).Select(x => x.FirstBarPart().Complex_composite).Where(x => x != null)
                     .ToList());
             }
             return new List<string>();
@@ -1500,7 +1499,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             if (database.Entities.Bar != null)
             {
                 return GetSectionGUIDs(database, database.Entities.Bar
-                    .Where(x => x.Type == Beamtype.column).Select(x => x.FirstBarPart().Complex_section).Where(x => x != null)
+                    .Where(x => x.Type == Beamtype.Column).Select(x => x.FirstBarPart().Complex_section).Where(x => x != null)
                     .ToList());
             }
             return new List<string>();
@@ -1511,7 +1510,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             if (database.Entities.Bar != null)
             {
                 return GetCompositeSectionGUIDs(database, database.Entities.Bar
-                    .Where(x => x.Type == Beamtype.column).Select(x => x.FirstBarPart().Complex_composite).Where(x => x != null)
+                    .Where(x => x.Type == Beamtype.Column).Select(x => x.FirstBarPart().Complex_composite).Where(x => x != null)
                     .ToList());
             }
             return new List<string>();
@@ -1531,7 +1530,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 
         public static List<Pair<string, string>> GetPanelMaterialAndSectionGUIDs(Database database)
         {
-            IEnumerable<Pair<string, string>> localGUIDs = database.Entities.Panel.Where(x => x.Type == Paneltype.panel)
+            IEnumerable<Pair<string, string>> localGUIDs = database.Entities.Panel.Where(x => x.Type == Paneltype.Profiled_panel)
                 .Select(x => new Pair<string, string>(x.Complex_material, x.Complex_section));
             List<Pair<string, string>> guids = new List<Pair<string, string>>();
             foreach (var element in localGUIDs)
@@ -1743,7 +1742,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 if (elementImported != null && elementImported.Last_change == elToRep.Second.LastChangedDate)
                 {
                     importHanlder.Database.AddElement(elementImported);
-                    importHanlder.ReportProgress(null, new LogEntry(elToRep.Third, Log.MessageType.Removed, desc + " 'Element removed by host deletion.'"));
+                    importHanlder.ReportProgress(null, new LogEntry(elToRep.Third, Log.MessageType.Success, desc + " 'Element removed by host deletion.'"));
                 }
                 else
                 {
@@ -1751,7 +1750,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                     if (elementBase != null && elementBase.Last_change == elToRep.Second.LastChangedDate)
                     {
                         importHanlder.Database.AddElement(elementBase);
-                        importHanlder.ReportProgress(null, new LogEntry(elToRep.Third, Log.MessageType.Removed, desc + " 'Element removed by host deletion.'"));
+                        importHanlder.ReportProgress(null, new LogEntry(elToRep.Third, Log.MessageType.Success, desc + " 'Element removed by host deletion.'"));
                     }
                     else
                     {
@@ -1787,7 +1786,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             transaction.Start("Import StruXml file");
             ImportIsEnabled = false;
             CloseIsEnabled = false;
-            Log.Add(new LogEntry(Log.MessageType.Information, "Import started."));
+            Log.Add(new LogEntry(Log.MessageType.General, "Import started."));
             Action<double?, LogEntry> doIt = (d, entry) => //report progress
             {
                 if (!d.HasValue && entry == null)
@@ -1822,7 +1821,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 {
                     // This count is of log entries of type Removed, and the message reports that
                     // number as imported.
-                    int changedItems = Log.Entries.Count(x => x.MessageType == Log.MessageType.Removed);
+                    int changedItems = Log.Entries.Count(x => x.MessageType == Log.MessageType.Success);
                     Log.Add(LogEntry.Completed(changedItems.ToString() + " element(s) imported."));
                 }
                 CurrentProgress = 100;
@@ -1951,8 +1950,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 // A type parameter, so the name is stored per type and not per instance.
                 bool isinstance = false; // we search for a type specific name.
                 var knownDefinition = ph.RawCreateSharedParameter(GroupName, Description, nameOfSharedParameterFile,
-                    ParameterType.Text, visible, isinstance);
-                ph.BindParameter(knownDefinition, allRelevantCategories, BuiltInParameterGroup.PG_DATA);
+                    SpecTypeId.String.Text, visible, isinstance);
+                ph.BindParameter(knownDefinition, allRelevantCategories, GroupTypeId.Data);
             }
             catch (System.IO.FileNotFoundException)
             {

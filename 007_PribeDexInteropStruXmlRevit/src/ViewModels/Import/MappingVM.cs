@@ -6,7 +6,6 @@ using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Revit.FamilyCreation;
 using System.ComponentModel;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
-using PribeDex.Interop.StruXml.Revit.Parameters;
 
 namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 {
