@@ -42,7 +42,7 @@ namespace Autodesk.Revit.Creation
 				? new LocationCurve { Curve = Line.CreateBound(location, location + XYZ.BasisX) }
 				: new LocationPoint { Point = location };
 			instance.ChangeTypeId(symbol.Id);
-			return instance;
+			return CreatedParameters.Give(instance);
 		}
 		public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType) => Place(location, symbol, structuralType, null);
 		public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType) => Place(location, symbol, structuralType, level);

@@ -134,7 +134,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                 return;
             }
 
-            XYZ normal = slabPart.GetNormal().ToXYZ();
+            XYZ normal = slabPart.GetNormal().ToXYZ(false);
             FloorType floorType = document.GetElement(floorTypeMap.GetRevitElementID(floorName)) as FloorType;
             List<Level> levels = new FilteredElementCollector(document).OfClass(typeof(Level)).ToElements().Select(x => x as Level).ToList();
             CurveArray curveArr;

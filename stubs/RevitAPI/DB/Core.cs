@@ -137,11 +137,12 @@ namespace Autodesk.Revit.DB
 		public AnalyticalModel GetAnalyticalModel()
 		{
 			if (analyticalModel != null || Document == null) return analyticalModel;
-			if (this is HostObject) analyticalModel = new AnalyticalModelSurface(Document);
+			if (this is HostObject h) analyticalModel = new AnalyticalModelSurface(Document) { Curves = CreatedParameters.Outline(h) };
 			else if (this is FamilyInstance f && f.Location is LocationCurve lc) analyticalModel = new AnalyticalModelStick(Document) { Curves = { lc.Curve } };
 			else if (this is FamilyInstance p && p.Location is LocationPoint lp) analyticalModel = new AnalyticalModel(Document) { Point = lp.Point };
 			else return null;
 			analyticalModel.ElementId = Id;
+			CreatedParameters.Give(analyticalModel);
 			return analyticalModel;
 		}
 		public ElementId GetAnalyticalModelId() => GetAnalyticalModel()?.Id ?? ElementId.InvalidElementId;

@@ -137,13 +137,13 @@ namespace Autodesk.Revit.DB
 		{
 			var wall = new Wall(document) { LevelId = levelId, Structural = structural, Profile = profile.ToList(), Location = new LocationCurve { Curve = profile[0] } };
 			wall.ChangeTypeId(wallTypeId);
-			return wall;
+			return CreatedParameters.Give(wall);
 		}
 		public static Wall Create(Document document, Curve curve, ElementId wallTypeId, ElementId levelId, double height, double offset, bool flip, bool structural)
 		{
 			var wall = new Wall(document) { LevelId = levelId, Structural = structural, Flipped = flip, Height = height, Offset = offset, Location = new LocationCurve { Curve = curve } };
 			wall.ChangeTypeId(wallTypeId);
-			return wall;
+			return CreatedParameters.Give(wall);
 		}
 		public bool Structural { get; set; }
 		public IList<Curve> Profile { get; private set; }
@@ -161,7 +161,7 @@ namespace Autodesk.Revit.DB
 		{
 			var floor = new Floor(document) { LevelId = levelId, Structural = isStructural, Profile = profile.ToList() };
 			floor.ChangeTypeId(floorTypeId);
-			return floor;
+			return CreatedParameters.Give(floor);
 		}
 		public bool Structural { get; set; }
 		public IList<CurveLoop> Profile { get; internal set; }

@@ -201,7 +201,7 @@ namespace Autodesk.Revit.DB.Structure
 	public class PointLoad(Document document) : LoadBase(document)
 	{
 		public static PointLoad Create(Document document, XYZ point, XYZ force, XYZ moment, PointLoadType symbol, SketchPlane plane) =>
-			new PointLoad(document) { Point = point, ForceVector = force, MomentVector = moment };
+			CreatedParameters.Give(new PointLoad(document) { Point = point, ForceVector = force, MomentVector = moment });
 		public XYZ Point { get; set; }
 		public XYZ ForceVector { get; set; }
 		public XYZ MomentVector { get; set; }
@@ -210,7 +210,7 @@ namespace Autodesk.Revit.DB.Structure
 	public class LineLoad(Document document) : LoadBase(document)
 	{
 		public static LineLoad Create(Document document, XYZ start, XYZ end, XYZ force, XYZ moment, LineLoadType symbol, SketchPlane plane) =>
-			new LineLoad(document) { StartPoint = start, EndPoint = end, ForceVector1 = force, ForceVector2 = force, MomentVector1 = moment, MomentVector2 = moment };
+			CreatedParameters.Give(new LineLoad(document) { StartPoint = start, EndPoint = end, ForceVector1 = force, ForceVector2 = force, MomentVector1 = moment, MomentVector2 = moment });
 		public static LineLoad Create(Document document, AnalyticalModelSurface host, int curveIndex, XYZ force, XYZ moment, LineLoadType symbol)
 		{
 			var curve = host.GetCurves(AnalyticalCurveType.ActiveCurves)[curveIndex];
@@ -240,7 +240,7 @@ namespace Autodesk.Revit.DB.Structure
 		IList<XYZ> refPoints = new List<XYZ>();
 		public static AreaLoad Create(Document document, IList<CurveLoop> loops, IList<XYZ> forces, IList<int> refPointCurveIndexes, IList<int> refPointCurveEnds, AreaLoadType symbol)
 		{
-			var load = new AreaLoad(document) { Loops = loops };
+			var load = CreatedParameters.Give(new AreaLoad(document) { Loops = loops });
 			load.SetForces(forces);
 			load.refPoints = refPointCurveIndexes.Select((c, i) => loops[0].ElementAt(c).GetEndPoint(refPointCurveEnds[i])).ToList();
 			return load;

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using PribeDex.Interop;
+using PribeDex.Interop.StruXml.Data;
+using PribeDex.Interop.StruXml.Revit.Import;
+using PribeDex.Interop.StruXml.Revit.SchemaData;
+using PribeDex.Interop.StruXml.Revit.ViewModels.Import;
+using Xunit;
+using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
+
+namespace PribeDex.Tests
+{
+    // Drives ImportHandler as ImportVM does once the dialogue is confirmed; the windows need WPF.
+    public class ImportTests
+    {
+        static ImportTests()
+        {
+            // Application.GetNativeSections reads the section library from the user's application data.
+            var home = Path.Combine(Path.GetTempPath(), "pribedex-import-tests");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            var library = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"PribeDex\Interop\Revit\SectionLibrary", "Sections.struxml");
+            Directory.CreateDirectory(Path.GetDirectoryName(library));
+            new Database("library").Save(library);
+        }
+
+        class Model
+        {
+            public readonly Document Document = new Document(new RevitApplication());
+            public readonly ExternalCommandData CommandData = new ExternalCommandData();
+            public readonly MappingViewModels Mappings = new MappingViewModels();
+            public readonly List<LogEntry> Log = new List<LogEntry>();
+
+            public Model()
+            {
+                CommandData.Application = new UIApplication(Document.Application) { ActiveUIDocument = new UIDocument(Document) };
+                foreach (var f in typeof(MappingViewModels).GetFields()) f.SetValue(Mappings, new MappingVM(Document));
+                Map(Mappings.Materials, "steel", new Material(Document) { Name = "S235" });
+                Map(Mappings.BeamSections, "section", Symbol(BuiltInCategory.OST_StructuralFraming));
+                Map(Mappings.ColumnSections, "section", Symbol(BuiltInCategory.OST_StructuralColumns));
+                Map(Mappings.FloorTypes, "Floor 200", new FloorType(Document) { Name = "Floor 200" });
+                Map(Mappings.WallTypes, "Wall 200", new WallType(Document) { Name = "Wall 200" });
+                // ImportVM names each plate's type by its Guid.
+                Mappings.FloorTypes.MappingHelper[Slab] = "Floor 200";
+                Mappings.WallTypes.MappingHelper[Wall] = "Wall 200";
+            }
+
+            FamilySymbol Symbol(BuiltInCategory category) =>
+                new FamilySymbol(Document) { Name = "HEA200", Category = Category.GetCategory(Document, category) };
+
+            static void Map(MappingVM map, string objectId, Element element) =>
+                map.ElementMap.Add(new MappingPair(new FDMappingElement { ObjectId = objectId }, new RevitMappingElement { RevitID = element.Id }));
+
+            public void Import(Database database)
+            {
+                var settings = new SettingsVM();
+                settings.ImportAll();
+                var args = new ImportArgs(null, database, database, null, null, CommandData, Mappings, settings, database.GetAllElements().Count);
+                new ImportHandler(args, (progress, entry) => Log.Add(entry)).AddImportedElementsToDocument();
+            }
+
+            public T Imported<T>(string guid) where T : Element =>
+                new FilteredElementCollector(Document).OfClass(typeof(T)).Cast<T>().SingleOrDefault(e => AnalyticalSchemas.GetEntity<Identity>(e)?.Guid.ToString() == guid);
+        }
+
+        static readonly string Beam = Guid.NewGuid().ToString(), Column = Guid.NewGuid().ToString(), Slab = Guid.NewGuid().ToString(),
+            Wall = Guid.NewGuid().ToString(), Support = Guid.NewGuid().ToString(), Storey = Guid.NewGuid().ToString(),
+            Axis = Guid.NewGuid().ToString(), LoadCase = Guid.NewGuid().ToString(), Load = Guid.NewGuid().ToString();
+
+        static Bar_type Bar(string guid, Beamtype type, Point_type_3d start, Point_type_3d end)
+        {
+            var bar = new Bar_type(true) { Guid = guid, Name = type + "1", Type = type };
+            bar.Bar_part.Add(new Bar_part_type { Guid = Guid.NewGuid().ToString(), Name = type + "1.1", Curve = new Edge_type(start, end), Complex_section = "cs", Complex_material = "steel", Localy = new Point_type_3d(0, 1, 0) });
+            return bar;
+        }
+
+        static Slab_type Plate(string guid, Slabtype type, params Point_type_3d[] corners)
+        {
+            var contour = new Contour_type();
+            for (int i = 0; i < corners.Length; i++) contour.Edge.Add(new Edge_type(corners[i], corners[(i + 1) % corners.Length]));
+            var part = new Slab_part_type { Guid = Guid.NewGuid().ToString(), Name = type + "1.1", Complex_material = "steel", Local_pos = corners[0] };
+            part.Local_x = (corners[1] - corners[0]).Normalized();
+            part.Local_y = (corners[3] - corners[0]).Normalized();
+            part.Contour.Add(contour);
+            part.Thickness.Add(new Location_value(corners[0], 0.2));
+            var plate = new Slab_type(true) { Guid = guid, Name = type + "1", Type = type };
+            plate.Slab_part.Add(part);
+            return plate;
+        }
+
+        static Database Struxml(double beamEndX = 6)
+        {
+            var database = new Database("test", new Guid("9b1deb4d-3b7d-4bad-9bdd-2b0d7b3dcb6d"), PribeDex.Interop.StruXml.Data.Database.AncientTime());
+            database.Sections.Complex_section.Add(new Complex_section_type { Guid = "cs", Section = { new Complex_section_typeSection { Guid = "section", Ecc = new Ecc_value_type() } } });
+            database.AddElement(new Storey_type { Guid = Storey, Name = "Storey 1", Origo = new Point_type_3d(0, 0, 0) });
+            database.AddElement(new Axis_type { Guid = Axis, Prefix = "A", Id = 1, Start_point = new Point_type_2d(0, -1), End_point = new Point_type_2d(0, 9) });
+            database.AddElement(Bar(Beam, Beamtype.Beam, new Point_type_3d(0, 0, 3), new Point_type_3d(beamEndX, 0, 3)));
+            database.AddElement(Bar(Column, Beamtype.Column, new Point_type_3d(0, 0, 0), new Point_type_3d(0, 0, 3)));
+            database.AddElement(Plate(Slab, Slabtype.Plate, new Point_type_3d(0, 0, 3), new Point_type_3d(6, 0, 3), new Point_type_3d(6, 6, 3), new Point_type_3d(0, 6, 3)));
+            database.AddElement(Plate(Wall, Slabtype.Wall, new Point_type_3d(0, 6, 0), new Point_type_3d(6, 6, 0), new Point_type_3d(6, 6, 3), new Point_type_3d(0, 6, 3)));
+            database.AddElement(new Point_support_type { Guid = Support, Name = "S1", Position = new Point_type_3d(0, 0, 0) });
+            database.AddElement(new Load_case_type { Guid = LoadCase, Name = "Dead" });
+            database.AddElement(new Point_load_type { Guid = Load, Load_case = LoadCase, Direction = new Point_type_3d(0, 0, -1), Load = new Location_value(0, 0, 3, 10), Load_type = Force_load_type.Force });
+            return database;
+        }
+
+        [Fact]
+        public void ImportCreatesTheElementsAndKeepsTheDatabaseOnTheProjectInformation()
+        {
+            var model = new Model();
+            model.Import(Struxml());
+
+            Assert.Empty(model.Log.Where(e => e.MessageType == Log.MessageType.Error).Select(e => e.Message));
+            Assert.Equal(StructuralType.Beam, model.Imported<FamilyInstance>(Beam).StructuralType);
+            Assert.Equal(StructuralType.Column, model.Imported<FamilyInstance>(Column).StructuralType);
+            Assert.NotNull(model.Imported<Floor>(Slab));
+            Assert.NotNull(model.Imported<Autodesk.Revit.DB.Wall>(Wall));
+            Assert.NotNull(model.Imported<BoundaryConditions>(Support));
+            Assert.Equal("Storey 1", model.Imported<Level>(Storey).Name);
+            Assert.NotNull(model.Imported<Autodesk.Revit.DB.Grid>(Axis));
+            Assert.Equal("Dead", model.Imported<LoadCase>(LoadCase).Name);
+            Assert.Equal(model.Imported<LoadCase>(LoadCase).Id, model.Imported<PointLoad>(Load).LoadCaseId);
+            var kept = AnalyticalSchemas.GetEntity<Identity>(model.Document.ProjectInformation);
+            Assert.Equal(Beam, PribeDex.Interop.StruXml.Data.Database.ConvertStringToDatabase(kept.GetAdditionalData(AdditionalDataKeys.OriginalDatabase)).Entities.Bar[0].Guid);
+        }
+    }
+}
