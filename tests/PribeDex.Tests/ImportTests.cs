@@ -7,8 +7,10 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using PribeDex.Interop;
 using PribeDex.Interop.StruXml.Data;
+using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Revit.Import;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
+using PribeDex.Interop.StruXml.Revit.UI.Import;
 using PribeDex.Interop.StruXml.Revit.ViewModels.Import;
 using Xunit;
 using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
@@ -44,6 +46,7 @@ namespace PribeDex.Tests
                 Map(Mappings.ColumnSections, "section", Symbol(BuiltInCategory.OST_StructuralColumns));
                 Map(Mappings.FloorTypes, "Floor 200", new FloorType(Document) { Name = "Floor 200" });
                 Map(Mappings.WallTypes, "Wall 200", new WallType(Document) { Name = "Wall 200" });
+                LoadNature.Create(Document, "Dead"); // as in a project template
                 // ImportVM names each plate's type by its Guid.
                 Mappings.FloorTypes.MappingHelper[Slab] = "Floor 200";
                 Mappings.WallTypes.MappingHelper[Wall] = "Wall 200";
@@ -102,7 +105,9 @@ namespace PribeDex.Tests
             database.AddElement(Bar(Column, Beamtype.Column, new Point_type_3d(0, 0, 0), new Point_type_3d(0, 0, 3)));
             database.AddElement(Plate(Slab, Slabtype.Plate, new Point_type_3d(0, 0, 3), new Point_type_3d(6, 0, 3), new Point_type_3d(6, 6, 3), new Point_type_3d(0, 6, 3)));
             database.AddElement(Plate(Wall, Slabtype.Wall, new Point_type_3d(0, 6, 0), new Point_type_3d(6, 6, 0), new Point_type_3d(6, 6, 3), new Point_type_3d(0, 6, 3)));
-            database.AddElement(new Point_support_type { Guid = Support, Name = "S1", Position = new Point_type_3d(0, 0, 0) });
+            Stiff_base_type Rigid() => new Stiff_base_type { Neg = Statics.MotionRigid, Pos = Statics.MotionRigid };
+            database.AddElement(new Point_support_type { Guid = Support, Name = "S1", Position = new Point_type_3d(0, 0, 0),
+                Group = new Support_rigidity_data_typeGroup { Local_x = Point_type_3d.UnitX, Local_y = Point_type_3d.UnitY, Mov_x = Rigid(), Mov_y = Rigid(), Mov_z = Rigid(), Rot_x = Rigid(), Rot_y = Rigid(), Rot_z = Rigid() } });
             database.AddElement(new Load_case_type { Guid = LoadCase, Name = "Dead" });
             database.AddElement(new Point_load_type { Guid = Load, Load_case = LoadCase, Direction = new Point_type_3d(0, 0, -1), Load = new Location_value(0, 0, 3, 10), Load_type = Force_load_type.Force });
             return database;
@@ -114,7 +119,7 @@ namespace PribeDex.Tests
             var model = new Model();
             model.Import(Struxml());
 
-            Assert.Empty(model.Log.Where(e => e.MessageType == Log.MessageType.Error).Select(e => e.Message));
+            Assert.Empty(model.Log.Where(e => e?.MessageType == Log.MessageType.Error).Select(e => e.Message));
             Assert.Equal(StructuralType.Beam, model.Imported<FamilyInstance>(Beam).StructuralType);
             Assert.Equal(StructuralType.Column, model.Imported<FamilyInstance>(Column).StructuralType);
             Assert.NotNull(model.Imported<Floor>(Slab));
@@ -123,9 +128,21 @@ namespace PribeDex.Tests
             Assert.Equal("Storey 1", model.Imported<Level>(Storey).Name);
             Assert.NotNull(model.Imported<Autodesk.Revit.DB.Grid>(Axis));
             Assert.Equal("Dead", model.Imported<LoadCase>(LoadCase).Name);
-            Assert.Equal(model.Imported<LoadCase>(LoadCase).Id, model.Imported<PointLoad>(Load).LoadCaseId);
+            Assert.Equal(model.Imported<LoadCase>(LoadCase).Id, model.Imported<PointLoad>(Load).get_Parameter(BuiltInParameter.LOAD_CASE_ID).AsElementId());
             var kept = AnalyticalSchemas.GetEntity<Identity>(model.Document.ProjectInformation);
             Assert.Equal(Beam, PribeDex.Interop.StruXml.Data.Database.ConvertStringToDatabase(kept.GetAdditionalData(AdditionalDataKeys.OriginalDatabase)).Entities.Bar[0].Guid);
+        }
+
+        [Fact]
+        public void GuidSearchFindsTheElementThatTheImportCreated()
+        {
+            var model = new Model();
+            model.Import(Struxml());
+
+            var map = GuidSearch.GetMap(model.Document);
+
+            Assert.Equal(model.Imported<FamilyInstance>(Beam).Id, GuidSearch.Find(map, Beam.Substring(0, 13)));
+            Assert.Null(GuidSearch.Find(map, "no-such-guid"));
         }
     }
 }
