@@ -181,7 +181,7 @@ namespace PribeDex.Interop.StruXml.Data
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
     [System.Serializable]
     [XmlType("column_corbel_type", Namespace = "urn:pribedex")]
-    public class Column_corbel_type
+    public class Column_corbel_type : ICommonProperties
     {
         [XmlAttribute("guid")]
         public string Guid { get; set; }
@@ -224,7 +224,7 @@ namespace PribeDex.Interop.StruXml.Data
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
     [System.Serializable]
     [XmlType("wall_corbel_type", Namespace = "urn:pribedex")]
-    public class Wall_corbel_type
+    public class Wall_corbel_type : ICommonProperties
     {
         [XmlElement("start_point")]
         public Point_type_3d Start_point { get; set; }
@@ -266,7 +266,7 @@ namespace PribeDex.Interop.StruXml.Data
     [GeneratedCode("XmlSchemaClassGenerator", "2.1.1162.0")]
     [System.Serializable]
     [XmlType("pile_type", Namespace = "urn:pribedex")]
-    public class Pile_type
+    public class Pile_type : ICommonProperties
     {
         [XmlElement("bar_part")]
         public Bar_part_type Beam { get; set; }

@@ -66,6 +66,15 @@ namespace PribeDex.Interop.StruXml.Revit.Common
             Text = GetText(element);
         }
 
+        /// <summary>
+        /// A target that is no Revit element (Default, or a choice such as "None"), shown as text.
+        /// </summary>
+        public RevitElement(object element, string text)
+        {
+            Element_ = element;
+            Text = text;
+        }
+
         public static string GetText(Element element) => element is FamilySymbol symbol ? symbol.FamilyName + ": " + symbol.Name : element.Name;
     }
 }

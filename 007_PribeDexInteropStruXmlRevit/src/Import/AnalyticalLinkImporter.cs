@@ -1,7 +1,11 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using PribeDex.Interop.StruXml.Data;
+using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace PribeDex.Interop.StruXml.Revit.Import;
 

@@ -55,9 +55,9 @@ internal class AreaBoundaryConditionImporter : BoundaryConditionImporter
             return Error("Boundary Condition - Area", identity, "Reference not found.");
         }
 
-        // Rigidity comes either from the support itself or from a shared library entry in
-        // surfaceSupportTypes, which the proxy resolves.
-        Surface_support_type.RigidityDataProxy rigidityDataProxy = surface_support_Type.GetRigidityDataProxy(surfaceSupportTypes);
+        // Rigidity comes from the support itself: 004 keeps surfaceSupportTypes as
+        // Rigidity_datalib_type1, which the proxy cannot read, so a predefined rigidity is missing.
+        Surface_support_type.RigidityDataProxy rigidityDataProxy = surface_support_Type.GetRigidityDataProxy(new List<Rigidity_datalib_type2>());
 
         // X
         AreaSupportMotionRigidity(rigidityDataProxy.Mov_x, out TranslationRotationValue xValue, out double xSpringModulus);

@@ -18,7 +18,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
     internal class AreaLoadImporter : BaseImporter
     {
         public AreaLoadImporter(ViewModel settings) : base(settings) { }
-        public List<LogMessage> Execute(List<ICommonProperties> struXmlElements)
+        public override List<LogMessage> Execute(List<ICommonProperties> struXmlElements)
         {
             return struXmlElements.SelectList(x => Transform(x));
         }
@@ -30,7 +30,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             // These scaled positions are computed but not passed to AreaLoad.Create, so a
             // non-uniform load's reference points are never placed.
-            List<XYZ> direction = surfaceLoad.Load.Select(l => l.ToXYZ(scaleForMember: true)).ToList();
+            List<XYZ> direction = surfaceLoad.Load.Select(l => l.ToXYZ(convertToFeets: true)).ToList();
             List<XYZ> loadValues = surfaceLoad.Load.Select(l => (surfaceLoad.Direction * l.Val).ToXYZ().SIToRevitForce3()).ToList();
             // A single value means one intensity over the whole region; two or more values would
             // need reference points and so fall to the non-uniform error below.
@@ -75,7 +75,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
                 // Both index lists hold 0 because the single load vector applies to every loop; no
                 // reference points are given for a uniform load.
-                try { areaLoad = AreaLoad.Create(dw, curveLoop, loadValues, new List<int> { 0 }, new List<int> { 0 }, null); }
+                try { areaLoad = AreaLoad.Create(document, curveLoop, loadValues, new List<int> { 0 }, new List<int> { 0 }, null); }
                 catch (Exception) { return Error("Area Load", areaLoadIdentity, "Revit cannot create this load."); }
             }
             else
@@ -87,7 +87,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             // Load cases are matched by the source GUID stored on them during load case import, so
             // load cases must be imported first or every load ends with a warning.
-            loadCase = dw.GetElements<LoadCase>().FirstOrNull(lc => lc.GetIdentityDataSafe().Guid.ToString() == surfaceLoad.Load_case);
+            loadCase = document.GetElements<LoadCase>().FirstOrNull(lc => lc.GetIdentityDataSafe().Guid.ToString() == surfaceLoad.Load_case);
             if (loadCase != null)
             {
                 areaLoad.LoadCaseId = loadCase.Id;

@@ -2,6 +2,9 @@ using Autodesk.Revit.DB;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Revit.Common;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace PribeDex.Interop.StruXml.Revit.Import;
 
@@ -282,7 +285,7 @@ internal abstract class BaseImporter<T> where T : Element
         // Calculate the end point of the corbel
         var corbelLength = columnCorbel.L.MeterToFeet();
         // A zero-length bound line cannot be created, so this returns null instead.
-        if (Statics.AlmostZeroByDistance_Feet(corbelLength))
+        if (StruXml.Data.Geometry.Statics.AlmostZeroByDistance_Feet(corbelLength))
         {
             return null;
         }

@@ -29,7 +29,7 @@ internal abstract class BoundaryConditionImporter : BaseImporter
         }
         else if (value.EqualByDistance(Statics.Free))
         {
-            translation = TranslationRotationValue.Released;
+            translation = TranslationRotationValue.Release;
         }
         else
         {

@@ -110,11 +110,11 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             /// <summary>
             /// The type check comes first so the cast is never made on a non-Bar_type object.
             /// </summary>
-            public static ConvertFrom_ Beam = new ConvertFrom_("Beam", x => x is Bar_type && (x as Bar_type).Type == Beamtype.Common);
+            public static ConvertFrom_ Beam = new ConvertFrom_("Beam", x => x is Bar_type && (x as Bar_type).Type == Beamtype.Beam);
             public static ConvertFrom_ Column = new ConvertFrom_("Column", x => x is Bar_type && (x as Bar_type).Type == Beamtype.Column);
             public static ConvertFrom_ Truss = new ConvertFrom_("Truss", x => x is Bar_type && (x as Bar_type).Type == Beamtype.Truss);
-            public static ConvertFrom_ Plate = new ConvertFrom_("Plate", x => x is Slab_type && (x as Slab_type).Type == Slabtype.Planar);
-            public static ConvertFrom_ Wall = new ConvertFrom_("Wall", x => x is Slab_type && (x as Slab_type).Type == Slabtype.Shell);
+            public static ConvertFrom_ Plate = new ConvertFrom_("Plate", x => x is Slab_type && (x as Slab_type).Type == Slabtype.Plate);
+            public static ConvertFrom_ Wall = new ConvertFrom_("Wall", x => x is Slab_type && (x as Slab_type).Type == Slabtype.Wall);
             public static ConvertFrom_ Storey = new ConvertFrom_("Storey", x => x is Storey_type);
             public static ConvertFrom_ Axis = new ConvertFrom_("Axis", x => x is Axis_type);
             public static ConvertFrom_ Cover = new ConvertFrom_("Cover", x => x is Cover_type);

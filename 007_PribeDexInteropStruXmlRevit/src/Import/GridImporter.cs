@@ -5,6 +5,7 @@ using PribeDex.Interop.StruXml.Revit.Common;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 using System;
 using System.Collections.Generic;
+using Grid = Autodesk.Revit.DB.Grid;
 
 namespace PribeDex.Interop.StruXml.Revit.Import
 {

@@ -117,7 +117,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                 {
                     // For surfaces only the outer contour edges are registered, so supports on
                     // openings find no host.
-                    List<Autodesk.Revit.DB.Curve> curves = (analyticalElement as AnalyticalSurfaceBase).GetOuterContour();
+                    List<Autodesk.Revit.DB.Curve> curves = (analyticalElement as AnalyticalSurfaceBase).GetOuterContour().ToList();
                     foreach (var curve in curves)
                     {
                         dictionary.Add(curve, analyticalElement);
@@ -150,7 +150,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             SetRigidityType(value, out translation);
             // The modulus is scaled by the feet factor and by 1000 before being set on the line
             // restraint parameter.
-            translationSpringModulus = value * Geometry.Statics.Feet * 1000.0;
+            translationSpringModulus = value * StruXml.Data.Geometry.Statics.Feet * 1000.0;
         }
 
         private void LineSupportRotationRigidity(double value, out TranslationRotationValue translation, out double translationSpringModulus)
@@ -158,7 +158,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             SetRigidityType(value, out translation);
             // Rotational stiffness is scaled by the Rad factor, divided by UnknownUnit and scaled
             // by the feet factor.
-            translationSpringModulus = value * Geometry.Statics.Rad / Geometry.Statics.UnknownUnit * Geometry.Statics.Feet;
+            translationSpringModulus = value * StruXml.Data.Geometry.Statics.Rad / StruXml.Data.Geometry.Statics.UnknownUnit * StruXml.Data.Geometry.Statics.Feet;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
     internal class LineLoadImporter : BaseImporter
     {
         public LineLoadImporter(ViewModel settings) : base(settings) { }
-        public List<LogMessage> Execute(List<ICommonProperties> struXmlElements)
+        public override List<LogMessage> Execute(List<ICommonProperties> struXmlElements)
         {
             return struXmlElements.SelectList(x => Transform(x));
         }
@@ -31,7 +31,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             // two entries.
             List<Location_value> location = new List<Location_value>() { lineLoad.Load[0] };
             location.Add(lineLoad.Load.Count == 1 ? lineLoad.Load[0] : lineLoad.Load[1]);
-            List<XYZ> loadPosition = location.Select(l => l.ToXYZ(scaleForMember: true)).ToList();
+            List<XYZ> loadPosition = location.Select(l => l.ToXYZ(convertToFeets: true)).ToList();
 
             // Load values
             List<XYZ> force = new List<XYZ> { new XYZ(0, 0, 0), new XYZ(0, 0, 0) };
@@ -39,7 +39,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             // Only one of force or moment gets values; the other stays zero at both ends so Revit
             // receives a pure force or a pure moment.
             List<XYZ> loadValues = location.Select(l => (lineLoad.Direction * l.Val).ToXYZ()).ToList();
-            if (lineLoad.Load_type == Force_load_type.Line_force)
+            if (lineLoad.Load_type == Force_load_type.Force)
             {
                 force = loadValues.Select(s => s.SIToRevitForce2()).ToList();
             }
@@ -55,11 +55,11 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             // LineLoad work
             Identity lineLoadIdentity = new Identity(new Guid(lineLoad.Guid), lineLoad.Last_change);
             LineLoad load;
-            if (edge.Type == Edgetype.Line_edge)
+            if (edge.Type == Edgetype.Line)
             {
                 // The load is created with the start value only; the end values are set
                 // afterwards, and only when they differ.
-                load = LineLoad.Create(dw,
+                load = LineLoad.Create(document,
                    loadPosition[0], loadPosition[1],
                    force[0], moment[0],
                    null, null);
@@ -82,7 +82,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             }
             load.SetParameterValue("Comments", lineLoad.Comment);
 
-            LoadCase loadCase = dw.GetElements<LoadCase>().FirstOrNull(lc => lc.GetIdentityDataSafe().Guid.ToString() == lineLoad.Load_case);
+            LoadCase loadCase = document.GetElements<LoadCase>().FirstOrNull(lc => lc.GetIdentityDataSafe().Guid.ToString() == lineLoad.Load_case);
             if (loadCase != null)
             {
                 load.LoadCaseId = loadCase.Id;

@@ -1,9 +1,9 @@
+using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.Exceptions;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Revit.Common;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
-using PribeDex.Interop.StruXml.Revit.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,18 +20,18 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         {
             // Revit needs a load nature for every load case; the first one in the document is
             // reused, and one is made only when none exists.
-            defaultLoadNature = dw.GetElements<LoadNature>().FirstOrDefault();
+            defaultLoadNature = document.GetElements<LoadNature>().FirstOrDefault();
             if (defaultLoadNature == null)
             {
                 // This nature has no source counterpart, so it gets a fresh identity stamped with
                 // the current time.
                 PribeDex.Interop.StruXml.Revit.SchemaData.Identity loadNatureIdentity = new Identity(Guid.NewGuid(), DateTime.UtcNow);
-                defaultLoadNature = LoadNature.Create(dw, "Load Nature");
+                defaultLoadNature = LoadNature.Create(document, "Load Nature");
                 defaultLoadNature.SetEntity(loadNatureIdentity);
             }
         }
 
-        public List<LogMessage> Execute(List<ICommonProperties> struXmlElements)
+        public override List<LogMessage> Execute(List<ICommonProperties> struXmlElements)
         {
             return struXmlElements.SelectList(x => Transform(x));
         }
@@ -46,7 +46,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             {
                 // The identity is stored so that loads can later find this case by its source
                 // GUID.
-                LoadCase.Create(dw, loadCase.Name, defaultLoadNature.Id, LoadCaseCategory.None).SetEntity(loadCaseIdentity);
+                LoadCase.Create(document, loadCase.Name, defaultLoadNature.Id, LoadCaseCategory.None).SetEntity(loadCaseIdentity);
             }
             catch (Autodesk.Revit.Exceptions.ArgumentException)
             {

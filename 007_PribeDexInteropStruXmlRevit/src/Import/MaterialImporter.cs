@@ -20,8 +20,8 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         {
             // Patterns and appearance assets are collected once per importer. Elements created
             // later in the document are not seen by lookups.
-            fillPatterns = document.GetElementsOfType<FillPatternElement>();
-            appearances = document.GetElementsOfType<AppearanceAssetElement>();
+            fillPatterns = document.GetElements<FillPatternElement>();
+            appearances = document.GetElements<AppearanceAssetElement>();
         }
 
         public override ImportResult Execute(List<ICommonProperties> struXmlElements)

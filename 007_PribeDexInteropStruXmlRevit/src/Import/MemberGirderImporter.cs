@@ -4,6 +4,8 @@ using System.Linq;
 
 namespace PribeDex.Interop.StruXml.Revit.Import
 {
+    using Data = PribeDex.Interop.StruXml.Data;
+
     /// <summary>
     /// Imports StruXML girders as analytical members with the girder structural role.
     /// </summary>

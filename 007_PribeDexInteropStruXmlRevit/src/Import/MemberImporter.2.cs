@@ -1,9 +1,7 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using PribeDex.Interop.Result;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Data.Geometry;
-using PribeDex.Interop.StruXml.Data.Geometry.Enums;
 using PribeDex.Interop.StruXml.Revit.Common;
 using PribeDex.Interop.StruXml.Revit.Import.Interfaces;
 using PribeDex.Interop.StruXml.Revit.Import.Services;
@@ -95,7 +93,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             AnalyticalSchemas.SetEntity(analyticalMember, schemaData);
             if (settings.ImportStruXmlProperties) AttachParameters(analyticalMember, GetStruXmlParameters(struXmlBar));
 
-            return new ImportResult(analyticalMember, SuccessOrWarning(name, schemaData, msg));
+            return new ImportResult((T)analyticalMember, SuccessOrWarning(name, schemaData, msg));
         }
 
         private ImportResult TransformPileToMember(Pile_type struXmlPile, AnalyticalStructuralRole role, string name)
@@ -129,7 +127,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             AnalyticalSchemas.SetEntity(analyticalMember, schemaData);
             if (settings.ImportStruXmlProperties) AttachParameters(analyticalMember, GetStruXmlParameters(struXmlPile));
 
-            return new ImportResult(analyticalMember, SuccessOrWarning(name, schemaData, msg));
+            return new ImportResult((T)analyticalMember, SuccessOrWarning(name, schemaData, msg));
         }
 
         private ImportResult TransformFoundationToMember(Lnfoundation_type lnFoundation, AnalyticalStructuralRole role, string name)
@@ -204,7 +202,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             var revitNormal = panel.Region.Contour.FirstOrDefault()?.GetNormal().ToXYZ(false);
             var memberResult = new List<LogMessage>();
 
-            foreach (var pBase in panel.Internal_panels.Item)
+            foreach (var pBase in panel.Internal_panels)
             {
                 // Internal panels carry their own Guid but take the change stamp of the parent
                 // panel.
@@ -291,7 +289,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             AnalyticalSchemas.SetEntity(analyticalMember, schemaData);
             if (settings.ImportStruXmlProperties) AttachParameters(analyticalMember, GetStruXmlParameters(columnCorbel));
-            return new ImportResult(analyticalMember, SuccessOrWarning(name, schemaData, msg));
+            return new ImportResult((T)analyticalMember, SuccessOrWarning(name, schemaData, msg));
         }
 
         private ImportResult TransformWallCorbelToMember(Wall_corbel_type wallCorbel, AnalyticalStructuralRole role, string name)
@@ -357,7 +355,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             AnalyticalSchemas.SetEntity(analyticalMember, schemaData);
             if (settings.ImportStruXmlProperties) AttachParameters(analyticalMember, GetStruXmlParameters(wallCorbel));
-            return new ImportResult(analyticalMember, SuccessOrWarning(name, schemaData, msg));
+            return new ImportResult((T)analyticalMember, SuccessOrWarning(name, schemaData, msg));
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ internal abstract class MemberImporter : BaseImporter
 
         // End releases are set only for beams and braces. All other bar types keep Revit's default
         // releases.
-        if (bar_type.Type == Beamtype.Beam || bar_type.Type == Beamtype.Brace)
+        if (bar_type.Type == Beamtype.Beam || bar_type.Type == Beamtype.Truss)
             SetBeamReleases(member, bar_type.FirstBarPart().Connectivity);
 
         // The rotation is negated, so the sign convention of the file is the reverse of Revit's.

@@ -66,13 +66,22 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         }
 
         /// <summary>
+        /// Draws the contours as model lines on the plane of the first one and groups them.
+        /// </summary>
+        public Group CreateFromContour(List<Contour_type> contours)
+        {
+            SketchPlane sketchPlane = SketchPlane.Create(document, GetPlane(contours[0]));
+            return document.Create.NewGroup(contours.SelectMany(x => x.ToCurveList()).Select(x => document.Create.NewModelCurve(x, sketchPlane).Id).ToList());
+        }
+
+        /// <summary>
         /// For an arc-by-centre edge the first point is used as origin, otherwise the edge start;
         /// the normal comes from the whole contour.
         /// </summary>
         private Plane GetPlane(Contour_type contour)
         {
             XYZ origin;
-            if (contour.Edge[0].Type == Edgetype.ArcCenter)
+            if (contour.Edge[0].Type == Edgetype.Arc)
                 origin = contour.Edge[0].Point[0].ToXYZ(true);
             else
                 origin = contour.Edge[0].Start.ToXYZ(true);

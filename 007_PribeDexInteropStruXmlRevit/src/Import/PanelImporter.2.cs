@@ -1,4 +1,4 @@
-using PribeDex.Interop.Common;
+using static PribeDex.Interop.Common;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Revit.Import.Interfaces;
 using PribeDex.Interop.StruXml.Revit.Import.Services;
@@ -127,7 +127,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         /// Builds one panel from the element's first loop and one opening from each later loop. The
         /// result bundles the openings and the panel, with the panel last.
         /// </summary>
-        protected ImportResult<AnalyticalSurfaceBase> TransformToPanel(ICommonProperties struXmlElement, AnalyticalStructuralRole role, string name)
+        protected BaseImporter<AnalyticalSurfaceBase>.ImportResult TransformToPanel(ICommonProperties struXmlElement, AnalyticalStructuralRole role, string name)
         {
             if (struXmlElement is not Slab_type
                 && struXmlElement is not Cover_type
@@ -151,7 +151,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             try { curveLoops = GetCurveLoops(struXmlElement); }
             catch (ArgumentException) { return Error(name, identity, "Cannot create element. The contour is not supported."); }
 
-            var results = new List<ImportResult<AnalyticalSurfaceBase>>();
+            var results = new List<BaseImporter<AnalyticalSurfaceBase>.ImportResult>();
 
             AnalyticalPanel createdPanel;
             try
@@ -170,7 +170,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             for (int i = 1; i < curveLoops.Count; i++)
             {
                 var opening = AnalyticalOpening.Create(document, curveLoops[i], createdPanel.Id);
-                results.Add(new ImportResult<AnalyticalSurfaceBase>(opening));
+                results.Add(new BaseImporter<AnalyticalSurfaceBase>.ImportResult(opening));
             }
 
             createdPanel.StructuralRole = role;
@@ -207,9 +207,9 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             AnalyticalSchemas.SetEntity(createdPanel, identity);
             if (settings.ImportStruXmlProperties) AttachParameters(createdPanel, GetStruXmlParameters(struXmlElement));
 
-            results.Add(new ImportResult<AnalyticalSurfaceBase>(createdPanel, SuccessOrWarning(name, identity, warningMessage)));
+            results.Add(new BaseImporter<AnalyticalSurfaceBase>.ImportResult(createdPanel, SuccessOrWarning(name, identity, warningMessage)));
 
-            return new ImportResult<AnalyticalSurfaceBase>(results);
+            return new BaseImporter<AnalyticalSurfaceBase>.ImportResult(results);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using PribeDex.Interop.StruXml.Data;
+using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Revit.Common;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 using System;
@@ -192,7 +193,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             SetRigidityType(value, out translation);
             // The rotational modulus uses the Rad factor divided by UnknownUnit, without the feet
             // factor applied to line supports.
-            translationSpringModulus = value * Geometry.Statics.Rad / Geometry.Statics.UnknownUnit;
+            translationSpringModulus = value * StruXml.Data.Geometry.Statics.Rad / StruXml.Data.Geometry.Statics.UnknownUnit;
         }
     }
 }

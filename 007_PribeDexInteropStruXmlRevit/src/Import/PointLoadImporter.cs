@@ -15,7 +15,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
     internal class PointLoadImporter : BaseImporter
     {
         public PointLoadImporter(ViewModel settings) : base(settings) { }
-        public List<LogMessage> Execute(List<ICommonProperties> struXmlElements)
+        public override List<LogMessage> Execute(List<ICommonProperties> struXmlElements)
         {
             return struXmlElements.SelectList(x => Transform(x));
         }
@@ -26,7 +26,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             if (pointLoad == null) return new LogMessage(LogType.Error, "Invalid Type!");
 
             Identity pointLoadIdentity = new Identity(new System.Guid(pointLoad.Guid), pointLoad.Last_change);
-            XYZ loadPosition = pointLoad.Load.ToXYZ(scaleForMember: true);
+            XYZ loadPosition = pointLoad.Load.ToXYZ(convertToFeets: true);
 
             // Both vectors start at zero so that an unrecognised load type still yields a load,
             // with zero values.
@@ -34,12 +34,12 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             XYZ momentVector = new XYZ(0, 0, 0);
             switch (pointLoad.Load_type)
             {
-                case Force_load_type.Point_force: // Force
+                case Force_load_type.Force: // Force
                     {
                         forceVector = (pointLoad.Direction * pointLoad.Load.Val).ToXYZ().SIToRevitForce1();
                         break;
                     }
-                case Force_load_type.Point_moment: // Moment
+                case Force_load_type.Moment: // Moment
                     {
                         momentVector = (pointLoad.Direction * pointLoad.Load.Val).ToXYZ().SIToRevitMoment1();
                         break;
@@ -48,11 +48,11 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             // The load case is linked after creation; if it is not found the load stays in Revit
             // and only a warning is returned.
-            PointLoad load = PointLoad.Create(dw, loadPosition, forceVector, momentVector, null, null);
+            PointLoad load = PointLoad.Create(document, loadPosition, forceVector, momentVector, null, null);
             load.SetEntity(pointLoadIdentity);
             load.SetParameterValue("Comments", pointLoad.Comment);
 
-            LoadCase loadCase = dw.GetElements<LoadCase>().FirstOrNull(lc => lc.GetIdentityDataSafe().Guid.ToString() == pointLoad.Load_case);
+            LoadCase loadCase = document.GetElements<LoadCase>().FirstOrNull(lc => lc.GetIdentityDataSafe().Guid.ToString() == pointLoad.Load_case);
             if (loadCase != null)
             {
                 load.LoadCaseId = loadCase.Id;

@@ -244,7 +244,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				{
 					t.Start();
 
-					var upperLevel = familyDocument.GetElementsOfType<Level>()
+					var upperLevel = familyDocument.GetElements<Level>()
 						.Find(l => l.Name == "Upper Ref Level");
 
 					if (upperLevel is null)
@@ -338,7 +338,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				{
 					t.Start();
 
-					var referencePlanes = familyDocument.GetElementsOfType<ReferencePlane>();
+					var referencePlanes = familyDocument.GetElements<ReferencePlane>();
 
 					var referencePlaneLeft = referencePlanes.Find(l => l.Name == "Member Left");
 					if (referencePlaneLeft is null)
@@ -382,7 +382,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 						{
 							var curveLoop = contour.ToCurveLoop();
 							curveLoop.Transform(transform);
-							var curveArray = curveLoop.ToCurveArray();
+							var curveArray = curveLoop.ToList().ToCurveArray();
 							curveArrays.Append(curveArray);
 						}
 
@@ -448,7 +448,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				{
 					t.Start();
 
-					var referencePlanes = familyDocument.GetElementsOfType<ReferencePlane>();
+					var referencePlanes = familyDocument.GetElements<ReferencePlane>();
 
 					var referencePlaneLeft = referencePlanes.Find(plane => plane.Name == "Member Left");
 					if (referencePlaneLeft is null)

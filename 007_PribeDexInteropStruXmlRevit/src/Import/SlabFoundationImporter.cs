@@ -94,7 +94,7 @@ internal class SlabFoundationImporter(ViewModel settings) : BaseImporter<FamilyI
 			CurveLoop curveLoop = slabContour.ToCurveLoop();
 
 			curveLoop.Transform(offsetTransform);
-			CurveArray curveArray = curveLoop.ToCurveArray();
+			CurveArray curveArray = curveLoop.ToList().ToCurveArray();
 
 			curveArrArray.Append(curveArray);
 		}

@@ -26,7 +26,7 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
             this.AdditionalData = additionalData;
         }
 
-        public Identity(Guid guid, DateTime lastChangedDate, bool hasChanged)
+        public Identity(Guid guid, DateTime lastChangedDate, bool hasChanged = false)
         {
             this.guid = guid;
             this.lastChangedDate = lastChangedDate;

@@ -227,7 +227,7 @@ namespace Autodesk.Revit.DB
 		};
 	}
 
-	public class Plane
+	public partial class Plane
 	{
 		Plane() { }
 		public XYZ Origin { get; private set; }
@@ -424,7 +424,7 @@ namespace Autodesk.Revit.DB
 		public int Size => items.Count;
 		public bool IsEmpty => items.Count == 0;
 		public Curve get_Item(int i) => items[i];
-		[System.Runtime.CompilerServices.IndexerName("Items")] public Curve this[int i] => items[i];
+		[System.Runtime.CompilerServices.IndexerName("Items")] public Curve this[int i] { get => items[i]; set => items[i] = value; }
 		public void Append(Curve c) => items.Add(c);
 		public void Insert(Curve c, int index) => items.Insert(index, c);
 		public void Clear() => items.Clear();
@@ -432,7 +432,7 @@ namespace Autodesk.Revit.DB
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
-	public class CurveArrArray : IEnumerable<CurveArray>
+	public partial class CurveArrArray : IEnumerable<CurveArray>
 	{
 		readonly List<CurveArray> items = new List<CurveArray>();
 		public int Size => items.Count;

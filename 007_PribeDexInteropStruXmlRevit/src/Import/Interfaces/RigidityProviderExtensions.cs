@@ -11,7 +11,7 @@ public static class RigidityProviderExtensions
 	public static void SetMotionRigidityTypePoint(this IRigidityService provider, double value, out TranslationRotationValue translation)
 	{
 		// The rigid check runs first, so a value matching both constants is classified as Fixed.
-		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.MotionRigidPoint))
+		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.MotionRigid))
 		{
 			translation = TranslationRotationValue.Fixed;
 		}
@@ -27,7 +27,7 @@ public static class RigidityProviderExtensions
 
 	public static void SetRotationRigidityTypePoint(this IRigidityService provider, double value, out TranslationRotationValue translation)
 	{
-		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.RotationRigidPoint))
+		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.RotationRigid))
 		{
 			translation = TranslationRotationValue.Fixed;
 		}
@@ -47,7 +47,7 @@ public static class RigidityProviderExtensions
 	/// </summary>
 	public static void SetMotionRigidityTypeLine(this IRigidityService provider, double value, out TranslationRotationValue translation)
 	{
-		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.MotionRigidLine))
+		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.MotionRigid))
 		{
 			translation = TranslationRotationValue.Fixed;
 		}
@@ -63,7 +63,7 @@ public static class RigidityProviderExtensions
 
 	public static void SetRotationRigidityTypeLine(this IRigidityService provider, double value, out TranslationRotationValue translation)
 	{
-		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.RotationRigidLine))
+		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.RotationRigid))
 		{
 			translation = TranslationRotationValue.Fixed;
 		}
@@ -83,7 +83,7 @@ public static class RigidityProviderExtensions
 	/// </summary>
 	public static void SetMotionRigidityTypeArea(this IRigidityService provider, double value, out TranslationRotationValue translation)
 	{
-		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.MotionRigidArea))
+		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.MotionRigid))
 		{
 			translation = TranslationRotationValue.Fixed;
 		}
@@ -99,7 +99,7 @@ public static class RigidityProviderExtensions
 
 	public static void SetRotationRigidityTypeArea(this IRigidityService provider, double value, out TranslationRotationValue translation)
 	{
-		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.RotationRigidArea))
+		if (PribeDex.Interop.StruXml.Data.Geometry.Statics.EqualByDistance(value, PribeDex.Interop.StruXml.Data.Geometry.Statics.RotationRigid))
 		{
 			translation = TranslationRotationValue.Fixed;
 		}
