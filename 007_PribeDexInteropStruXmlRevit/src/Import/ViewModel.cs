@@ -22,7 +22,11 @@ internal class ViewModel
     public UIDocument UIDocument { get; }
     public Document Document { get; }
     public Autodesk.Revit.ApplicationServices.Application App { get; }
-    public Dialog Dialog { get; set; }
+    /// <summary>
+    /// Held as object: without a dialog the steps run without loading WPF.
+    /// </summary>
+    public Dialog Dialog { get => (Dialog)dialog; set => dialog = value; }
+    object dialog;
 
     public string FilePath { get; set; } = "";
     public bool ImportNamesAsParameters { get; set; }
@@ -54,12 +58,12 @@ internal class ViewModel
     public RevitElement DefaultTimberColumnSection { get; set; }
     internal List<FamilySymbol> wallCorbelSections = new List<FamilySymbol>();
 
-    readonly List<Material> materials;
-    readonly List<FamilySymbol> beamSections, columnSections;
+    readonly List<RevitElement> beamSectionOptions, columnSectionOptions;
 
     /// <summary>
-    /// The defaults are the first material or section of the document of each class; a class with
-    /// none maps to Default, which the importers report as unmapped.
+    /// The defaults are the first material (by material class) or family type (by the structural
+    /// material of its family) of the document of each class; a class with none maps to Default,
+    /// which the importers report as unmapped.
     /// </summary>
     public ViewModel(UIApplication uIApplication)
     {
@@ -68,27 +72,28 @@ internal class ViewModel
         Document = UIDocument.Document;
         App = uIApplication.Application;
 
-        materials = new FilteredElementCollector(Document).OfClass(typeof(Material)).Cast<Material>().ToList();
-        beamSections = Symbols(BuiltInCategory.OST_StructuralFraming);
-        columnSections = Symbols(BuiltInCategory.OST_StructuralColumns);
-        MaterialMappingOptions = new[] { MappingDefault, MappingCreate }.Concat(materials.Select(x => new RevitElement(x))).ToList();
+        MaterialMappingOptions = Options(typeof(Material), null, MappingDefault, MappingCreate);
+        beamSectionOptions = Options(typeof(FamilySymbol), BuiltInCategory.OST_StructuralFraming, MappingDefault, MappingCreate, SectionMappingNone);
+        columnSectionOptions = Options(typeof(FamilySymbol), BuiltInCategory.OST_StructuralColumns, MappingDefault, MappingCreate, SectionMappingNone);
 
-        DefaultConcreteMaterial = First(materials, x => x.MaterialClass == "Concrete");
-        DefaultSteelMaterial = First(materials, x => x.MaterialClass == "Metal" || x.MaterialClass == "Steel");
-        DefaultTimberMaterial = First(materials, x => x.MaterialClass == "Wood");
-        DefaultConcreteBeamSection = First(beamSections, x => x.Family?.StructuralMaterialType == StructuralMaterialType.Concrete);
-        DefaultSteelBeamSection = First(beamSections, x => x.Family?.StructuralMaterialType == StructuralMaterialType.Steel);
-        DefaultTimberBeamSection = First(beamSections, x => x.Family?.StructuralMaterialType == StructuralMaterialType.Wood);
-        DefaultConcreteColumnSection = First(columnSections, x => x.Family?.StructuralMaterialType == StructuralMaterialType.Concrete);
-        DefaultSteelColumnSection = First(columnSections, x => x.Family?.StructuralMaterialType == StructuralMaterialType.Steel);
-        DefaultTimberColumnSection = First(columnSections, x => x.Family?.StructuralMaterialType == StructuralMaterialType.Wood);
+        DefaultConcreteMaterial = First(MaterialMappingOptions, x => (x as Material)?.MaterialClass == "Concrete");
+        DefaultSteelMaterial = First(MaterialMappingOptions, x => (x as Material)?.MaterialClass is "Metal" or "Steel");
+        DefaultTimberMaterial = First(MaterialMappingOptions, x => (x as Material)?.MaterialClass == "Wood");
+        DefaultConcreteBeamSection = First(beamSectionOptions, x => (x as FamilySymbol)?.Family?.StructuralMaterialType == StructuralMaterialType.Concrete);
+        DefaultSteelBeamSection = First(beamSectionOptions, x => (x as FamilySymbol)?.Family?.StructuralMaterialType == StructuralMaterialType.Steel);
+        DefaultTimberBeamSection = First(beamSectionOptions, x => (x as FamilySymbol)?.Family?.StructuralMaterialType == StructuralMaterialType.Wood);
+        DefaultConcreteColumnSection = First(columnSectionOptions, x => (x as FamilySymbol)?.Family?.StructuralMaterialType == StructuralMaterialType.Concrete);
+        DefaultSteelColumnSection = First(columnSectionOptions, x => (x as FamilySymbol)?.Family?.StructuralMaterialType == StructuralMaterialType.Steel);
+        DefaultTimberColumnSection = First(columnSectionOptions, x => (x as FamilySymbol)?.Family?.StructuralMaterialType == StructuralMaterialType.Wood);
     }
 
-    List<FamilySymbol> Symbols(BuiltInCategory category) =>
-        new FilteredElementCollector(Document).OfClass(typeof(FamilySymbol)).OfCategory(category).Cast<FamilySymbol>().ToList();
+    List<RevitElement> Options(Type type, BuiltInCategory? category, params RevitElement[] choices)
+    {
+        var collector = new FilteredElementCollector(Document).OfClass(type);
+        return choices.Concat((category == null ? collector : collector.OfCategory(category.Value)).Select(x => new RevitElement(x))).ToList();
+    }
 
-    RevitElement First<T>(List<T> elements, Func<T, bool> predicate) where T : Element =>
-        elements.FirstOrDefault(predicate) is T element ? new RevitElement(element) : MappingDefault;
+    RevitElement First(List<RevitElement> options, Func<object, bool> predicate) => options.FirstOrDefault(x => predicate(x.Element_)) ?? MappingDefault;
 
     public Material_type GetMaterial(ICommonProperties element) =>
         ImportedDatabase.Materials?.Material.FirstOrDefault(x => x.Guid == element.GetComplexMaterialGuid());
@@ -113,8 +118,7 @@ internal class ViewModel
     }
 
     public List<RevitElement> SectionMappingOptions(StruXmlElement section) =>
-        new[] { MappingDefault, MappingCreate, SectionMappingNone }
-        .Concat(((section.Element_ as StruXmlSection)?.BarType == BarType.Column ? columnSections : beamSections).Select(x => new RevitElement(x))).ToList();
+        (section.Element_ as StruXmlSection)?.BarType == BarType.Column ? columnSectionOptions : beamSectionOptions;
 
     public void SettingsPathButton()
     {
@@ -133,7 +137,7 @@ internal class ViewModel
         }
         catch (Exception exception)
         {
-            if (Dialog != null) ShowMessage("Could not read the StruXML file: " + exception.Message);
+            if (dialog != null) ShowMessage("Could not read the StruXML file: " + exception.Message);
             return;
         }
         Conversions = ConversionSetting.GetConversionSettings(ImportedDatabase.GetAllElements());
@@ -145,10 +149,10 @@ internal class ViewModel
         FilePath = "";
         ImportNamesAsParameters = false;
         ImportStruXmlProperties = false;
-        if (Dialog != null) ResetSettingsTab();
+        if (dialog != null) ResetSettingsTab();
     }
 
-    public void SettingsCancelButton() => Dialog?.Close();
+    public void SettingsCancelButton() => Close();
 
     /// <summary>
     /// One row per StruXML material of the selected rows that take a material: mapped to the Revit
@@ -191,7 +195,8 @@ internal class ViewModel
             try
             {
                 Report.AddRange(new MaterialImporter(this).Execute(MaterialMapping.Where(x => x.RevitElement == MappingCreate).ToList()).Log);
-                Report.AddRange(new SectionImporter(this).Execute(SectionMapping.Where(x => x.RevitElement == MappingCreate).ToList()).Log);
+                var sections = SectionMapping.Where(x => x.RevitElement == MappingCreate).ToList();
+                if (sections.Count > 0) Report.AddRange(CreateSections(sections));
                 Report.AddRange(new Importer(this).Execute());
                 transaction.Commit();
             }
@@ -204,9 +209,15 @@ internal class ViewModel
         ShowTab(4);
     }
 
+    /// <summary>
+    /// SectionImporter asks through a WPF dialog when a family exists: it is loaded only to make sections.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    List<LogMessage> CreateSections(List<MappingElement> sections) => new SectionImporter(this).Execute(sections).Log;
+
     public void SectionMappingBackButton() => ShowTab(2);
 
-    public void ReportFinishButton() => Dialog?.Close();
+    public void ReportFinishButton() => Close();
 
     public void SaveReportButton()
     {
@@ -218,14 +229,14 @@ internal class ViewModel
     /// <summary>
     /// The window is gone: the steps no longer show anything.
     /// </summary>
-    public void CloseButton() => Dialog = null;
+    public void CloseButton() => dialog = null;
 
     IEnumerable<ICommonProperties> Selected(Func<ConversionSetting.ConvertTo_, bool> predicate) =>
         Conversions.Where(x => x.Selected && predicate(x.ConvertTo)).SelectMany(x => x.Related);
 
     void ShowTab(int index)
     {
-        if (Dialog != null) SelectTab(index);
+        if (dialog != null) SelectTab(index);
     }
 
     /// <summary>
@@ -247,6 +258,14 @@ internal class ViewModel
         foreach (TabItem item in Dialog.TabControl.Items) item.IsEnabled = item == tab;
         tab.IsSelected = true;
     }
+
+    void Close()
+    {
+        if (dialog != null) CloseDialog();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    void CloseDialog() => Dialog.Close();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     void ResetSettingsTab() => Dialog.SettingsTab.Content = new SettingsControl();
