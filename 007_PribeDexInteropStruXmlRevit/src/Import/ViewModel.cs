@@ -96,7 +96,7 @@ internal class ViewModel
     RevitElement First(List<RevitElement> options, Func<object, bool> predicate) => options.FirstOrDefault(x => predicate(x.Element_)) ?? MappingDefault;
 
     public Material_type GetMaterial(ICommonProperties element) =>
-        ImportedDatabase.Materials?.Material.FirstOrDefault(x => x.Guid == element.GetComplexMaterialGuid());
+        ImportedDatabase.Materials?.Material?.FirstOrDefault(x => x.Guid == element.GetComplexMaterialGuid());
 
     public string? GetStruXmlMaterialText(ICommonProperties element) =>
         GetMaterial(element) is Material_type material ? StruXmlElement.GetText(material) : null;
@@ -112,9 +112,9 @@ internal class ViewModel
         string guid = element is Panel_type panel ? panel.Complex_section : element.GetComplexSectionGuid();
         var sections = ImportedDatabase.Sections;
         if (string.IsNullOrEmpty(guid) || sections == null) return new List<StruXmlSection>();
-        var guids = sections.Complex_section.FirstOrDefault(x => x.Guid == guid)?.Section.Select(x => x.Guid).ToList() ?? new List<string> { guid };
+        var guids = sections.Complex_section?.FirstOrDefault(x => x.Guid == guid)?.Section.Select(x => x.Guid).ToList() ?? new List<string> { guid };
         BarType barType = element is Bar_type bar && bar.Type == Beamtype.Column ? BarType.Column : BarType.Beam;
-        return guids.Select(x => sections.Section.FirstOrDefault(s => s.Guid == x)).Where(x => x != null).Select(x => new StruXmlSection(x, barType)).ToList();
+        return guids.Select(x => sections.Section?.FirstOrDefault(s => s.Guid == x)).Where(x => x != null).Select(x => new StruXmlSection(x, barType)).ToList();
     }
 
     public List<RevitElement> SectionMappingOptions(StruXmlElement section) =>
