@@ -56,6 +56,9 @@ internal class ViewModel
     public RevitElement DefaultConcreteColumnSection { get; set; }
     public RevitElement DefaultSteelColumnSection { get; set; }
     public RevitElement DefaultTimberColumnSection { get; set; }
+    /// <summary>
+    /// Wall corbel family types for SectionService; the wizard's conversions make none, so it stays empty.
+    /// </summary>
     internal List<FamilySymbol> wallCorbelSections = new List<FamilySymbol>();
 
     readonly List<RevitElement> beamSectionOptions, columnSectionOptions;
@@ -127,7 +130,8 @@ internal class ViewModel
     }
 
     /// <summary>
-    /// Reads the file and sorts its elements into the conversion rows.
+    /// Reads the file and sorts its elements into the conversion rows. Without a dialog a file that
+    /// cannot be read throws.
     /// </summary>
     public void SettingsNextButton()
     {
@@ -135,9 +139,9 @@ internal class ViewModel
         {
             ImportedDatabase = Database.LoadTry(FilePath);
         }
-        catch (Exception exception)
+        catch (Exception exception) when (dialog != null)
         {
-            if (dialog != null) ShowMessage("Could not read the StruXML file: " + exception.Message);
+            ShowMessage("Could not read the StruXML file: " + exception.Message);
             return;
         }
         Conversions = ConversionSetting.GetConversionSettings(ImportedDatabase.GetAllElements());
