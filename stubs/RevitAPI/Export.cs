@@ -3,11 +3,6 @@ using System.Collections.Generic;
 
 namespace Autodesk.Revit.DB
 {
-	public partial class CurveArrArray
-	{
-		[System.Runtime.CompilerServices.IndexerName("Items")] public CurveArray this[int i] => get_Item(i);
-	}
-
 	public class FamilyElementVisibility
 	{
 		public bool IsShownInCoarse { get; set; } = true;
