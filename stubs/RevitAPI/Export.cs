@@ -1,11 +1,10 @@
-// Stand-in for the Revit API (the analytical panel geometry the export reads): written from how PribeDex calls it.
+// Stand-in for the Revit API (what the export reads: analytical panel geometry, family form visibility, InapplicableDataException): written from how PribeDex calls it.
 using System.Collections.Generic;
 
 namespace Autodesk.Revit.DB
 {
 	public class FamilyElementVisibility
 	{
-		public bool IsShownInCoarse { get; set; } = true;
 		public bool IsShownInMedium { get; set; } = true;
 		public bool IsShownInFine { get; set; } = true;
 	}
