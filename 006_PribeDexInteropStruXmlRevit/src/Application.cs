@@ -504,6 +504,14 @@ namespace PribeDex.Interop.StruXml.Revit
 			};
 			panel.AddItem(importButtonData);
 
+			// The update button reuses the import image
+			PushButtonData updateButtonData = new PushButtonData(StruXmlUpdate.Name, StruXmlUpdate.Text, assembly, StruXmlUpdate.ClassName)
+			{
+				ToolTip = StruXmlUpdate.ToolTip,
+				LargeImage = importImageSmall
+			};
+			panel.AddItem(updateButtonData);
+
 			// Declare the image for search button
 			var findImageSmall = GetBitmapImage("Images.fd_32_search.png");
 			PushButtonData findButtonData = new PushButtonData(SearchByGuid.Name, SearchByGuid.Text, assembly, SearchByGuid.ClassName)

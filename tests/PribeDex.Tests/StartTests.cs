@@ -41,7 +41,7 @@ namespace PribeDex.Tests
         [Fact]
         public void EachRibbonButtonNamesAManualCommandOfTheAddin()
         {
-            var buttons = new[] { (StruXmlExport.Name, StruXmlExport.ClassName), (StruXmlImport.Name, StruXmlImport.ClassName), (SearchByGuid.Name, SearchByGuid.ClassName) };
+            var buttons = new[] { (StruXmlExport.Name, StruXmlExport.ClassName), (StruXmlImport.Name, StruXmlImport.ClassName), (StruXmlUpdate.Name, StruXmlUpdate.ClassName), (SearchByGuid.Name, SearchByGuid.ClassName) };
             var panel = new UIControlledApplication(new ControlledApplication()).CreateRibbonPanel(Tab.Analyze, "PribeDex");
             foreach (var (name, className) in buttons)
             {
@@ -50,7 +50,7 @@ namespace PribeDex.Tests
                 Assert.Equal(TransactionMode.Manual, type.GetCustomAttribute<TransactionAttribute>().Mode);
                 panel.AddItem(new PushButtonData(name, "", "", className));
             }
-            Assert.Equal(3, panel.GetItems().Count);
+            Assert.Equal(4, panel.GetItems().Count);
         }
     }
 }
