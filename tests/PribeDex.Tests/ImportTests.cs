@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
@@ -28,6 +29,10 @@ namespace PribeDex.Tests
             var library = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"PribeDex\Interop\Revit\SectionLibrary", "Sections.struxml");
             Directory.CreateDirectory(Path.GetDirectoryName(library));
             new Database("library").Save(library);
+            // UpdateVM reads the material library of the imported database's code.
+            var materials = PribeDex.Interop.StruXml.Revit.Application.GetMaterialLibraryPath(Environment.SpecialFolder.ApplicationData, new Database("library").Country);
+            Directory.CreateDirectory(Path.GetDirectoryName(materials));
+            new Database("library").Save(materials);
         }
 
         class Model
@@ -44,8 +49,8 @@ namespace PribeDex.Tests
                 Map(Mappings.Materials, "steel", new Material(Document) { Name = "S235" });
                 Map(Mappings.BeamSections, "section", Symbol(BuiltInCategory.OST_StructuralFraming));
                 Map(Mappings.ColumnSections, "section", Symbol(BuiltInCategory.OST_StructuralColumns));
-                Map(Mappings.FloorTypes, "Floor 200", new FloorType(Document) { Name = "Floor 200" });
-                Map(Mappings.WallTypes, "Wall 200", new WallType(Document) { Name = "Wall 200" });
+                Map(Mappings.FloorTypes, "Floor 200", new FloorType(Document) { Name = "Floor 200", Category = Category.GetCategory(Document, BuiltInCategory.OST_Floors) });
+                Map(Mappings.WallTypes, "Wall 200", new WallType(Document) { Name = "Wall 200", Category = Category.GetCategory(Document, BuiltInCategory.OST_Walls) });
                 LoadNature.Create(Document, "Dead"); // as in a project template
                 // ImportVM names each plate's type by its Guid.
                 Mappings.FloorTypes.MappingHelper[Slab] = "Floor 200";
@@ -64,6 +69,27 @@ namespace PribeDex.Tests
                 settings.ImportAll();
                 var args = new ImportArgs(null, database, database, null, null, CommandData, Mappings, settings, database.GetAllElements().Count);
                 new ImportHandler(args, (progress, entry) => Log.Add(entry)).AddImportedElementsToDocument();
+            }
+
+            // UpdateDialogue's "Update model" with the stored original of the same database, then UpdateSelectionDialogue's OK and the update run of ImportVM.
+            public void Update(Database imported)
+            {
+                var stored = AnalyticalSchemas.GetEntity<Identity>(Document.ProjectInformation);
+                var original = PribeDex.Interop.StruXml.Data.Database.ConvertStringToDatabase(stored.GetAdditionalData(AdditionalDataKeys.OriginalDatabase));
+                var transaction = new Transaction(Document);
+                transaction.Start("Get element datas");
+                var updateVM = new UpdateVM(original, RevitElementData.ReadStoredElementDatas(Document, AdditionalDataKeys.AdditionalOriginalElements), imported,
+                    RevitElementData.CollectActualElementDatas(Document, CommandData.Application), RevitElementData.ReadLoadDependencyDatas(Document),
+                    RevitElementData.CollectLoadDependencyDatas(Document, CommandData.Application), Document);
+                transaction.Commit();
+                updateVM.MakeResult();
+
+                var settings = new SettingsVM { Update = true };
+                settings.ImportAll();
+                var args = new ImportArgs(updateVM.RemovableElements, updateVM.DatabaseResult, imported, original, updateVM.OldDatabaseAccessory, CommandData, Mappings, settings, updateVM.DatabaseResult.GetAllElements().Count);
+                var handler = new ImportHandler(args, (progress, entry) => Log.Add(entry));
+                typeof(ImportVM).GetMethod("RemoveElements", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args, handler });
+                handler.AddImportedElementsToDocument();
             }
 
             public T Imported<T>(string guid) where T : Element =>
@@ -95,14 +121,23 @@ namespace PribeDex.Tests
             return plate;
         }
 
-        static Database Struxml(double beamEndX = 6)
+        // A later version of the database moves the beam's end to beamEndX and stamps the beam as changed then.
+        static Database Bars(double beamEndX = 6)
         {
             var database = new Database("test", new Guid("9b1deb4d-3b7d-4bad-9bdd-2b0d7b3dcb6d"), PribeDex.Interop.StruXml.Data.Database.AncientTime());
             database.Sections.Complex_section.Add(new Complex_section_type { Guid = "cs", Section = { new Complex_section_typeSection { Guid = "section", Ecc = new Ecc_value_type() } } });
+            var beam = Bar(Beam, Beamtype.Beam, new Point_type_3d(0, 0, 3), new Point_type_3d(beamEndX, 0, 3));
+            beam.Last_change = new DateTime(2024, 1, 1).AddDays(beamEndX);
+            database.AddElement(beam);
+            database.AddElement(Bar(Column, Beamtype.Column, new Point_type_3d(0, 0, 0), new Point_type_3d(0, 0, 3)));
+            return database;
+        }
+
+        static Database Struxml()
+        {
+            var database = Bars();
             database.AddElement(new Storey_type { Guid = Storey, Name = "Storey 1", Origo = new Point_type_3d(0, 0, 0) });
             database.AddElement(new Axis_type { Guid = Axis, Prefix = "A", Id = 1, Start_point = new Point_type_2d(0, -1), End_point = new Point_type_2d(0, 9) });
-            database.AddElement(Bar(Beam, Beamtype.Beam, new Point_type_3d(0, 0, 3), new Point_type_3d(beamEndX, 0, 3)));
-            database.AddElement(Bar(Column, Beamtype.Column, new Point_type_3d(0, 0, 0), new Point_type_3d(0, 0, 3)));
             database.AddElement(Plate(Slab, Slabtype.Plate, new Point_type_3d(0, 0, 3), new Point_type_3d(6, 0, 3), new Point_type_3d(6, 6, 3), new Point_type_3d(0, 6, 3)));
             database.AddElement(Plate(Wall, Slabtype.Wall, new Point_type_3d(0, 6, 0), new Point_type_3d(6, 6, 0), new Point_type_3d(6, 6, 3), new Point_type_3d(0, 6, 3)));
             Stiff_base_type Rigid() => new Stiff_base_type { Neg = Statics.MotionRigid, Pos = Statics.MotionRigid };
@@ -143,6 +178,24 @@ namespace PribeDex.Tests
 
             Assert.Equal(model.Imported<FamilyInstance>(Beam).Id, GuidSearch.Find(map, Beam.Substring(0, 13)));
             Assert.Null(GuidSearch.Find(map, "no-such-guid"));
+        }
+
+        [Fact]
+        public void UpdateFromALaterVersionOfTheDatabaseMovesTheChangedBarOnly()
+        {
+            var model = new Model();
+            model.Import(Bars());
+            var column = model.Imported<FamilyInstance>(Column);
+            var columnCurve = column.GetAnalyticalModel().GetCurve();
+
+            model.Update(Bars(beamEndX: 8));
+
+            Assert.Empty(model.Log.Where(e => e?.MessageType == Log.MessageType.Error).Select(e => e.Message));
+            var beam = model.Imported<FamilyInstance>(Beam);
+            Assert.Equal(8, ((LocationCurve)beam.Location).Curve.GetEndPoint(1).X * Statics.Feet, 6);
+            Assert.Equal(8, beam.GetAnalyticalModel().GetCurve().GetEndPoint(1).X * Statics.Feet, 6);
+            Assert.Same(column, model.Imported<FamilyInstance>(Column));
+            Assert.Same(columnCurve, column.GetAnalyticalModel().GetCurve());
         }
     }
 }

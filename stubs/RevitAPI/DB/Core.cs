@@ -142,6 +142,10 @@ namespace Autodesk.Revit.DB
 			else if (this is FamilyInstance p && p.Location is LocationPoint lp) analyticalModel = new AnalyticalModel(Document) { Point = lp.Point };
 			else return null;
 			analyticalModel.ElementId = Id;
+			// The model names its element's type, which the add-in's collector groups the models by.
+			var related = new Parameter("Related element", StorageType.ElementId, BuiltInParameter.RELATED_ANALYTICAL_ELEMENT);
+			related.Set(TypeId);
+			analyticalModel.Parameters.Insert(related);
 			CreatedParameters.Give(analyticalModel);
 			return analyticalModel;
 		}
