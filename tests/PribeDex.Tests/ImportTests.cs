@@ -12,6 +12,7 @@ using PribeDex.Interop.StruXml.Data.Geometry;
 using PribeDex.Interop.StruXml.Revit.Import;
 using PribeDex.Interop.StruXml.Revit.SchemaData;
 using PribeDex.Interop.StruXml.Revit.UI.Import;
+using PribeDex.Interop.StruXml.Revit.Updaters;
 using PribeDex.Interop.StruXml.Revit.ViewModels.Import;
 using Xunit;
 using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
@@ -196,6 +197,23 @@ namespace PribeDex.Tests
             Assert.Equal(8, beam.GetAnalyticalModel().GetCurve().GetEndPoint(1).X * Statics.Feet, 6);
             Assert.Same(column, model.Imported<FamilyInstance>(Column));
             Assert.Same(columnCurve, column.GetAnalyticalModel().GetCurve());
+        }
+
+        [Fact]
+        public void ElementChangedMarksTheProjectAndTheModifiedElementAsChangedAndKeepsTheDeletedIds()
+        {
+            var model = new Model();
+            model.Import(Bars());
+            var beam = model.Imported<FamilyInstance>(Beam);
+            var deleted = model.Imported<FamilyInstance>(Column).Id;
+            Assert.False(AnalyticalSchemas.GetEntity<Identity>(model.Document.ProjectInformation).HasChanged || AnalyticalSchemas.GetEntity<Identity>(beam).HasChanged);
+
+            // What Revit hands the updater after a transaction that moved the beam and deleted the column.
+            new ElementChanged().Execute(new UpdaterData(model.Document, new List<ElementId>(), new List<ElementId> { beam.Id }, new List<ElementId> { deleted }));
+
+            Assert.True(AnalyticalSchemas.GetEntity<Identity>(model.Document.ProjectInformation).HasChanged);
+            Assert.True(AnalyticalSchemas.GetEntity<Identity>(beam).HasChanged);
+            Assert.Contains(deleted, DeletedElementsCollection.Instance.GetDeletedIds(model.Document));
         }
     }
 }
