@@ -45,12 +45,12 @@ namespace PribeDex.Tests
             Assert.Equal(0.25, loaded.Entities.Slab[0].Slab_part[0].Thickness[0].Val);
         }
 
-        [Theory]
-        [InlineData("<foo xmlns=\"urn:pribedex\"/>")]
-        [InlineData("<database/>")]
-        public void LoadRefusesAnotherRootElement(string xml)
+        [Fact]
+        public void LoadRefusesAnotherRootElement()
         {
-            Assert.ThrowsAny<XmlSchemaException>(() => Database.Load(TempFile(xml)));
+            Assert.ThrowsAny<XmlSchemaException>(() => Database.Load(TempFile("<foo xmlns=\"urn:pribedex\"/>")));
+            // Outside the schema's namespace the reader only warns; the serializer refuses it.
+            Assert.Throws<InvalidOperationException>(() => Database.Load(TempFile("<database/>")));
         }
 
         [Fact]

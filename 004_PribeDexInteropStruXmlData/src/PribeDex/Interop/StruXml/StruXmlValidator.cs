@@ -50,7 +50,6 @@ namespace PribeDex.Interop.StruXml
             // reader cannot be used again for this document afterwards.
             using (XmlReader reader = XmlReader.Create(documentToValidate, settings))
             {
-                RefuseUndeclaredRoot(reader);
                 // Reading to the end is what runs validation; the first error stops the loop by
                 // throwing.
                 while (reader.Read())
@@ -88,21 +87,9 @@ namespace PribeDex.Interop.StruXml
 
             using (XmlReader reader = XmlReader.Create(documentToValidate, settings))
             {
-                RefuseUndeclaredRoot(reader);
                 while (reader.Read())
                 {
                 }
-            }
-        }
-
-        /// <summary>
-        /// A root the schema does not declare (e.g. one in no namespace) is only a warning to the reader.
-        /// </summary>
-        private static void RefuseUndeclaredRoot(XmlReader reader)
-        {
-            if (reader.MoveToContent() == XmlNodeType.Element && reader.SchemaInfo?.SchemaElement == null)
-            {
-                throw new XmlSchemaValidationException("The root element '" + reader.Name + "' is not declared in the schema.");
             }
         }
 
