@@ -9,4 +9,5 @@ namespace Autodesk.Revit.Exceptions
 	public class ArgumentOutOfRangeException(string message) : ArgumentException(message) { }
 	public class InvalidOperationException(string message) : ApplicationException(message) { }
 	public class InternalException(string message) : ApplicationException(message) { }
+	public class InapplicableDataException(string message) : ArgumentException(message) { }
 }

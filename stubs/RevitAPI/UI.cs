@@ -69,12 +69,23 @@ namespace Autodesk.Revit.UI
 		Result OnShutdown(UIControlledApplication application);
 	}
 
-	public partial class RibbonItemData
+	public enum ContextualHelpType { Url }
+
+	public class ContextualHelp(ContextualHelpType helpType, string helpPath)
+	{
+		public ContextualHelpType HelpType { get; } = helpType;
+		public string HelpPath { get; } = helpPath;
+	}
+
+	public class RibbonItemData
 	{
 		public RibbonItemData(string name) { Name = name; }
 		public string Name { get; }
 		public string Text { get; set; }
 		public string ToolTip { get; set; }
+		// What F1 opens on the button; nothing opens it here.
+		internal ContextualHelp ContextualHelp { get; private set; }
+		public void SetContextualHelp(ContextualHelp contextualHelp) => ContextualHelp = contextualHelp;
 	}
 
 	public class ButtonData : RibbonItemData

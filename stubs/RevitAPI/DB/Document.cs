@@ -9,6 +9,7 @@ namespace Autodesk.Revit.DB
 {
 	public partial class Document
 	{
+		public GeomCombination CombineElements(CombinableElementArray members) => new GeomCombination(this);
 		static readonly Dictionary<string, Document> saved = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
 		Creation.Document create;
 		FamilyItemFactory familyCreate;

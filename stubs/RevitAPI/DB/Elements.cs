@@ -235,7 +235,15 @@ namespace Autodesk.Revit.DB
 		public CurveArrArray Profile { get; internal set; } = new CurveArrArray();
 		public SketchPlane SketchPlane { get; internal set; }
 	}
-	public partial class GenericForm(Document document) : CombinableElement(document) { }
+	public class FamilyElementVisibility
+	{
+		public bool IsShownInMedium { get; set; } = true;
+		public bool IsShownInFine { get; set; } = true;
+	}
+	public class GenericForm(Document document) : CombinableElement(document)
+	{
+		public FamilyElementVisibility GetVisibility() => new FamilyElementVisibility();
+	}
 	public class Extrusion(Document document) : GenericForm(document)
 	{
 		public Sketch Sketch { get; internal set; }

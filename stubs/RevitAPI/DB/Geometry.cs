@@ -227,7 +227,7 @@ namespace Autodesk.Revit.DB
 		};
 	}
 
-	public partial class Plane
+	public class Plane
 	{
 		Plane() { }
 		public XYZ Origin { get; private set; }
@@ -241,6 +241,7 @@ namespace Autodesk.Revit.DB
 			var x = (Math.Abs(n.Z) < 0.9 ? XYZ.BasisZ : XYZ.BasisX).CrossProduct(n).Normalize();
 			return CreateByOriginAndBasis(origin, x, n.CrossProduct(x));
 		}
+		public double Distance(Plane other) => Math.Abs((other.Origin - Origin).DotProduct(Normal));
 	}
 
 	public class Options
@@ -432,12 +433,13 @@ namespace Autodesk.Revit.DB
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
-	public partial class CurveArrArray : IEnumerable<CurveArray>
+	public class CurveArrArray : IEnumerable<CurveArray>
 	{
 		readonly List<CurveArray> items = new List<CurveArray>();
 		public int Size => items.Count;
 		public bool IsEmpty => items.Count == 0;
 		public CurveArray get_Item(int i) => items[i];
+		[System.Runtime.CompilerServices.IndexerName("Items")] public CurveArray this[int i] => items[i];
 		public void Append(CurveArray c) => items.Add(c);
 		public IEnumerator<CurveArray> GetEnumerator() => items.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

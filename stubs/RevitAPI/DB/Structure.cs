@@ -94,7 +94,7 @@ namespace Autodesk.Revit.DB.Structure
 		public CurveLoop GetOuterContour() => OuterContour;
 	}
 
-	public partial class AnalyticalPanel(Document document) : AnalyticalSurfaceBase(document)
+	public class AnalyticalPanel(Document document) : AnalyticalSurfaceBase(document)
 	{
 		public static AnalyticalPanel Create(Document document, CurveLoop loop) => new AnalyticalPanel(document) { OuterContour = loop };
 		public double Thickness { get; set; }
@@ -105,6 +105,19 @@ namespace Autodesk.Revit.DB.Structure
 			if (plane == null) return t;
 			t.Origin = plane.Origin; t.BasisX = plane.XVec; t.BasisY = plane.YVec; t.BasisZ = plane.Normal;
 			return t;
+		}
+		// One planar face bounded by the panel's outer contour, as the coarse geometry of a panel.
+		public override GeometryElement get_Geometry(Options options)
+		{
+			if (OuterContour == null) return new GeometryElement();
+			var t = GetTransform();
+			var face = new PlanarFace(t.Origin, t.BasisZ);
+			var edges = new EdgeArray();
+			foreach (var c in OuterContour) edges.Append(new Edge(c));
+			face.EdgeLoops.Append(edges);
+			var solid = new Solid();
+			solid.Faces.Append(face);
+			return new GeometryElement(new List<GeometryObject> { solid });
 		}
 	}
 
