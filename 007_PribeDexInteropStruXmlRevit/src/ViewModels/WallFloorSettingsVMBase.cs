@@ -39,15 +39,40 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels
 		}
 
 		/// <summary>
+		/// The settings of one kind, walls or floors: the names offered, the first one preselected, and the
+		/// parameter added at once.
+		/// </summary>
+		protected WallFloorSettingsVMBase(UIApplication uiApplication, List<BuiltInCategory> categories, List<string> names) : this(uiApplication)
+		{
+			this.categories = categories;
+			Names = names;
+			SelectedName = names[0];
+			InitSuccess = InitParams();
+		}
+
+		private readonly List<BuiltInCategory> categories;
+
+		/// <summary>
+		/// False when the parameter could not be added; the user has already been told why.
+		/// </summary>
+		public bool InitSuccess { get; }
+
+		public List<string> Names { get; }
+
+		/// <summary>
 		/// The value the settings window applies, one of the category names.
 		/// </summary>
 		public string SelectedName { get; set; }
+
+		public void ApplyToSelected() => Apply(true);
+
+		public void ApplyToAll() => Apply(false);
 
 		/// <summary>
 		/// Writes SelectedName to the parameter of the elements of the categories: the selected ones, with
 		/// their analytical models that the export reads, or all.
 		/// </summary>
-		protected void Apply(List<BuiltInCategory> categories, bool selectedOnly)
+		private void Apply(bool selectedOnly)
 		{
 			var document = application.ActiveUIDocument.Document;
 			var elements = selectedOnly ?
