@@ -17,6 +17,12 @@ namespace PribeDex.Interop.StruXml.Revit.Export
     {
         public PlateExporter(ViewModel settings) : base(settings) { }
 
+        /// <summary>
+        /// The id prefix and the slab type of what is exported; WallExporter makes walls.
+        /// </summary>
+        protected virtual string Prefix => "P";
+        protected virtual Slabtype SlabType => Slabtype.Plate;
+
         public ExportResult<Slab_type> Execute(List<Element> revitElements)
         {
             return new ExportResult<Slab_type>(
@@ -58,14 +64,14 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 return Error(revitElement, identity, "Panel has zero thickness!");
             }
             // The same id is used as both the part name and the slab name.
-            var oldId = GetFDId(revitElement,"P");
+            var oldId = GetFDId(revitElement, Prefix);
             var part = GetSlabPart( contours, matrix,  thickness, materialLink.Value, oldId);
             var slab_type = new Slab_type(true)
             {
                 Slab_part = new List<Slab_part_type>() { part },
                 Last_change = identity.LastChangedDate,
                 Action = Modification_type.Modified,
-                Type = Slabtype.Plate,
+                Type = SlabType,
                 Guid = identity.Guid.ToString(),
                 Name = oldId
             };
