@@ -19,7 +19,8 @@ using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
 
 namespace PribeDex.Tests
 {
-    // Drives ImportHandler as ImportVM does once the dialogue is confirmed; the windows need WPF.
+    // The Update button's import (on a project that keeps no version yet) and update: drives ImportHandler as ImportVM does
+    // once UpdateDialogue is confirmed; the windows need WPF.
     public class ImportTests
     {
         static ImportTests()

@@ -14,6 +14,7 @@ using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
 
 namespace PribeDex.Tests
 {
+    // The Import button's job: StruXmlImport opens Import.Dialog over Import.ViewModel; the tests drive the dialog's buttons.
     public class ImportWizardTests
     {
         private const string BarGuid = "6f1c1c1e-0000-4000-8000-000000000001", SlabGuid = "6f1c1c1e-0000-4000-8000-000000000002";

@@ -1,11 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using PribeDex.Interop.StruXml.Data;
-using PribeDex.Interop.StruXml.Revit.SchemaData;
-using PribeDex.Interop.StruXml.Revit.UI.Import;
-using PribeDex.Interop.StruXml.Revit.ViewModels.Import;
-using PribeDex.Interop.StruXml.Revit.ViewModels;
 
 namespace PribeDex.Interop.StruXml.Revit.Command
 {
@@ -23,10 +18,8 @@ namespace PribeDex.Interop.StruXml.Revit.Command
 
         public static string ToolTip => "Import a struxml file into the model.";
 
-        private const Eurocodetype DefaultCode = Eurocodetype.E;
-
         /// <summary>
-        /// Made like StruXmlUpdate.Execute, with the import dialogue.
+        /// Opens the import wizard on the active document, as StruXmlExport opens the export wizard.
         /// </summary>
         public override Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
@@ -34,17 +27,11 @@ namespace PribeDex.Interop.StruXml.Revit.Command
             try
             {
                 AddinVersionChecker();
-                Document doc = commandData.Application.ActiveUIDocument.Document;
-
-                var ActiveCode = AnalyticalSchemas.GetEntity<ActiveCode>(doc.ProjectInformation) ?? new ActiveCode(DefaultCode, false);
-                var CodesVM = new ChooseCodeVM(ActiveCode.Code, ActiveCode.IsDefaultCode, DefaultCode);
-                ActiveCode.Code = CodesVM.SelectedCode;
-                ActiveCode.IsDefaultCode = CodesVM.IsDefaultCode;
-
-                var importVM = new ImportVM(CodesVM, commandData);
-                var dlg = new ImportDialogue(doc);
-                dlg.DataContext = importVM;
-                dlg.ShowDialog();
+                var viewModel = new Import.ViewModel(commandData.Application);
+                var dialog = new Import.Dialog();
+                dialog.DataContext = viewModel;
+                viewModel.Dialog = dialog;
+                dialog.ShowDialog();
             }
             catch
             {
