@@ -76,7 +76,8 @@ namespace PribeDex.Tests
         static void Map(IEnumerable<MappingElement> mapping, string revit, List<StruXmlElement> options, string struXml) =>
             mapping.Single(m => m.RevitElement.Text == revit).StruXmlElement = options.Single(o => o.Text == struXml);
 
-        /// <summary>Settings, conversion, material and section mapping, export: the buttons of the wizard in turn.</summary>
+        /// <summary>Settings, conversion, material and section mapping, export: the buttons of the wizard in turn, with a Back and
+        /// Next after each mapping.</summary>
         static Database Export(ViewModel vm, string library, bool mapBeamMaterial)
         {
             vm.SettingsNextButton();
@@ -86,9 +87,13 @@ namespace PribeDex.Tests
             Map(vm.MaterialMapping, "Steel S235", vm.MaterialOptions, "S235");
             Map(vm.MaterialMapping, "Concrete C25/30", vm.MaterialOptions, "C25/30");
             Assert.Equal(mapBeamMaterial ? 2 : 3, vm.MaterialMapping.Count);
+            vm.MaterialMappingBackButton();
+            vm.ConversionNextButton();
             vm.MaterialMappingNextButton();
             vm.LoadSectionLibrary(library);
             Map(vm.SectionMapping, "HEA: HEA 200", vm.SectionOptions, "HEA 200");
+            vm.SectionMappingBackButton();
+            vm.MaterialMappingNextButton();
             vm.FilePath = TempFile();
             vm.SectionMappingExportButton();
             Assert.Equal(ViewModel.Tab.Report, vm.SelectedTab);
@@ -115,13 +120,16 @@ namespace PribeDex.Tests
         }
 
         [Fact]
-        public void UnmappedBeamMaterialIsReportedAndTheBeamLeftOut()
+        public void UnmappedBeamMaterialIsReportedAndTheBeamLeftOutThenExportedOnTheSavedDefault()
         {
             var (vm, library) = Model(false);
             var database = Export(vm, library, false);
 
             Assert.Contains(vm.Log, l => l.Success == LogType.Error && l.Message.StartsWith("Beam;") && l.Message.Contains("material"));
             Assert.Equal(Beamtype.Column, database.Entities.Bar.Single().Type);
+
+            // The next export opens on saved data that names S235 the default steel material: the beam goes out with it.
+            Assert.Equal(2, Export(new ViewModel(vm.UIApplication, new SavedData { DefaultSteelMaterial = "S235" }), library, false).Entities.Bar.Count);
         }
     }
 }

@@ -96,6 +96,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
         SavedData Store()
         {
+            // A saved default that no loaded library offers shows as None (the first option); its name is kept for the library that offers it.
+            string Kept(StruXmlElement pick, List<StruXmlElement> options, string saved) => pick == options[0] && options.All(o => o.Text != saved) ? saved : pick?.Text ?? "";
             var data = new SavedData
             {
                 FilePath = FilePath ?? "", Eurocode = Eurocode, OnlySelected = OnlySelected,
@@ -103,9 +105,12 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 Conversion = new Dictionary<string, (bool, string)>(savedData.Conversion),
                 MaterialMapping = new Dictionary<string, string>(savedData.MaterialMapping),
                 SectionMapping = new Dictionary<string, string>(savedData.SectionMapping),
-                DefaultConcreteMaterial = DefaultConcreteMaterial?.Text ?? "", DefaultSteelMaterial = DefaultSteelMaterial?.Text ?? "",
-                DefaultTimberMaterial = DefaultTimberMaterial?.Text ?? "", DefaultConcreteSection = DefaultConcreteSection?.Text ?? "",
-                DefaultSteelSection = DefaultSteelSection?.Text ?? "", DefaultTimberSection = DefaultTimberSection?.Text ?? "",
+                DefaultConcreteMaterial = Kept(DefaultConcreteMaterial, DefaultMaterialOptions, savedData.DefaultConcreteMaterial),
+                DefaultSteelMaterial = Kept(DefaultSteelMaterial, DefaultMaterialOptions, savedData.DefaultSteelMaterial),
+                DefaultTimberMaterial = Kept(DefaultTimberMaterial, DefaultMaterialOptions, savedData.DefaultTimberMaterial),
+                DefaultConcreteSection = Kept(DefaultConcreteSection, DefaultSectionOptions, savedData.DefaultConcreteSection),
+                DefaultSteelSection = Kept(DefaultSteelSection, DefaultSectionOptions, savedData.DefaultSteelSection),
+                DefaultTimberSection = Kept(DefaultTimberSection, DefaultSectionOptions, savedData.DefaultTimberSection),
             };
             foreach (var c in Conversions) data.Conversion[c.ConvertFrom.Name] = (c.Selected, c.ConvertTo.Name);
             foreach (var m in MaterialMapping.Where(m => m.StruXmlElement != null)) data.MaterialMapping[m.RevitElement.Text] = m.StruXmlElement.Text;
@@ -256,6 +261,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
         public void ConversionNextButton()
         {
+            Store();
             UpdateMaterialMapping();
             SelectedTab = Tab.MaterialMapping;
         }
@@ -270,6 +276,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
         public void MaterialMappingNextButton()
         {
+            Store();
             UpdateSectionMapping();
             SelectedTab = Tab.SectionMapping;
         }
