@@ -8,6 +8,7 @@ using Autodesk.Revit.UI;
 using PribeDex.Interop.StruXml.Data;
 using PribeDex.Interop.StruXml.Revit.Common;
 using PribeDex.Interop.StruXml.Revit.Export;
+using PribeDex.RevitVersion;
 using Xunit;
 using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
 
@@ -26,7 +27,8 @@ namespace PribeDex.Tests
             return element;
         }
 
-        /// <summary>A beam and a column of steel HEA 200, a concrete floor and wall, a level, a grid and a dead load case with a point load.</summary>
+        /// <summary>A beam and a column of steel HEA 200, a concrete floor and wall, a level, a grid, a line support on the beam and a
+        /// dead load case with a point load, a line load of -5 kN/m on the beam and an area load of X and Z parts on the floor.</summary>
         static (ViewModel, string library) Model(bool mapBeamMaterial)
         {
             var document = new Document(new RevitApplication());
@@ -61,6 +63,10 @@ namespace PribeDex.Tests
             var loadCase = Add(LoadCase.Create(document, "Dead", ElementId.InvalidElementId, LoadCaseCategory.Dead), BuiltInCategory.OST_LoadCases);
             var load = Add(PointLoad.Create(document, new XYZ(10, 0, 10), new XYZ(0, 0, -1000), XYZ.Zero, null, null), BuiltInCategory.OST_PointLoads);
             load.LoadCaseId = loadCase.Id;
+            Add(LineLoad.Create(document, beam.Id, new XYZ(0, 0, -5).SIToRevitForce2(), XYZ.Zero, null), BuiltInCategory.OST_LineLoads).LoadCaseId = loadCase.Id;
+            Add(AreaLoad.Create(document, floor.Id, new XYZ(1, 0, -2).SIToRevitForce3(), null), BuiltInCategory.OST_AreaLoads).LoadCaseId = loadCase.Id;
+            var f = TranslationRotationValue.Fixed;
+            Add(document.Create.NewLineBoundaryConditions(new Reference(beam), f, 0, f, 0, f, 0, f, 0), BuiltInCategory.OST_BoundaryConditions);
 
             var library = new Database("library");
             library.AddElement(new Material_type { Guid = Guid.NewGuid().ToString(), Name = "S235", Steel = new Material_typeSteel() });
@@ -117,6 +123,9 @@ namespace PribeDex.Tests
             Assert.Equal("A", database.Entities.Axes.Single().Prefix);
             Assert.Equal("Dead", database.Entities.Loads.Load_case.Single().Name);
             Assert.Single(database.Entities.Loads.Point_load);
+            Assert.Equal(-5, database.Entities.Loads.Line_load.Single().Load[0].Val, 6);
+            Assert.Equal(2, database.Entities.Loads.Surface_load.Select(l => l.Guid).Distinct().Count());
+            Assert.Single(database.Entities.Supports.Line_support);
         }
 
         [Fact]

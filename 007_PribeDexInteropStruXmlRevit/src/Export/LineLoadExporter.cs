@@ -104,10 +104,10 @@ internal class LineLoadExporter : LoadExporter
 
         // Values are converted to SI and passed through GildByEpsilon before the zero tests below,
         // so the tests run on the converted values.
-        var forces1 = UnitConverter.RevitForceToSI2(lineLoadRevit.ForceVector1).ToPoint3D().GildByEpsilon();
-        var forces2 = UnitConverter.RevitForceToSI2(lineLoadRevit.ForceVector2).ToPoint3D().GildByEpsilon();
-        var moments1 = UnitConverter.RevitMomentToSI2(lineLoadRevit.MomentVector1).ToPoint3D().GildByEpsilon();
-        var moments2 = UnitConverter.RevitMomentToSI2(lineLoadRevit.MomentVector2).ToPoint3D().GildByEpsilon();
+        var forces1 = UnitConverter.RevitForceToSI2(lineLoadRevit.ForceVector1).ToPoint3D(false).GildByEpsilon();
+        var forces2 = UnitConverter.RevitForceToSI2(lineLoadRevit.ForceVector2).ToPoint3D(false).GildByEpsilon();
+        var moments1 = UnitConverter.RevitMomentToSI2(lineLoadRevit.MomentVector1).ToPoint3D(false).GildByEpsilon();
+        var moments2 = UnitConverter.RevitMomentToSI2(lineLoadRevit.MomentVector2).ToPoint3D(false).GildByEpsilon();
 
         var edge = GetEdge(lineLoadRevit, startPointRevit, endPointRevit);
         if (edge == null) return new LogMessage(LogType.Error, "There are missing geometric informations in line load object.");

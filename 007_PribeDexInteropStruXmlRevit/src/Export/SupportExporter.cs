@@ -76,8 +76,8 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         }
 
         /// <summary>
-        /// Same rules as GetMotion for rotations, with spring values converted from radians to
-        /// degrees.
+        /// Same rules as GetMotion for rotations, except that a line condition has only the X
+        /// direction, with spring values converted from radians to degrees.
         /// </summary>
         private static XYZ GetRotation(BoundaryConditions boundaryCondition, BoundaryConditionsType boundaryConditionsType)
         {
@@ -88,7 +88,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 boundaryCondition.GetParameterValue(BuiltInParameter.BOUNDARY_DIRECTION_ROT_Z, BoundaryDirection.Invalid)
             };
 
-            if (boundaryDirections.Contains(BoundaryDirection.Invalid))
+            if ((boundaryConditionsType == BoundaryConditionsType.Point && boundaryDirections.Contains(BoundaryDirection.Invalid)) || (boundaryConditionsType == BoundaryConditionsType.Line && boundaryDirections[0] == BoundaryDirection.Invalid))
             {
                 return null;
             }

@@ -163,7 +163,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         Load_case = loadCase.Guid,
                         Last_change = identityData.LastChangedDate,
                         Action = action,
-                        Guid = split && loadComponentCount == 1 ? identityData.Guid.ToString() : identityData.GetAdditionalData(forceXGuid + i.ToString()),
+                        Guid = split && loadComponentCount == 1 ? identityData.Guid.ToString() : identityData.GetAdditionalData(forceYGuid + i.ToString()),
                         Comment = comments
                     };
                     loads.Add(new BaseExporter.ExportResult<Surface_load_type>(surfaceLoad, Success(areaLoadRevit, identityData)));
@@ -185,7 +185,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         Load_case = loadCase.Guid,
                         Last_change = identityData.LastChangedDate,
                         Action = action,
-                        Guid = split && loadComponentCount == 1 ? identityData.Guid.ToString() : identityData.GetAdditionalData(forceXGuid + i.ToString()),
+                        Guid = split && loadComponentCount == 1 ? identityData.Guid.ToString() : identityData.GetAdditionalData(forceZGuid + i.ToString()),
                         Comment = comments
                     };
                     loads.Add(new BaseExporter.ExportResult<Surface_load_type>(surfaceLoad, Success(areaLoadRevit, identityData)));

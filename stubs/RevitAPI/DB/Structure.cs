@@ -238,6 +238,13 @@ namespace Autodesk.Revit.DB.Structure
 			load.HostElementId = host.Id;
 			return load;
 		}
+		public static LineLoad Create(Document document, ElementId hostElemId, XYZ force, XYZ moment, LineLoadType symbol)
+		{
+			var curve = ((AnalyticalElement)document.GetElement(hostElemId)).GetCurve();
+			var load = Create(document, curve.GetEndPoint(0), curve.GetEndPoint(1), force, moment, symbol, null);
+			load.HostElementId = hostElemId;
+			return load;
+		}
 		public XYZ StartPoint { get; set; }
 		public XYZ EndPoint { get; set; }
 		public XYZ ForceVector1 { get; set; }
@@ -263,6 +270,13 @@ namespace Autodesk.Revit.DB.Structure
 			var loops = new List<CurveLoop> { CurveLoop.Create(host.GetCurves(AnalyticalCurveType.ActiveCurves)) };
 			var load = Create(document, loops, new List<XYZ> { force }, new List<int> { 0 }, new List<int> { 0 }, symbol);
 			load.HostElementId = host.Id;
+			return load;
+		}
+		public static AreaLoad Create(Document document, ElementId hostElemId, XYZ force, AreaLoadType symbol)
+		{
+			var loops = new List<CurveLoop> { ((AnalyticalSurfaceBase)document.GetElement(hostElemId)).GetOuterContour() };
+			var load = Create(document, loops, new List<XYZ> { force }, new List<int> { 0 }, new List<int> { 0 }, symbol);
+			load.HostElementId = hostElemId;
 			return load;
 		}
 		void SetForces(IList<XYZ> forces)
