@@ -31,11 +31,10 @@ namespace PribeDex.LinearMath {
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 
 		/// <summary>
-		/// Angle between the two vectors in radians, 0 to π.
+		/// Signed angle in radians, -π to π, that turns a onto b counter-clockwise about Z (in the XY plane).
 		/// </summary>
 		public static double Angle(Vector3 a, Vector3 b) {
-			var cos = (a.X * b.X + a.Y * b.Y + a.Z * b.Z) / (a.Length * b.Length);
-			return Math.Acos(Math.Max(-1, Math.Min(1, cos)));
+			return Math.Atan2(a.X * b.Y - a.Y * b.X, a.X * b.X + a.Y * b.Y);
 		}
 	}
 

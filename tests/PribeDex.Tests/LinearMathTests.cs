@@ -30,5 +30,12 @@ namespace PribeDex.Tests
 			Assert.Equal(5, joined.MaxY);
 			Assert.Equal(15, joined.Area);
 		}
+
+		[Fact]
+		public void AngleIsTheSignedTurnAboutZ()
+		{
+			// ContourHelper lays a wall's first plan edge on X by this turn: clockwise for an edge along (3, 4).
+			Assert.Equal(-System.Math.Atan2(4, 3), Vector3.Angle(new Vector3(3, 4, 0), Vector3.UnitX), 9);
+		}
 	}
 }
