@@ -88,10 +88,6 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
             }
         }
 
-        /// <summary>
-        /// There is no menu item wired to this handler in the XAML, only to the "Neither (all)"
-        /// variant.
-        /// </summary>
         private void chooseNeitherConflict_Click(object sender, RoutedEventArgs e)
         {
             foreach (UpdateElement uev in viewModel.ChangedDatas)

@@ -58,6 +58,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                     + (AdditionalData != null ? " - " + AdditionalData : "");
             }
         }
+        // The mapping grids' cells show an element as this text.
+        public override string ToString() { return GetText; }
         /// <summary>
         /// Leaves out Group1 and turns colons into commas, so "Steel:A" gives "Steel,A".
         /// </summary>
