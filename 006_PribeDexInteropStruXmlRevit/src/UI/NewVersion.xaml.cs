@@ -25,7 +25,7 @@ namespace PribeDex.Interop.StruXml.Revit.UI
         {
             // Starts the default handler for the absolute URI; Handled stops WPF from also trying
             // to navigate.
-            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             e.Handled = true;
         }
     }

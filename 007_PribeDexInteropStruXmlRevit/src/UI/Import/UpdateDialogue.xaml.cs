@@ -105,7 +105,7 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
         private void btnManual_Click(object sender, RoutedEventArgs e)
         {
             // The manual address is opened through the shell, which uses the default browser.
-            Process.Start("https://wiki.docs.example/manual/import-add-in/");
+            Process.Start(new ProcessStartInfo("https://wiki.docs.example/manual/import-add-in/") { UseShellExecute = true });
         }
 
         private void btnLoadMapping_Click(object sender, RoutedEventArgs e)
