@@ -24,16 +24,13 @@ namespace PribeDex.Tests
     {
         static ImportTests()
         {
-            // Application.GetNativeSections reads the section library from the user's application data.
-            var home = Path.Combine(Path.GetTempPath(), "pribedex-import-tests");
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
-            var library = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"PribeDex\Interop\Revit\SectionLibrary", "Sections.struxml");
-            Directory.CreateDirectory(Path.GetDirectoryName(library));
-            new Database("library").Save(library);
-            // UpdateVM reads the material library of the imported database's code.
-            var materials = PribeDex.Interop.StruXml.Revit.Application.GetMaterialLibraryPath(Environment.SpecialFolder.ApplicationData, new Database("library").Country);
-            Directory.CreateDirectory(Path.GetDirectoryName(materials));
-            new Database("library").Save(materials);
+            // Application reads the libraries that the add-in ships from the user's application data, a fresh folder per run.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pribedex-import-tests", Path.GetRandomFileName())).FullName);
+            foreach (var library in new[] { "MaterialLibrary", "SectionLibrary" })
+            {
+                var folder = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"PribeDex\Interop\Revit\" + library)).FullName;
+                foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, library))) File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            }
         }
 
         class Model
