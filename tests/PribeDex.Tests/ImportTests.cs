@@ -45,8 +45,8 @@ namespace PribeDex.Tests
                 CommandData.Application = new UIApplication(Document.Application) { ActiveUIDocument = new UIDocument(Document) };
                 foreach (var f in typeof(MappingViewModels).GetFields()) f.SetValue(Mappings, new MappingVM(Document));
                 Map(Mappings.Materials, "steel", new Material(Document) { Name = "S235" });
-                Map(Mappings.BeamSections, "section", Symbol(BuiltInCategory.OST_StructuralFraming));
-                Map(Mappings.ColumnSections, "section", Symbol(BuiltInCategory.OST_StructuralColumns));
+                Map(Mappings.BeamSections, "Beam section", Symbol(BuiltInCategory.OST_StructuralFraming));
+                Map(Mappings.ColumnSections, "Column section", Symbol(BuiltInCategory.OST_StructuralColumns));
                 Map(Mappings.FloorTypes, "Floor 200", new FloorType(Document) { Name = "Floor 200", Category = Category.GetCategory(Document, BuiltInCategory.OST_Floors) });
                 Map(Mappings.WallTypes, "Wall 200", new WallType(Document) { Name = "Wall 200", Category = Category.GetCategory(Document, BuiltInCategory.OST_Walls) });
                 LoadNature.Create(Document, "Dead"); // as in a project template
@@ -101,7 +101,7 @@ namespace PribeDex.Tests
         static Bar_type Bar(string guid, Beamtype type, Point_type_3d start, Point_type_3d end)
         {
             var bar = new Bar_type(true) { Guid = guid, Name = type + "1", Type = type };
-            bar.Bar_part.Add(new Bar_part_type { Guid = Guid.NewGuid().ToString(), Name = type + "1.1", Curve = new Edge_type(start, end), Complex_section = "cs", Complex_material = "steel", Localy = new Point_type_3d(0, 1, 0) });
+            bar.Bar_part.Add(new Bar_part_type { Guid = Guid.NewGuid().ToString(), Name = type + "1.1", Curve = new Edge_type(start, end), Complex_section = type + " cs", Complex_material = "steel", Localy = new Point_type_3d(0, 1, 0) });
             return bar;
         }
 
@@ -119,11 +119,15 @@ namespace PribeDex.Tests
             return plate;
         }
 
-        // A later version of the database moves the beam's end to beamEndX and stamps the beam as changed then.
+        // A later version of the database moves the beam's end to beamEndX and stamps the beam and the sections as changed then. Each bar has its own section; the file is of the Swedish code.
         static Database Bars(double beamEndX = 6)
         {
-            var database = new Database("test", new Guid("9b1deb4d-3b7d-4bad-9bdd-2b0d7b3dcb6d"), PribeDex.Interop.StruXml.Data.Database.AncientTime());
-            database.Sections.Complex_section.Add(new Complex_section_type { Guid = "cs", Section = { new Complex_section_typeSection { Guid = "section", Ecc = new Ecc_value_type() } } });
+            var database = new Database(Eurocodetype.S, "test", new Guid("9b1deb4d-3b7d-4bad-9bdd-2b0d7b3dcb6d"), PribeDex.Interop.StruXml.Data.Database.AncientTime());
+            foreach (var type in new[] { Beamtype.Beam, Beamtype.Column })
+            {
+                database.Sections.Section.Add(new Section_type { Guid = type + " section", Name = "HEA200", Last_change = new DateTime(2024, 1, 1).AddDays(beamEndX) });
+                database.Sections.Complex_section.Add(new Complex_section_type { Guid = type + " cs", Section = { new Complex_section_typeSection { Guid = type + " section", Ecc = new Ecc_value_type() } } });
+            }
             var beam = Bar(Beam, Beamtype.Beam, new Point_type_3d(0, 0, 3), new Point_type_3d(beamEndX, 0, 3));
             beam.Last_change = new DateTime(2024, 1, 1).AddDays(beamEndX);
             database.AddElement(beam);
@@ -179,7 +183,7 @@ namespace PribeDex.Tests
         }
 
         [Fact]
-        public void UpdateFromALaterVersionOfTheDatabaseMovesTheChangedBarOnly()
+        public void UpdateFromALaterVersionMovesTheChangedBarOnlyAndKeepsTheSectionsAndTheCodeInTheKeptDatabase()
         {
             var model = new Model();
             model.Import(Bars());
@@ -194,6 +198,15 @@ namespace PribeDex.Tests
             Assert.Equal(8, beam.GetAnalyticalModel().GetCurve().GetEndPoint(1).X * Statics.Feet, 6);
             Assert.Same(column, model.Imported<FamilyInstance>(Column));
             Assert.Same(columnCurve, column.GetAnalyticalModel().GetCurve());
+            // The kept database still defines every bar's complex section and the sections it names, as the later file does, and keeps the file's code.
+            var kept = PribeDex.Interop.StruXml.Data.Database.ConvertStringToDatabase(AnalyticalSchemas.GetEntity<Identity>(model.Document.ProjectInformation).GetAdditionalData(AdditionalDataKeys.OriginalDatabase));
+            Assert.Equal(Eurocodetype.S, kept.Country);
+            Assert.Equal(2, kept.Entities.Bar.Count);
+            foreach (var bar in kept.Entities.Bar)
+            {
+                var complex = Assert.Single(kept.Sections.Complex_section, c => c.Guid == bar.Bar_part[0].Complex_section);
+                Assert.Contains(kept.Sections.Section, s => s.Guid == complex.Section[0].Guid && s.Last_change == new DateTime(2024, 1, 1).AddDays(8));
+            }
         }
 
         [Fact]

@@ -63,9 +63,9 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 import.Sections = new DatabaseSections(true);
             }
 
-            var materials = Merge(old.Materials.Material, old.Materials.Material);
-            var sections = Merge(old.Sections.Section, old.Sections.Section);
-            var c_sections = Merge(old.Sections.Complex_section, old.Sections.Complex_section);
+            var materials = Merge(old.Materials.Material, import.Materials.Material);
+            var sections = Merge(old.Sections.Section, import.Sections.Section);
+            var c_sections = Merge(old.Sections.Complex_section, import.Sections.Complex_section);
 
             // Each guid is kept once. An empty guid means the element has no material or section,
             // and it is skipped.
@@ -91,13 +91,13 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 if (m != null) Materials.Add(m);
             }
             Sections = new List<Section_type>();
-            foreach (var guid in secsGuids)
+            foreach (var guid in c_sections.Where(c => secsGuids.Contains(c.Guid)).SelectMany(c => c.Section).Select(s => s.Guid).Distinct())
             {
                 var x = sections.First_M(y => y.Guid == guid);
                 if (x != null) Sections.Add(x);
             }
             ComplexSections = new List<Complex_section_type>();
-            foreach (var guid in matsGuids)
+            foreach (var guid in secsGuids)
             {
                 var x = c_sections.First_M(y => y.Guid == guid);
                 if (x != null) ComplexSections.Add(x);

@@ -493,10 +493,10 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
         /// </summary>
         public void MakeResult()
         {
-            // Takes the source software, Guid and start time from the import, so the result
+            // Takes the code, source software, Guid and start time from the import, so the result
             // identifies as that file.
             if (databaseImport != null)
-                DatabaseResult = new Database(databaseImport.Source_software, new Guid(databaseImport.Guid), databaseImport.Start_time);
+                DatabaseResult = new Database(databaseImport.Country, databaseImport.Source_software, new Guid(databaseImport.Guid), databaseImport.Start_time);
             RemovableElements = new List<ElementId>();
             List<ICommonProperties> StruXmlElements = new List<ICommonProperties>();
             CantModify = new List<RevitElementData>();
