@@ -106,6 +106,29 @@ namespace PribeDex.Tests
             return Database.Load(vm.FilePath);
         }
 
+        /// <summary>Settings tab: a conversion row unticked stays so over Back and Next; Reset tells the window of the four settings
+        /// it resets, and its defaults hold over the next Next.</summary>
+        [Fact]
+        public void SettingsBackNextKeepsConversionPicksAndResetShowsTheDefaults()
+        {
+            var (vm, _) = Model(true);
+            ConversionSetting Grid() => vm.Conversions.Single(c => c.ConvertFrom.Name == "Grid");
+            vm.SettingsNextButton();
+            Grid().Selected = false;
+            vm.ConversionBackButton();
+            vm.SettingsNextButton();
+            Assert.False(Grid().Selected);
+
+            vm.ConversionBackButton();
+            vm.Eurocode = Eurocodetype.S; vm.OnlySelected = true; vm.ParameterAsFemId = true; vm.ParameterAsFemIdName = "FEM";
+            var changed = new List<string>();
+            vm.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+            vm.SettingsResetButton();
+            Assert.Subset(changed.ToHashSet(), new HashSet<string> { "Eurocode", "OnlySelected", "ParameterAsFemId", "ParameterAsFemIdName" });
+            vm.SettingsNextButton();
+            Assert.True(Grid().Selected);
+        }
+
         [Fact]
         public void ExportWritesBarsSlabsStoreyAxisAndLoad()
         {

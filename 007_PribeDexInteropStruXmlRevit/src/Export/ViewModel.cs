@@ -24,6 +24,9 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         SavedData savedData;
         Tab selectedTab;
         string filePath;
+        Eurocodetype eurocode;
+        bool onlySelected, parameterAsFemId;
+        string parameterAsFemIdName;
 
         public event PropertyChangedEventHandler PropertyChanged;
         void Changed(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
@@ -49,11 +52,11 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         public int SelectedTabIndex { get => (int)selectedTab; set => SelectedTab = (Tab)value; }
 
         public string FilePath { get => filePath; set { filePath = value; Changed(nameof(FilePath)); } }
-        public Eurocodetype Eurocode { get; set; }
+        public Eurocodetype Eurocode { get => eurocode; set { eurocode = value; Changed(nameof(Eurocode)); } }
         public IEnumerable<Eurocodetype> Eurocodes => Enum.GetValues(typeof(Eurocodetype)).Cast<Eurocodetype>();
-        public bool OnlySelected { get; set; }
-        public bool ParameterAsFemId { get; set; }
-        public string ParameterAsFemIdName { get; set; }
+        public bool OnlySelected { get => onlySelected; set { onlySelected = value; Changed(nameof(OnlySelected)); } }
+        public bool ParameterAsFemId { get => parameterAsFemId; set { parameterAsFemId = value; Changed(nameof(ParameterAsFemId)); } }
+        public string ParameterAsFemIdName { get => parameterAsFemIdName; set { parameterAsFemIdName = value; Changed(nameof(ParameterAsFemIdName)); } }
 
         public List<ConversionSetting> Conversions { get; private set; } = new List<ConversionSetting>();
 
@@ -91,6 +94,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             OnlySelected = data.OnlySelected;
             ParameterAsFemId = data.parameterAsFemId;
             ParameterAsFemIdName = data.parameterAsFemIdName;
+            Conversions = new List<ConversionSetting>(); // the rows shown before a reset are not stored over it
             UpdateOptions();
         }
 
@@ -245,6 +249,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
         public void SettingsNextButton()
         {
+            Store();
             UpdateConversions();
             SelectedTab = Tab.Conversion;
         }
