@@ -109,7 +109,7 @@ public class BoundingBox2D
         // and Max as Point2D.Null.
         CheckFields();
         foreach (var point in points)
-            TestPoint(point);
+            Test(point);
     }
 
     private void TestPoint(Point2D point)
