@@ -59,19 +59,18 @@ public class BoundingBox3D
             var max = Max;
             var center = Center;
 
-            // Twelve points in three Z layers (min, center, max) of four each. Only the min and
-            // max layers are true edge midpoints; the center layer lies at mid-height on the
-            // vertical edges.
+            // Twelve points in three Z layers (min, center, max) of four each: the midpoints of the
+            // bottom edges, of the vertical edges and of the top edges.
             return new List<Point3D>
             {
                 new Point3D(x: center.X, y: min.Y, z: min.Z),
                 new Point3D(x: min.X   , y: center.Y, z: min.Z),
                 new Point3D(x: center.X, y: max.Y, z: min.Z),
                 new Point3D(x: max.X   , y: center.Y, z: min.Z),
-                new Point3D(x: center.X, y: min.Y, z: center.Z),
-                new Point3D(x: min.X   , y: center.Y, z: center.Z),
-                new Point3D(x: center.X, y: max.Y, z: center.Z),
-                new Point3D(x: max.X   , y: center.Y, z: center.Z),
+                new Point3D(x: min.X   , y: min.Y, z: center.Z),
+                new Point3D(x: min.X   , y: max.Y, z: center.Z),
+                new Point3D(x: max.X   , y: max.Y, z: center.Z),
+                new Point3D(x: max.X   , y: min.Y, z: center.Z),
                 new Point3D(x: center.X, y: min.Y, z: max.Z),
                 new Point3D(x: min.X   , y: center.Y, z: max.Z),
                 new Point3D(x: center.X, y: max.Y, z: max.Z),
