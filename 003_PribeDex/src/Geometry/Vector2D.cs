@@ -80,7 +80,7 @@ public class Vector2D : Point2D
     public static double Angle(Vector2D v1, Vector2D v2)
     {
         // A zero-length input makes the unit vector zero, so the dot is 0 and the result is π/2.
-        return System.Math.Acos(v1.Unit * v2.Unit);
+        return System.Math.Acos(System.Math.Clamp(v1.Unit * v2.Unit, -1.0, 1.0));
     }
 
     public static Vector2D operator *(double scale, Vector2D v)
