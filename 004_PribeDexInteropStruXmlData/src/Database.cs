@@ -269,7 +269,7 @@ namespace PribeDex.Interop.StruXml.Data {
             }
 
             var dirPath = Path.GetDirectoryName(filePath);
-            if (!Directory.Exists(dirPath))
+            if (!String.IsNullOrEmpty(dirPath) && !Directory.Exists(dirPath))
             {
                 Directory.CreateDirectory(dirPath);
             }
@@ -628,11 +628,27 @@ namespace PribeDex.Interop.StruXml.Data {
                         if (element.Guid == guid) return element;
                     }
                 }
+
+                if (this.Entities.Loads.Pressure_load != null)
+                {
+                    foreach (var element in this.Entities.Loads.Pressure_load)
+                    {
+                        if (element.Guid == guid) return element;
+                    }
+                }
             }
 
             if (this.Entities.Storeys != null)
             {
                 foreach (var element in this.Entities.Storeys)
+                {
+                    if (element.Guid == guid) return element;
+                }
+            }
+
+            if (this.Entities.Axes != null)
+            {
+                foreach (var element in this.Entities.Axes)
                 {
                     if (element.Guid == guid) return element;
                 }
@@ -644,6 +660,14 @@ namespace PribeDex.Interop.StruXml.Data {
                 if (this.Entities.Advancedfem.Cover != null)
                 {
                     foreach (var element in this.Entities.Advancedfem.Cover)
+                    {
+                        if (element.Guid == guid) return element;
+                    }
+                }
+
+                if (this.Entities.Advancedfem.Building_cover != null)
+                {
+                    foreach (var element in this.Entities.Advancedfem.Building_cover)
                     {
                         if (element.Guid == guid) return element;
                     }

@@ -63,6 +63,16 @@ namespace PribeDex.Tests
         }
 
         [Fact]
+        public void GetElementFindsTheAxisThatGetAllElementsLists()
+        {
+            Database database = Model("section-1");
+            database.AddElement(new Axis_type { Guid = "axis" });
+
+            Assert.Contains(database.GetAllElements(), e => e.Guid == "axis");
+            Assert.Equal("axis", database.GetElement("axis")?.Guid);
+        }
+
+        [Fact]
         public void ComparisonReportsTheBarPartWhoseSectionChanged()
         {
             var changes = Model("section-1").GetModifiedBars(Model("section-2"));
