@@ -304,7 +304,7 @@ namespace PribeDex.Interop.StruXml.Data {
             this.Region = new System.Collections.Generic.List<Drawing_region_type>();
         }
 
-        public DatabaseGeometry(bool init)
+        public DatabaseGeometry(bool init) : this()
         {
             if (init)
             {
