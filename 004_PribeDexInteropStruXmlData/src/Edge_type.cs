@@ -34,6 +34,7 @@ namespace PribeDex.Interop.StruXml.Data {
             else if(Type == Edgetype.Circle)
             {
                 Normal = new Point_type_3d(edge.Normal);
+                X_axis = edge.X_axis != null ? new Point_type_3d(edge.X_axis) : null;
             }
 
             Radius = edge.Radius;
@@ -290,6 +291,11 @@ namespace PribeDex.Interop.StruXml.Data {
 
             if (Type == Edgetype.Arc)
             {
+                if (Point.Count != 1) //three point edge type
+                {
+                    Point.Reverse();
+                    return;
+                }
                 FitToZeroStart();
                 X_axis = (End - Point[0]).Normalized();
                 Normal = -Normal;
@@ -591,7 +597,7 @@ namespace PribeDex.Interop.StruXml.Data {
 
                 var middlepoint = m + (normalXS * d);
 
-                return Geometry.Calculation.AngleOnC(Point[0], Point[2], middlepoint);
+                return Geometry.Calculation.AngleOnC(Point[0], Point[2], middlepoint) * R;
             }
 
             if (Type == Edgetype.Circle)
