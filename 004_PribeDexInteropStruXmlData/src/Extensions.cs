@@ -115,7 +115,7 @@ namespace PribeDex.Interop.StruXml.Data
 	    	List<T> orderedList = new List<T>();
 	    	for (int i = index; i < list.Count; i++)
 	    		orderedList.Add(list[i]);
-	    	for (int i = 0; i < index; i++)
+	    	for (int i = 0; i < Math.Min(index, list.Count); i++)
 	    		orderedList.Add(list[i]);
 	    	return orderedList;
 	    }
