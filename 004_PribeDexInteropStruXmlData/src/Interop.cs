@@ -519,6 +519,8 @@ namespace PribeDex.Interop.StruXml.Data {
                 return "timber";
             if (Brick != null)
                 return "brick";
+            if (Masonry != null)
+                return "masonry";
             if (Custom != null)
                 return "custom";
             if (Reference != null)
