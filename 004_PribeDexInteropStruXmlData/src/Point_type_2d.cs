@@ -108,11 +108,15 @@ namespace PribeDex.Interop.StruXml.Data {
 
         public static bool operator ==(Point_type_2d p1, Point_type_2d p2)
         {
+            if (ReferenceEquals(p1, p2)) return true;
+            if (ReferenceEquals(p1, null) || ReferenceEquals(p2, null)) return false;
             return p1.DistanceFrom(p2) <= Statics.DistanceAccuracy;
         }
 
         public static bool operator !=(Point_type_2d p1, Point_type_2d p2)
         {
+            if (ReferenceEquals(p1, p2)) return false;
+            if (ReferenceEquals(p1, null) || ReferenceEquals(p2, null)) return true;
             return p1.DistanceFrom(p2) > Statics.DistanceAccuracy;
         }
 
