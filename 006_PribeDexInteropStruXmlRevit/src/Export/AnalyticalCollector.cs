@@ -189,7 +189,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         }
 
         /// <summary>
-        /// Returns null when either lookup finds nothing. Callers drop those entries with TrimNull.
+        /// Returns null when any lookup finds nothing. Callers drop those entries with TrimNull.
         /// </summary>
         private static AnalyticalElement<Element> ToAnalyticalElement(AnalyticalModel model)
         {
@@ -203,7 +203,12 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             {
                 return null;
             }
-            return new AnalyticalElement<Element>(model, physicalElementId, physicalElement);
+            var physicalType = model.Document.GetElement(physicalElement.GetTypeId());
+            if (physicalType is null)
+            {
+                return null;
+            }
+            return new AnalyticalElement<Element>(model, physicalType, physicalElement);
         }
 
         /// <summary>
