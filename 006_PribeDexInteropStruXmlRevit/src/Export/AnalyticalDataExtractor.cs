@@ -64,7 +64,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
 
         public static Releases GetReleases(AnalyticalModel analyticalModel) {
             var builtInCategory = analyticalModel.GetBuiltInCategory();
-            if(builtInCategory.HasFlag(BuiltInCategory.OST_StructuralFraming) || builtInCategory.HasFlag(BuiltInCategory.OST_AnalyticalMember)) {
+            if(builtInCategory == BuiltInCategory.OST_StructuralFraming || builtInCategory == BuiltInCategory.OST_AnalyticalMember) {
                 return new Releases {
                     StartRelease = {
                         Fx = analyticalModel.get_Parameter(BuiltInParameter.STRUCTURAL_START_RELEASE_FX).AsInteger() == 1,
@@ -85,7 +85,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export {
                 };
             }
 
-            if(builtInCategory.HasFlag(BuiltInCategory.OST_AnalyticalPanel)) {
+            if(builtInCategory == BuiltInCategory.OST_AnalyticalPanel) {
                 return new Releases {
                     EndRelease = {
                         Fx = analyticalModel.get_Parameter(BuiltInParameter.FACE_RELEASES_EDGE_0_FX).AsInteger() == 1,

@@ -22,7 +22,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             // Beams and braces read both end releases. A parameter value of 1 means that degree of
             // freedom is released, and any other value means it is fixed.
-            if (category.HasFlag(BuiltInCategory.OST_AnalyticalBeams) || category.HasFlag(BuiltInCategory.OST_AnalyticalBraces))
+            if (category == BuiltInCategory.OST_AnalyticalBeams || category == BuiltInCategory.OST_AnalyticalBraces)
             {
                 return new Releases
                 {
@@ -48,7 +48,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             }
 
             // Columns read the same start and end release parameters as beams and braces.
-            if (category.HasFlag(BuiltInCategory.OST_AnalyticalColumns))
+            if (category == BuiltInCategory.OST_AnalyticalColumns)
             {
                 return new Releases
                 {
