@@ -354,7 +354,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             var faces = new List<Pair<List<List<Edge_type>>, bool>>();
 
             // The first face is the reference: it counts as correctly aligned, and every other
-            // face is flipped to match it through shared edges.
+            // face connected to it is flipped to match it through shared edges.
             faces.Add(new Pair<List<List<Edge_type>>, bool>(eSolid[0][0], true));
 
             for (int i = 1; i < eSolid[0].Count; i++)
@@ -374,10 +374,11 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         private static void FixFacesAlignment(List<Pair<List<List<Edge_type>>, bool>> faces)
         {
             // A face is aligned only after a neighbour that is already aligned has been found. The
-            // loop repeats until every face is marked, so a face with no neighbour through any
-            // shared edge would keep it looping forever.
+            // loop repeats until every face is marked; when a pass marks nothing, the next unmarked
+            // face becomes the reference for its own group of connected faces.
             do
             {
+                var changed = false;
                 for (var i = 0; i < faces.Count; i++)
                 {
                     if (faces[i].Second)
@@ -401,6 +402,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
                                     // Marking that the check was successful
                                     faces[j].Second = true;
+                                    changed = true;
                                     break;
 
                                 // If a neighborhood doesn't exist, we invert the vertex list of the face,
@@ -412,8 +414,20 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
                                     // And setting that the check was made
                                     faces[j].Second = true;
+                                    changed = true;
                                     break;
                             }
+                        }
+                    }
+                }
+                if (!changed)
+                {
+                    foreach (var face in faces)
+                    {
+                        if (!face.Second)
+                        {
+                            face.Second = true;
+                            break;
                         }
                     }
                 }
