@@ -237,7 +237,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
 			// Structural part
             // Check
-            if (element.get_Parameter(BuiltInParameter.STRUCTURAL_ELEVATION_AT_BOTTOM).AsInteger() == 0)
+            if (element.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL).AsInteger() == 0)
             {
                 Report(LogEntry.Error(
                     itemData: itemData, showElementAction: CreateShowElementAction(analyticalModel), 
