@@ -199,7 +199,9 @@ namespace PribeDex.Interop.StruXml.Revit.Import {
 				// The location curve is dropped to the wall's lowest bounding-box Z so lookups
 				// compare against the wall base.
 				Autodesk.Revit.DB.Curve translatedLocationCurve = locationCurve.TranslatedLocationCurve(boundingBox.Min.Z);
-				locationCurvesByWalls.Add(translatedLocationCurve, wall);
+				if(translatedLocationCurve != null) {
+					locationCurvesByWalls.Add(translatedLocationCurve, wall);
+				}
 			}
 			return locationCurvesByWalls;
 		}
