@@ -97,14 +97,13 @@ namespace PribeDex.Interop.StruXml.Revit.Import
         public void SearchForUpdatableElement()
         {
             FilteredElementCollector fec = new FilteredElementCollector(document).OfClass(typeof(Level));
-            // GetEntity may return null for levels never imported, and Second.Guid is then
-            // dereferenced below.
+            // GetEntity may return null for levels never imported; those are never matched below.
             List<Pair<ElementId, Identity>> elementsR = fec.ToElements().Select(x => new Pair<ElementId, Identity>(x.Id, AnalyticalSchemas.GetEntity<Identity>(x as Level))).ToList();
             IEnumerable<Pair<ElementId, Identity>> removableElementsR = elementsR.Where(x => removableElements.Any(y => y == x.First));
             List<ICommonProperties> elementsFD = Database.GetAllElements();
             foreach (Pair<ElementId, Identity> element in removableElementsR)
             {
-                ICommonProperties elementFD = elementsFD.FirstOrNull(x => element.Second.Guid.ToString() == x.Guid);
+                ICommonProperties elementFD = element.Second == null ? null : elementsFD.FirstOrNull(x => element.Second.Guid.ToString() == x.Guid);
 
                 if (elementFD != null)
                 {
@@ -267,9 +266,9 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             #region Bar
             if (Database.Entities.Bar != null && Database.Entities.Bar.Count > 0)
             {
-                // Assumes Database.Sections is not null whenever bars exist; only Sections.Section
-                // was null-checked above.
-                BarReader barReader = new BarReader(commandData, materials, beamSections, columnSections, Database.Sections.Complex_section, sections, log);
+                // Database.Sections may be null when bars use only built-in sections; an empty
+                // complex section list is passed then.
+                BarReader barReader = new BarReader(commandData, materials, beamSections, columnSections, Database.Sections != null ? Database.Sections.Complex_section : new List<Complex_section_type>(), sections, log);
                 if (settings.ImportBeams)
                 {
                     barReader.ReadBeams(Database.Entities.Bar);
@@ -308,10 +307,10 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                         isolatedFoundationTypes, log);
                     isolatedFoundationReader.ReadIsolatedFoundations(foundation.Isolated_foundation);
                 }
-                // Wall_foundation must not be null here, because Count is read directly.
-                if (settings.ImportWallFoundations && foundation.Wall_foundation.Count > 0)
+                // Wall_foundation may be null when the group has no wall foundations.
+                if (settings.ImportWallFoundations && foundation.Wall_foundation != null && foundation.Wall_foundation.Count > 0)
                 {
-                    WallFoundationReader wallFoundationReader = new WallFoundationReader(commandData, wallFoundationTypes, Database.Sections.Complex_section, sections, log);
+                    WallFoundationReader wallFoundationReader = new WallFoundationReader(commandData, wallFoundationTypes, Database.Sections != null ? Database.Sections.Complex_section : new List<Complex_section_type>(), sections, log);
                     wallFoundationReader.ReadWallFoundations(foundation.Wall_foundation);
                 }
                 if (settings.ImportSlabFoundations)
