@@ -79,7 +79,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             FilteredElementCollector levelCollector = new FilteredElementCollector(document).OfClass(typeof(Level));
             var levels = levelCollector.ToElements().Select(x => x as Level).ToList();
 
-            if (norm.Z.AngleAccuracyEqual(1))
+            if (Math.Abs(norm.Z).AngleAccuracyEqual(1))
             {
                 double elevation = contour[0].GetEndPoint(0).Z;
                 Level level;
