@@ -300,7 +300,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                     {
                         SetFloorAlignment(document, floor, slab.Alignment, lowest);
                     }
-                    catch (InternalException)
+                    catch (Exception)
                     {
                         lineData.AttributeOperation = ExtendedReportItemData.Warning;
                         WarningReport("Floor", slab.Name, "Failed to set wall alignment for a certain floor. (Id: " + floor.Id + ")", lineData.Clone());
