@@ -86,9 +86,14 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             if (id != null)
             {
-                // The element is not checked to be a ContFootingType, so a wrong id leaves fType
-                // null.
+                // A wrong id that is not a ContFootingType leaves fType null, which is reported
+                // as an error.
                 fType = document.GetElement(id) as ContFootingType;
+                if (fType == null)
+                {
+                    ErrorReport("Wall foundation", wallFoundation.Name + " (Guid: " + wallFoundation.Guid + ")", "mapped element is not a continuous footing type", report);
+                    return;
+                }
             }
             else
             {
