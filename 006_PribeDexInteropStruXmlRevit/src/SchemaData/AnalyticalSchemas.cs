@@ -45,12 +45,12 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
 
         private static Schema CreateActiveCodeSchema()
         {
-            // Tries three steps in order: build under the fixed GUID, then erase the existing
+            // Tries three steps in order: reuse or build under the fixed GUID, then erase the existing
             // schema with all its entities and rebuild, and finally fall back to a random GUID so
             // a schema is always returned.
             try
             {
-                return CreateActiveCodeSchema(ActiveCodeSchemaGuid);
+                return Schema.Lookup(ActiveCodeSchemaGuid) ?? CreateActiveCodeSchema(ActiveCodeSchemaGuid);
             }
             catch (Exception)
             {
@@ -177,7 +177,7 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
             // rebuild, then a random GUID.
             try
             {
-                return CreateStruXmlSchema(StruXmlSchemaGuid);
+                return Schema.Lookup(StruXmlSchemaGuid) ?? CreateStruXmlSchema(StruXmlSchemaGuid);
             }
             catch (Exception)
             {
