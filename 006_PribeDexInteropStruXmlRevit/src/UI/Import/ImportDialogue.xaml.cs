@@ -603,8 +603,10 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
 			openFileDialog.FileName = this.viewModel.FilePath;
 
 			Nullable<bool> result = openFileDialog.ShowDialog();
+            // Import stays disabled until a load resolves a new element set.
+            this.btnImportElements.IsEnabled = false;
             // A cancelled file dialog leaves the view model with the fields just cleared, but the
-            // counters and controls from the previous load stay as they were.
+            // counters and other controls from the previous load stay as they were.
             if (result.HasValue && result.Value)
             {				
 				this.viewModel.FilePath = openFileDialog.FileName;
@@ -834,7 +836,7 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
 			// row that was right-clicked.
 			LogEntry le = dg.CurrentItem as LogEntry;
 
-			if ((le.ItemData == null) || (le.ItemData.GUID == null))
+			if ((le == null) || (le.ItemData == null) || (le.ItemData.GUID == null))
 			{
 				MessageBox.Show("This item not contains any guid!", "Guid missing", MessageBoxButton.OK, MessageBoxImage.Hand);
 				return;
