@@ -261,7 +261,7 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
             this.btnMaterials.IsEnabled = qColumns > 0 || qBeams > 0 || qBraces > 0 || qIsolatedFoundations > 0;
             this.btnSections.IsEnabled = qColumns > 0 || qBeams > 0 || qBraces > 0;
             this.btnWallTypes.IsEnabled = qWalls > 0;
-            this.btnFloorTypes.IsEnabled = qFloors > 0;
+            this.btnFloorTypes.IsEnabled = qFloors > 0 || qProfiledPanels > 0;
             this.btnFoundations.IsEnabled = qIsolatedFoundations > 0 || qWallFoundations > 0 || qSlabFoundations > 0;
 
             bool materialMapped = this.viewModel.ImportMaterialMapping.IsEveryElementMapped();
@@ -450,6 +450,9 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
             var result = openFileDialog.ShowDialog();
             if (result == null || !result.Value) // Cancel
             {
+                this.NullifyQuantities();
+                this.InactivateAll();
+                this.btnSaveMapping.IsEnabled = false;
                 return; // File loading and preprocessing is cancelled.
             }
             this.viewModel.FilePath = openFileDialog.FileName;
