@@ -275,7 +275,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
                     return;
 
                 mappingVM = value;
-                OnPropertyChanged("FilePath");
+                OnPropertyChanged("MappingVM");
             }
         }
 
@@ -527,6 +527,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
                 ExportLevels = exportArgs.ExportLevels,
                 ExportFoundationsAsSupport = exportArgs.ExportFoundationsAsSupports,
                 ExportLoadCasesAndLoads = exportArgs.ExportLoadCasesAndLoads,
+                ExportAnalyticalConnections = exportArgs.ExportAnalyticalConnections,
                 ExportBeamEccentricity = exportArgs.ExportBeamEccentricity,
                 MakeBaseStageForUpdate = exportArgs.MakeBaseStageForUpdate
             };
