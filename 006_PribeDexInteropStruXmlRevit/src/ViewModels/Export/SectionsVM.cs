@@ -396,6 +396,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
             // GroupBy keeps source order.
             var sections = databaseSections.Section.OrderBy(type => type.Name).GroupBy(item => item.Fd_name_code).ToList();
 
+            allNativeViewModels.Clear();
             var nativeGroups = new List<MappingGroupViewModel>(sections.Count);
 
             foreach (var sectionGroup in sections)
@@ -414,7 +415,9 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
                             new MappingItemViewModel(new Section(type.Fd_name_size, type.Guid), false)
                             {
                                 CustomName = string.Format("{0} {1}", groupName, type.Fd_name_size)
-                            });
+                            }).ToList();
+
+                    allNativeViewModels.AddRange(items);
 
                     var nativeItemsGroup = new MappingGroupViewModel(groupName, items);
                     familyGroup.Items.Add(nativeItemsGroup);
@@ -558,8 +561,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Export
             // and ResetLibrary use that copy.
             database.Save(librarypath);
             
-            // This builds the groups without filling allNativeViewModels. Pair rebinding keeps
-            // using the list from the last RefreshNative.
+            // This builds the groups and refills allNativeViewModels, so pair rebinding uses the
+            // imported library.
             var allNative = this.CreateNativeViewModel(database.Sections);
 
             this.groupedNativeItems.Clear();
