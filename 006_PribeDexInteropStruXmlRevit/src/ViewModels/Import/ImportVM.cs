@@ -1015,6 +1015,11 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 			// already stored in pairListForHelper still match.
 			vm.ElementsFD = vm.ElementsFD.OrderBy(x => x.GetText).ToList();
 
+			if (this.ElementsUpdated.Entities.Slab == null)
+			{
+				return;
+			}
+
 			foreach(var sLs in this.ElementsUpdated.Entities.Slab.Where(x => x.Type == type))
 			{
 				// Only the first slab part and the first thickness are used, which matches how
@@ -1486,8 +1491,11 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 		}
 		public static List<Pair<string, double>> GetSlabMaterialGUIDsAndThicknesses(Database database, Slabtype slabType)
 		{
-			// Entities.Slab is not checked for null here, so a file without slabs throws in this
-			// method.
+			// A file without slabs gives an empty list.
+			if (database.Entities.Slab == null)
+			{
+				return new List<Pair<string, double>>();
+			}
 			var filteredSlabList = database.Entities.Slab.Where(x => x.Type == slabType);
 			var selectedPairs = filteredSlabList.Select(x => new Pair<string, double>(x.Slab_part[0].Complex_material, x.Slab_part[0].Thickness[0].Val));
 			var purifiedPairs = new List<Pair<string, double>>();
@@ -1551,7 +1559,11 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 		}
 		public static List<Pair<string, string>> GetPanelMaterialAndSectionGUIDs(Database database)
 		{
-			// Entities.Panel is not checked for null here.
+			// A file without panels gives an empty list.
+			if (database.Entities.Panel == null)
+			{
+				return new List<Pair<string, string>>();
+			}
 			var filteredPanelList = database.Entities.Panel;
 			var selectedPairs = filteredPanelList.Select(x => new Pair<string, string>(x.Complex_material, x.Complex_section));
 			var purifiedPairs = new List<Pair<string, string>>();
@@ -2013,15 +2025,17 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 
 				CurrentProgress = 100;
 				// The identity fix runs in its own transaction after the commit. If the fix
-				// throws, the catch below calls RollBack on the transaction that has already been
-				// committed.
+				// throws, that transaction is rolled back when disposed and the committed import
+				// stays.
 				this.transaction.Commit();
 
 
-				var t2 = new Transaction(this.document);
-				t2.Start("Identity fix");
-				Identity.IdentityFixer(this.document, idsBefore);
-				t2.Commit();
+				using (var t2 = new Transaction(this.document))
+				{
+					t2.Start("Identity fix");
+					Identity.IdentityFixer(this.document, idsBefore);
+					t2.Commit();
+				}
 
 				this.ImportSuccess = true;
 			}
@@ -2034,7 +2048,10 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 				// Only the import transaction is rolled back. The "Save Mappings" transaction is
 				// already committed, so the stored mappings and the project identity remain in the
 				// document.
-				this.transaction.RollBack();
+				if (this.transaction.GetStatus() == TransactionStatus.Started)
+				{
+					this.transaction.RollBack();
+				}
 			}
 
 			this.ImportIsEnabled = true;
