@@ -223,6 +223,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 // Drops the trailing "@" left by the loop.
                 content = content.Remove(content.Length - 1);
                 Identity sid = AnalyticalSchemas.GetEntity<Identity>(document.ProjectInformation);
+                if (sid == null)
+                    return;
                 // Removing first lets Add replace a value already stored under this key.
                 sid.AdditionalData.Remove(key);
                 sid.AdditionalData.Add(key, content);
