@@ -36,9 +36,9 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             import.Materials ??= new DatabaseMaterials(true);
             import.Sections ??= new DatabaseSections(true);
 
-            var materials = Merge(old.Materials.Material, old.Materials.Material);
-            var sections = Merge(old.Sections.Section, old.Sections.Section);
-            var complex_sections = Merge(old.Sections.Complex_section, old.Sections.Complex_section);
+            var materials = Merge(old.Materials.Material, import.Materials.Material);
+            var sections = Merge(old.Sections.Section, import.Sections.Section);
+            var complex_sections = Merge(old.Sections.Complex_section, import.Sections.Complex_section);
 
             var c_material_guids = new List<string>();
             var c_section_guids = new List<string>();
@@ -66,7 +66,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             Materials = new List<Material_type>() { };
             foreach (var s in c_material_guids)
             {
-                var m = materials.First(x => x.Guid == s);
+                var m = materials.FirstOrDefault(x => x.Guid == s);
                 if (m is not null)
                     Materials.Add(m);
             }
@@ -74,15 +74,15 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             Sections = new List<Section_type>() { };
             foreach (var s in c_section_guids)
             {
-                var m = sections.First(x => x.Guid == s);
+                var m = sections.FirstOrDefault(x => x.Guid == s);
                 if (m is not null)
                     Sections.Add(m);
             }
 
             ComplexSections = new List<Complex_section_type>() { };
-            foreach (var s in c_material_guids)
+            foreach (var s in c_section_guids)
             {
-                var m = complex_sections.First(x => x.Guid == s);
+                var m = complex_sections.FirstOrDefault(x => x.Guid == s);
                 if (m is not null)
                     ComplexSections.Add(m);
             }
