@@ -255,8 +255,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
         }
 
         /// <summary>
-        /// Unlike the string form, this indexes cases[0] without a check, so a load whose case name
-        /// matches no load case throws ArgumentOutOfRangeException.
+        /// Like the string form, a load whose case name matches no load case gets "-" for both
+        /// case fields.
         /// </summary>
         public static List<LoadDependency> CollectLoadDependencyDatas(Document document, UIApplication app)
         {
@@ -279,13 +279,13 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 
                     SetMissingIdentities(load);
                     var identityLoad = load.GetEntity<Identity>();
-                    var identityCase = cases[0].GetEntity<Identity>();
+                    var identityCase = cases.Count == 0 ? null : cases[0].GetEntity<Identity>();
 
                     string loadRevitId = load.Id.ToString();
-                    string loadCaseName = cases[0].Id.ToString();
+                    string loadCaseName = cases.Count == 0 ? "-" : cases[0].Id.ToString();
                     var guid = identityLoad.Guid;
                     string loadStruXmlGuid = guid.ToString();
-                    string loadCaseStruXmlGuid = identityCase.Guid.ToString();
+                    string loadCaseStruXmlGuid = identityCase == null ? "-" : identityCase.Guid.ToString();
 
                     var ld = new LoadDependency()
                     {
