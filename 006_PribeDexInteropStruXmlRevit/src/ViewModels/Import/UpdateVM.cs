@@ -129,10 +129,9 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import {
         }
 
         public void Initialize() {
-            // The flag starts true and is only cleared by the early return below; the conflict
-            // check further down only ever sets it to true, so with helper data present it stays
-            // true even when no element is in conflict.
-            conflictExists = true;
+            // The flag starts false; the conflict check further down sets it to true only when an
+            // element is in conflict.
+            ConflictExists = false;
             validResult = true;
             removableElements = new List<ElementId>();
             UpdateDatas = new ObservableCollection<UpdateElement>();
@@ -202,9 +201,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import {
                 // Subscribes before any item is added, so every element later added to
                 // ChangedDatas receives a load or load-case PropertyChanged handler.
                 changedDatas.CollectionChanged += OnChangedDatasChanged;
-                // The notification name differs from the property name, so bindings to
-                // ChangedDatas are not told when the collection is replaced.
-                OnPropertyChanged("ConflictedDatas");
+                // Bindings to ChangedDatas are told when the collection is replaced.
+                OnPropertyChanged("ChangedDatas");
             }
         }
 
@@ -536,7 +534,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import {
                 // membership in ChangedDatas.
                 item.CheckSelf();
                 if (item.Conflict) {
-                    conflictExists = true;
+                    ConflictExists = true;
                 }
                 if (item.Changed || item.Conflict) {
                     ChangedDatas.Add(item);
@@ -1021,7 +1019,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import {
             }
             foreach (UpdateElement item in datas) {
                 if (IsLoadCase(item)) {
-                    if (item.Guid == ld.LoadCaseStruXmlGuid || item.Id == ld.LoadCaseRevitId) {
+                    if (item.Guid == ld.LoadCaseStruXmlGuid || (item.Id != null && item.Id == ld.LoadCaseRevitId)) {
                         return item;
                     }
                 }
