@@ -67,10 +67,15 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			var startElt = doc.GetElement(startId);
 			var endElt = doc.GetElement(endId);
 
-			// Both connected elements must already carry an identity, since their guids are read
-			// without a null check.
+			// Both connected elements must already carry an identity; otherwise the link is
+			// logged and skipped.
 			var si = AnalyticalSchemas.GetEntity<Identity>(startElt);
 			var ei = AnalyticalSchemas.GetEntity<Identity>(endElt);
+			if (si == null || ei == null)
+			{
+				Report(LogEntry.Error(info, CreateShowElementAction(link), Resources.ElementExportFailedWithError, PribeDex.Interop.Common.Summarize(baseInfo, "Connected element has not been exported.")));
+				return null;
+			}
 
 			var points = new List<Point_type_3d> {start, end};
 			var refs = new List<Reference_type>
