@@ -43,7 +43,7 @@ class FoundationSlabExporter : BaseExporter<Sffoundation_type>
         settings.GuidDeduplicator.Deduplicate(identityData, "SlabPartGuid");
 
         // Revit stores thickness in feet; the exchange file expects metres.
-        double thickness = floor.ParametersMap["Thickness"].AsDouble().FeetToMeter();
+        double thickness = floor.get_Parameter(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM).AsDouble().FeetToMeter();
 
         var sketch = settings.Document.GetElement<Sketch>(floor.SketchId);
         Material_type material = settings.DefaultConcreteMaterial.Material;
@@ -170,12 +170,12 @@ class FoundationSlabExporter : BaseExporter<Sffoundation_type>
             {
                 var curveLoop = profile.ToCurveLoop();
 
-                if (familyInstance.Location is LocationPoint locationPoint)
+                if (familyInstance.Location is LocationPoint)
                 {
-                    // Family sketch coordinates are relative to the family origin; only the
-                    // insertion point is applied, so instance rotation does not affect the
+                    // Family sketch coordinates are relative to the family origin; the full
+                    // instance transform is applied, so rotation and mirroring affect the
                     // contour.
-                    curveLoop.Transform(Autodesk.Revit.DB.Transform.CreateTranslation(locationPoint.Point));
+                    curveLoop.Transform(familyInstance.GetTransform());
                 }
 
                 curveLoop.Transform(transformationService.Transform);
