@@ -921,6 +921,15 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                                 {
                                     EdgeConnectionHandler( analyticalModel, regions[i].Contours[0], matrix.Z, position, start, end );
                                 }
+                                catch ( ArgumentOutOfRangeException )
+                                {
+                                    report.AttributeOperation = ExtendedReportItemData.Warning;
+                                    Report( LogEntry.Warning(
+                                        report.Clone(),
+                                        CreateShowElementAction( host ),
+                                        Resources.WallEdgeConnectionExportProblem,
+                                        schemaIdentifier ) );
+                                }
                                 catch ( InvalidOperationException )
                                 {
                                     report.AttributeOperation = ExtendedReportItemData.Warning;
