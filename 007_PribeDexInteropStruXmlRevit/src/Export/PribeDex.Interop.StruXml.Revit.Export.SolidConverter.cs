@@ -317,10 +317,11 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         /// <param name="faces">The faces to fix.</param>
         private static void FixFacesAlignment(List<Pair<List<List<Edge_type>>, bool>> faces)
         {
-            // Passes repeat until every face is marked; a face with no path of neighbours to the
-            // reference face never gets marked, and the loop never ends.
+            // Passes repeat until every face is marked; when a pass marks nothing, the first
+            // unmarked face becomes the reference for the faces connected to it.
             do
             {
+                bool marked = false;
                 for (int i = 0; i < faces.Count; i++)
                 {
                     if (faces[i].Second == false)
@@ -340,6 +341,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         {
                             case StruXml.Data.Geometry.EdgeBasedGeometry.Neighborhood.Global:
                                 faces[j].Second = true;
+                                marked = true;
                                 break;
                             case StruXml.Data.Geometry.EdgeBasedGeometry.Neighborhood.Neighbors:
                                 // A neighbour that shares an edge in the same direction is
@@ -347,6 +349,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                                 // already consistent and is only marked.
                                 StruXml.Data.Geometry.EdgeBasedGeometry.InvertRegion(faces[j].First);
                                 faces[j].Second = true;
+                                marked = true;
                                 break;
                             case StruXml.Data.Geometry.EdgeBasedGeometry.Neighborhood.NoNeighbors:
                                 // do nothing
@@ -354,6 +357,15 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                             default:
                                 break;
                         }
+                    }
+                }
+
+                if (!marked)
+                {
+                    var next = faces.FirstOrDefault(f => f.Second == false);
+                    if (next != null)
+                    {
+                        next.Second = true;
                     }
                 }
             }
