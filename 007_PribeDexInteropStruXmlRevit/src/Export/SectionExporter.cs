@@ -37,9 +37,10 @@ internal class SectionExporter
         sectionResults.AddRange(results);
 
         var finalResult = new BaseExporter<Section_type>.ExportResult(sectionResults);
-        // ToDictionary throws if two created sections share the same source element.
+        // If two created sections share the same source element, the first correspondence is kept.
         var elemCorrespondences = createdSections.Where(t => t.Item2 != null)
-            .ToDictionary(t => t.Item2.First, t => t.Item2.Second);
+            .GroupBy(t => t.Item2.First)
+            .ToDictionary(g => g.Key, g => g.First().Item2.Second);
 
         return (finalResult, elemCorrespondences);
     }
