@@ -223,7 +223,7 @@ internal class TransformationService(
 
 		// The model is shifted only when its center lies farther than the threshold from the base
 		// point; then the box minimum becomes the origin.
-		if (moveToOrigin && modelBox.Center.DistanceFrom(RelativeOrigin.ToPoint3D(true)) > moveToOriginThresholdM)
+		if (moveToOrigin && modelBox.Center.DistanceFrom(DB.XYZ.Zero.ToPoint3D(true)) > moveToOriginThresholdM)
 		{
 			transform = DB.Transform.CreateTranslation(DB.XYZ.Zero - modelBox.Min.ToXYZ(true)).Multiply(transform);
 		}
