@@ -797,7 +797,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
                         // Worked example: a rotational spring of 1 per radian is written as about
                         // 0.01745 per degree through the conversion.
-                        ret[i] = UnitConverter.RadianToDegree(value.Value);
+                        ret[i] = value.Value / Statics.Rad;
 						break;
 				}
 			}
