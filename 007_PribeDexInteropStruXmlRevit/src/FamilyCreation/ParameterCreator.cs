@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace PribeDex.Interop.StruXml.Revit.FamilyCreation;
@@ -98,9 +99,9 @@ using Data = PribeDex.Interop.StruXml.Data;
 
         double b, h;
 
-        if (!double.TryParse(lst[0], out b))
+        if (!double.TryParse(lst[0], NumberStyles.Float, CultureInfo.InvariantCulture, out b))
             return false;
-        if (!double.TryParse(lst[1], out h))
+        if (!double.TryParse(lst[1], NumberStyles.Float, CultureInfo.InvariantCulture, out h))
             return false;
 
         // Width comes first in the size string, e.g. "300x500" gives b ≈ 0.984 ft and h ≈ 1.640
