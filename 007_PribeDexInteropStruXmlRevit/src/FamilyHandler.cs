@@ -15,9 +15,9 @@ namespace PribeDex.Interop.StruXml.Revit
 
         public FamilySymbol CreateNewType(FamilySymbol oldType, string guid, Dictionary<string, double> parameters = null)
         {
-            // Duplicate is given an empty name; the copy is tagged with the guid below so later
-            // imports can match it.
-            FamilySymbol newType = oldType.Duplicate("") as FamilySymbol;
+            // Duplicate is given the guid as its name; the copy is also tagged with the guid below
+            // so later imports can match it.
+            FamilySymbol newType = oldType.Duplicate(guid) as FamilySymbol;
 
             if (parameters != null)
             {
