@@ -89,7 +89,7 @@ internal class AreaBoundaryConditionImporter : BoundaryConditionImporter
 
         // The new support is recorded so that GetElementByContour skips this panel next time. This
         // keeps two supports from sharing one panel.
-        elementIds.Add(areaBoundaryConditions.Id);
+        elementIds.Add(element.Id);
 
         if (xValue == TranslationRotationValue.Spring)
         {
