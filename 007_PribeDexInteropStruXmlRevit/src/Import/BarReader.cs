@@ -140,7 +140,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             AnalyticalModel model = instance.GetAnalyticalModel();
 
-            instance.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL).Set(2);
+            instance.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL).Set(1);
 
             if (barPart.Eccentricity != null)
             {
