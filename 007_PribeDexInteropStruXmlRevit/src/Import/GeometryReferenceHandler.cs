@@ -339,14 +339,15 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
             foreach (var wall in walls)
             {
-                // Assumes every wall has a LocationCurve and a bounding box; a translated curve of
-                // unsupported type becomes a null key.
+                // Assumes every wall has a LocationCurve and a bounding box; walls whose curve type
+                // cannot be translated are skipped.
                 var originalCurve = ((wall.Location as LocationCurve)).Curve;
                 var boundingBox = wall.get_BoundingBox(null);
 
                 var translatedCurve = originalCurve.TranslatedLocationCurve(boundingBox.Min.Z);
 
-                d.Add(translatedCurve, wall);
+                if (translatedCurve != null)
+                    d.Add(translatedCurve, wall);
             }
 
             return d;
