@@ -338,13 +338,12 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 					isolatedFoundationReader.ReadIsolatedFoundations(foundations.Isolated_foundation);
 				}
 
-				// Reads Sections.Complex_section directly, unlike the bar branch, which checks
-				// Sections for null first.
+				// Like the bar branch, checks Sections for null before reading Complex_section.
 				if (settings.ImportWallFoundations && foundations.Wall_foundation.Count > 0)
 				{
 					WallFoundationReader wallFoundationReader = new WallFoundationReader(commandData,
 						mappingViewModels.WallFoundationTypes,
-						Database.Sections.Complex_section,
+						(Database.Sections != null) ? Database.Sections.Complex_section : new List<Complex_section_type>(),
 						sxmlSections,
 						ReportProgressUpdated,
 						settings);
