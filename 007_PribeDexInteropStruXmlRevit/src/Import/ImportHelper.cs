@@ -25,7 +25,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             CurveArray curveLoop = contour.ToCurveArray();
             // Regenerating before the cut lets the opening use up-to-date slab geometry.
             document.Regenerate();
-            document.Create.NewOpening(slab, curveLoop, isVertical: true);
+            document.Create.NewOpening(slab, curveLoop, true);
         }
 
         public static bool CutHolesToWall(Document document, Wall wall, List<Contour_type> contours)
