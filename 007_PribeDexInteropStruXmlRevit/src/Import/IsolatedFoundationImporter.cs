@@ -242,9 +242,9 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
                     if (foundationData.Plinth != null)
                     {
-                        // The plinth is sketched at the slab thickness and moved down by its own
-                        // height. Together with the slab move, it ends up standing directly on top
-                        // of the slab.
+                        // The plinth is sketched at the slab thickness and moved down by the slab
+                        // thickness plus its own height. Together with the slab move, it ends up
+                        // standing directly on top of the slab.
                         SketchPlane topSketchPlane = CreateSketchPlane(rfaDocument, upNormal, new XYZ(0, 0, foundationData.Thickness));
                         CurveArrArray topProfile = new CurveArrArray();
                         double plinthA = foundationData.Plinth.A;
@@ -268,7 +268,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                         // Only the plinth is rotated by the direction angle. The slab outline
                         // keeps its own orientation from the contour.
                         ElementTransformUtils.RotateElement(rfaDocument, topSolid.Id, axis, angle);
-                        ElementTransformUtils.MoveElement(rfaDocument, topSolid.Id, -new XYZ(0, 0, plinthHeight));
+                        ElementTransformUtils.MoveElement(rfaDocument, topSolid.Id, -new XYZ(0, 0, foundationData.Thickness + plinthHeight));
                     }
 
                     // Setting the category is what makes the loaded family usable with
@@ -278,10 +278,12 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                     // Saved after the commit, since the family document must hold the geometry
                     // when it is written out.
                     rfaDocument.SaveAs(rfaFile, new SaveAsOptions() { OverwriteExistingFile = true });
+                    rfaDocument.Close(false);
                 }
                 catch (Exception ex)
                 {
                     t.RollBack();
+                    rfaDocument.Close(false);
                     throw new Exception("Could not create point foundation. " + ex.Message);
                 }
             }
