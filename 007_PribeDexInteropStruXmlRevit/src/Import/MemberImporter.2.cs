@@ -149,7 +149,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
             analyticalMember.StructuralRole = role;
             AnalyticalSchemas.SetEntity(analyticalMember, schemaData);
 
-            return SuccessOrWarning(name, schemaData, msg);
+            return new ImportResult((T)analyticalMember, SuccessOrWarning(name, schemaData, msg));
         }
 
         private static Curve InternalPanelToMemberCurve(Point_type_3d panelDirection, Internal_panel_type internalPanel)
@@ -242,6 +242,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                 if (sectionResul.Message != null) msg = sectionResul.Message;
                 if (sectionResul.Value != null) analyticalPanel.SectionTypeId = sectionResul.Value.Id;
 
+                AnalyticalSchemas.SetEntity(analyticalPanel, schemaInternal);
                 memberResult.Add(SuccessOrWarning(name, schemaInternal, msg));
             }
 
@@ -422,8 +423,8 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 
         private ImportResult Transform(ICommonProperties struXmlElement)
         {
-            // Only wall corbels pass this check; every other element returns a type error.
-            if (!(struXmlElement is Wall_corbel_type))
+            // Wall corbels return a type error; every other element passes this check.
+            if (struXmlElement is Wall_corbel_type)
             {
                 return TypeError();
             }
