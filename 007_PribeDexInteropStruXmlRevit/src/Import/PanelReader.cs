@@ -174,9 +174,9 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 					levels.GetLevelAndOffset(level, out rlevel, out offset);
 				}
 
-				var normal = new XYZ(norm.X, norm.Y, 0);
+				var normal = norm.Z < 0 ? new XYZ(-norm.X, -norm.Y, 0) : new XYZ(norm.X, norm.Y, 0);
 				var normLen = normal.Length();
-				// The slope arrow points opposite the horizontal part of the normal and starts at
+				// The slope arrow points opposite the horizontal part of the upward-facing normal and starts at
 				// the lowest contour point, so the level and offset below describe the slab's low
 				// edge.
 				var dir = new XYZ(-normal.X, -normal.Y, 0).Normalized();
