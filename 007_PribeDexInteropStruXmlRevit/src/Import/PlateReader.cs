@@ -277,7 +277,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
                 }
 
                 try { SetFloorAlignment(document, slab, slabPart.Alignment, z); }
-                catch (Autodesk.Revit.Exceptions.InternalException)
+                catch (Exception)
                 {
                     errorItem.AttributeOperation = ExtendedReportItemData.Warning;
                     WarningReport("Floor", slabPart.Name, $"Failed to set wall alignment for a certain floor. (Id: {slab.Id})", errorItem.Clone());
