@@ -169,7 +169,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 							case SectionExistsDialog.SectionExistsResult.UseExisting:
 								var existingFamilySymbolId = existingFamilySymbols.GetFamilySymbolIds().First();
 								var existingFamilySymbol = document.GetElement<FamilySymbol>(existingFamilySymbolId);
-								return new BaseImporter<FamilySymbol>.ImportResult(new LogMessage(LogType.Success, "Section '" + familyName + "' already exists. Using existing section."));
+								return new BaseImporter<FamilySymbol>.ImportResult(existingFamilySymbol, new LogMessage(LogType.Success, "Section '" + familyName + "' already exists. Using existing section."));
 							case SectionExistsDialog.SectionExistsResult.Skip:
 								return new BaseImporter<FamilySymbol>.ImportResult(new LogMessage(LogType.Success, "Section '" + familyName + "' already exists. Skipping elements with this section type."));
 						}
@@ -311,13 +311,21 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				catch (Exception ex)
 				{
 					t.RollBack();
+					familyDocument.Close(false);
 					throw new Exception("Could not create section (Structural Column). " + ex.Message);
 				}
 
 				// GetTempFileName creates an empty .tmp file. Changing the extension gives a
 				// separate .rfa path, which is saved over if it already exists.
 				string tempRfaPath = Path.ChangeExtension(Path.GetTempFileName(), "rfa");
-				familyDocument.SaveAs(tempRfaPath, new SaveAsOptions() { OverwriteExistingFile = true });
+				try
+				{
+					familyDocument.SaveAs(tempRfaPath, new SaveAsOptions() { OverwriteExistingFile = true });
+				}
+				finally
+				{
+					familyDocument.Close(false);
+				}
 				return tempRfaPath;
 			}
 		}
@@ -424,11 +432,19 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				catch (Exception ex)
 				{
 					t.RollBack();
+					familyDocument.Close(false);
 					throw new Exception("Could not create section (Structural Framing). " + ex.Message);
 				}
 
 				string tempRfaPath = Path.ChangeExtension(Path.GetTempFileName(), "rfa");
-				familyDocument.SaveAs(tempRfaPath, new SaveAsOptions() { OverwriteExistingFile = true });
+				try
+				{
+					familyDocument.SaveAs(tempRfaPath, new SaveAsOptions() { OverwriteExistingFile = true });
+				}
+				finally
+				{
+					familyDocument.Close(false);
+				}
 				return tempRfaPath;
 			}
 		}
@@ -526,11 +542,19 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				catch (Exception ex)
 				{
 					t.RollBack();
+					familyDocument.Close(false);
 					throw new Exception("Could not create section (Structural Framing). " + ex.Message);
 				}
 
 				string tempRfaPath = Path.ChangeExtension(Path.GetTempFileName(), "rfa");
-				familyDocument.SaveAs(tempRfaPath, new SaveAsOptions() { OverwriteExistingFile = true });
+				try
+				{
+					familyDocument.SaveAs(tempRfaPath, new SaveAsOptions() { OverwriteExistingFile = true });
+				}
+				finally
+				{
+					familyDocument.Close(false);
+				}
 				return tempRfaPath;
 			}
 		}
