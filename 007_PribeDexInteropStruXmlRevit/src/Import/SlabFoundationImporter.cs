@@ -172,10 +172,12 @@ internal class SlabFoundationImporter(ViewModel settings) : BaseImporter<FamilyI
 			// Saving happens after commit because a document cannot be saved while a transaction
 			// is open.
 			doc.SaveAs(path, new SaveAsOptions() { OverwriteExistingFile = true });
+			doc.Close(false);
 		}
 		catch (Exception ex)
 		{
 			transaction.RollBack();
+			doc.Close(false);
 			throw new Exception($"Family creation failed. {ex.Message}");
 		}
 
