@@ -75,11 +75,11 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 			}
 			if (typeID != null)
 			{
-				// If the ID does not resolve to a WallFoundationType, type is null and type.Id
-				// below throws.
+				// If the ID does not resolve to a WallFoundationType, type is null and is
+				// reported below.
 				type = document.GetElement(typeID) as WallFoundationType;
 			}
-			else
+			if (type == null)
 			{
 				ErrorReport("Wall foundation", wallFoundation.Name + " (Guid: " + wallFoundation.Guid + ")", "foundation type not found in mapping database", reportData);
 				return;
