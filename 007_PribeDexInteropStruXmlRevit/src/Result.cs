@@ -83,10 +83,10 @@ namespace PribeDex.Interop.StruXml.Revit
         public static implicit operator Result<T>((T value, Warning warning) warning) => new Result<T>(warning.value, warning.warning);
         public static implicit operator Result<T>((T value, string warningMessage) warning) => new Result<T>(warning.value, warning.warningMessage);
         /// <summary>
-        /// The truth test checks only that Value is non-null, not the state. Error results hold
-        /// default(T), which is false for reference types but true for non-nullable value types.
+        /// The truth test checks the state: plain values and warned values are true, errors are
+        /// false.
         /// </summary>
-        public static implicit operator bool(Result<T> result) => result.Value != null;
+        public static implicit operator bool(Result<T> result) => result.type != 1;
         /// <summary>
         /// Converting a plain success to string throws InvalidOperationException.
         /// </summary>
