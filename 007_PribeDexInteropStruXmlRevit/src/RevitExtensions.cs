@@ -159,8 +159,8 @@ namespace PribeDex.Interop.StruXml.Revit
                     Point_type_3d start = ToPoint3D(pointsRevit[i - 2]);
                     Point_type_3d end = ToPoint3D(pointsRevit[i]);
 
-                    // Each segment's points are swapped, but the segments are still listed in
-                    // forward order.
+                    // Each segment's points are swapped, and the segment list is reversed below so
+                    // the chain runs from the end to the start.
                     result.Add(new Edge_type { Point = new List<Point_type_3d> { end, start } });
                 }
 
@@ -171,6 +171,8 @@ namespace PribeDex.Interop.StruXml.Revit
 
                     result.Add(new Edge_type { Point = new List<Point_type_3d> { end, start } });
                 }
+
+                result.Reverse();
 
                 return result.ToArray();
             }
