@@ -61,10 +61,10 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
         /// </summary>
         private static Schema CreateActiveCodeSchema()
         {
-            // Attempt to create the ActiveCode schema with its fixed guid
+            // Attempt to reuse or create the ActiveCode schema with its fixed guid
             try
             {
-                return CreateActiveCodeSchema(ActiveCodeSchemaGuid);
+                return Schema.Lookup(ActiveCodeSchemaGuid) ?? CreateActiveCodeSchema(ActiveCodeSchemaGuid);
             }
             catch (Exception)
             {
@@ -221,10 +221,10 @@ namespace PribeDex.Interop.StruXml.Revit.SchemaData
         /// </summary>
         private static Schema CreateStruXmlSchema()
         {
-            // Attempt to create the struxml schema with its fixed guid
+            // Attempt to reuse or create the struxml schema with its fixed guid
             try
             {
-                return CreateStruXmlSchema(StruXmlSchemaGuid);
+                return Schema.Lookup(StruXmlSchemaGuid) ?? CreateStruXmlSchema(StruXmlSchemaGuid);
             }
             catch (Exception)
             {
