@@ -149,7 +149,7 @@ public partial class HierarchicalSearchComboBox : UserControl
     {
         if (d is HierarchicalSearchComboBox cb)
         {
-            var foundItem = cb.ViewModel.Items.FirstOrNull(i => i.Value == e.NewValue);
+            var foundItem = cb.ViewModel.Items.FirstOrNull(i => Equals(i.Value, e.NewValue));
             if (foundItem != null)
                 cb.ViewModel.Selected = foundItem;
         }
@@ -163,7 +163,7 @@ public partial class HierarchicalSearchComboBox : UserControl
                 return null;
             if (combo.ViewModel.Items == null)
                 return baseValue;
-            if (combo.ViewModel.Items.Any(i => i.Value == baseValue))
+            if (combo.ViewModel.Items.Any(i => Equals(i.Value, baseValue)))
                 return baseValue;
         }
 
