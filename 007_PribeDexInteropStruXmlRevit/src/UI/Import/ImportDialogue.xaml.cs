@@ -593,9 +593,13 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
 
             bool? result = fileDialog.ShowDialog();
 
-            // Cancel or close returns without changing counts or control states.
+            // Cancel or close returns without changing counts. Import is disabled because the
+            // earlier result was cleared above.
             if (result != true)
+            {
+                btnImportElements.IsEnabled = false;
                 return;
+            }
 
             viewModel.FilePath = fileDialog.FileName;
             // Records each step reached so the error message shows where loading stopped, for
