@@ -212,7 +212,7 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
             btnMaterials.IsEnabled = qColumns > 0 || qBeams > 0 || qBraces > 0 || qIsolatedFoundations > 0;
             btnSections.IsEnabled = qColumns > 0 || qBeams > 0 || qBraces > 0;
             btnWallTypes.IsEnabled = qWalls > 0;
-            btnFloorTypes.IsEnabled = qFloors > 0;
+            btnFloorTypes.IsEnabled = qFloors > 0 || qProfiledPanels > 0;
             btnFoundations.IsEnabled = qIsolatedFoundations > 0 || qWallFoundations > 0 || qSlabFoundations > 0;
 
             bool isColumnMaterialMapped = viewModel.ImportMaterialMapping.IsEveryElementMapped();
@@ -471,6 +471,10 @@ namespace PribeDex.Interop.StruXml.Revit.UI.Import
             bool? fileDialogResult = fileDialog.ShowDialog();
             if (!(fileDialogResult != null && (bool)fileDialogResult))
             {
+                NullifyQuantities();
+                InactivateAll();
+                viewModel.ImportIsEnabled = false;
+                btnSaveMapping.IsEnabled = false;
                 return;
             }
 
