@@ -1827,12 +1827,14 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 CurrentProgress = 100;
                 transaction.Commit();
                 //this is for the members that are referring to a local profile. 
-                Transaction trFix = new Transaction(document);
-                // Runs only after the import commit succeeded. If it throws, the catch calls
-                // RollBack on the already committed import transaction.
-                trFix.Start("Identity fix");
-                Identity.IdentityFixer(document, idDict);
-                trFix.Commit();
+                // Runs only after the import commit succeeded. If it throws, disposing rolls back
+                // this fix step and the committed import is kept.
+                using (Transaction trFix = new Transaction(document))
+                {
+                    trFix.Start("Identity fix");
+                    Identity.IdentityFixer(document, idDict);
+                    trFix.Commit();
+                }
                 ImportSuccess = true;
             }
             catch (Exception ex)
@@ -1840,7 +1842,10 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 Log.Add(LogEntry.Error("An unexpected error occurred. Please contact the PribeDex support."));
                 UnexpectedErrorMessage = ex.GetAllTypeAndMessageFormatted();
                 UnexpectedErrorMessage = ex.GetAllTypeAndMessageFormatted();
-                transaction.RollBack();
+                if (transaction.GetStatus() == TransactionStatus.Started)
+                {
+                    transaction.RollBack();
+                }
             }
             ImportIsEnabled = true;
             CloseIsEnabled = true;
