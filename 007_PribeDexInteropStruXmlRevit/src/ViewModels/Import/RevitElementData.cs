@@ -145,8 +145,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 
         /// <summary>
         /// Parses the '@'/'|' string stored under key in the project information's Identity.
-        /// Returns null when there is no Identity, the key is absent, or a record has fewer than
-        /// six fields. A FormatException from the date is not caught.
+        /// Returns null when there is no Identity, the key is absent, a record has fewer than
+        /// six fields, or a stored date cannot be parsed under the current culture.
         /// </summary>
         public static List<RevitElementData> ReadStoredElementDatas(Autodesk.Revit.DB.Document document, string key)
         {
@@ -177,6 +177,10 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 return null;
             }
             catch (IndexOutOfRangeException)
+            {
+                return null;
+            }
+            catch (FormatException)
             {
                 return null;
             }
