@@ -71,7 +71,7 @@ namespace PribeDex.Tests
             }
 
             // UpdateDialogue's "Update model" with the stored original of the same database, then UpdateSelectionDialogue's OK and the update run of ImportVM.
-            public void Update(Database imported)
+            public UpdateVM Update(Database imported)
             {
                 var stored = AnalyticalSchemas.GetEntity<Identity>(Document.ProjectInformation);
                 var original = PribeDex.Interop.StruXml.Data.Database.ConvertStringToDatabase(stored.GetAdditionalData(AdditionalDataKeys.OriginalDatabase));
@@ -89,6 +89,7 @@ namespace PribeDex.Tests
                 var handler = new ImportHandler(args, (progress, entry) => Log.Add(entry));
                 typeof(ImportVM).GetMethod("RemoveElements", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args, handler });
                 handler.AddImportedElementsToDocument();
+                return updateVM;
             }
 
             public T Imported<T>(string guid) where T : Element =>
@@ -191,7 +192,8 @@ namespace PribeDex.Tests
             var column = model.Imported<FamilyInstance>(Column);
             var columnCurve = column.GetAnalyticalModel().GetCurve();
 
-            model.Update(Bars(beamEndX: 8));
+            // The bar changed in the file only, so no element is in conflict.
+            Assert.False(model.Update(Bars(beamEndX: 8)).ConflictExists);
 
             Assert.Empty(model.Log.Where(e => e?.MessageType == Log.MessageType.Error).Select(e => e.Message));
             var beam = model.Imported<FamilyInstance>(Beam);

@@ -66,9 +66,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
 
         public void Initialize()
         {
-            // Starts true and is cleared only on the early return below. CheckConfilcts only ever
-            // sets it to true, so after a full run it stays true.
-            conflictExists = true;
+            // Starts false. CheckConfilcts sets it to true only when an element conflicts.
+            conflictExists = false;
             validResult = true;
             removableElements = new List<ElementId>();
 
@@ -148,7 +147,7 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
                 // before anything is added, so each item added later passes through
                 // OnChangedDatasChanged and gets its load or load-case handler.
                 changedDatas.CollectionChanged += OnChangedDatasChanged;
-                OnPropertyChanged("ConflictedDatas");
+                OnPropertyChanged("ChangedDatas");
             }
         }
 
