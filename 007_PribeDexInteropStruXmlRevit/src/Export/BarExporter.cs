@@ -20,7 +20,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         /// <param name="edge">Edge that will be used to create the bar.</param>
         /// <param name="section">Section that will be used to create the bar.</param>
         /// <param name="material">Material that will be used to create the bar.</param>
-        /// <param name="rotation">Rotation in degrees (not radians).</param>
+        /// <param name="rotation">Rotation in radians, as the analytical member's CrossSectionRotation gives it.</param>
         /// <param name="name">Name of the bar part.</param>
         /// <returns></returns>
         protected Bar_part_type GetBarPart(Edge_type edge, Section_type section, Material_type material, double rotation, string name)
