@@ -1,7 +1,7 @@
 namespace PribeDex.Interop
 {
     /// <summary>
-    /// The add-in's ini file reader and writer: 003's Common.IniFile under the name the commands use.
+    /// The add-in's ini file reader and writer: the PribeDex library's Common.IniFile under the name the commands use.
     /// </summary>
     public class IniHandler : Common.IniFile
     {

@@ -55,7 +55,7 @@ internal class AreaBoundaryConditionImporter : BoundaryConditionImporter
             return Error("Boundary Condition - Area", identity, "Reference not found.");
         }
 
-        // Rigidity comes from the support itself: 004 keeps surfaceSupportTypes as
+        // Rigidity comes from the support itself: the data library keeps surfaceSupportTypes as
         // Rigidity_datalib_type1, which the proxy cannot read, so a predefined rigidity is missing.
         Surface_support_type.RigidityDataProxy rigidityDataProxy = surface_support_Type.GetRigidityDataProxy(new List<Rigidity_datalib_type2>());
 
