@@ -591,25 +591,12 @@ public class Material_typeSteel {
 	public Material_typeSteel DeepCopy()
 	{
 		Material_typeSteel material_typeSteel = this.MemberwiseClone() as Material_typeSteel;
-		material_typeSteel.tda_creepField = XmlClone(this.tda_creepField);
-		material_typeSteel.plastic_analysis_dataField = XmlClone(this.plastic_analysis_dataField);
+		if (this.tda_creepField != null)
+			material_typeSteel.tda_creepField = Database.XmlDeserializeFromString<Tda_creep1>(Database.XmlSerializeToString(this.tda_creepField));
+		if (this.plastic_analysis_dataField != null)
+			material_typeSteel.plastic_analysis_dataField = Database.XmlDeserializeFromString<Steel_pl_data>(Database.XmlSerializeToString(this.plastic_analysis_dataField));
 		material_typeSteel._anyAttribute = this._anyAttribute?.ConvertAll(a => (System.Xml.XmlAttribute)a?.Clone());
 		return material_typeSteel;
-	}
-
-	private static T XmlClone<T>(T source) where T : class
-	{
-		if (source == null)
-			return null;
-		XmlSerializer serializer = new XmlSerializer(typeof(T));
-		using (System.IO.StringWriter writer = new System.IO.StringWriter())
-		{
-			serializer.Serialize(writer, source);
-			using (System.IO.StringReader reader = new System.IO.StringReader(writer.ToString()))
-			{
-				return (T)serializer.Deserialize(reader);
-			}
-		}
 	}
 
 	public bool EqualByProperty(Material_typeSteel other)

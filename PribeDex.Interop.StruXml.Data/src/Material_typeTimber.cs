@@ -675,21 +675,9 @@ public class Material_typeTimber {
 	{
 		Material_typeTimber material_typeTimber = this.MemberwiseClone() as Material_typeTimber;
 		if (this.tda_creepField != null)
-			material_typeTimber.tda_creepField = XmlClone(this.tda_creepField);
-		if (this._anyAttribute != null)
-			material_typeTimber._anyAttribute = this._anyAttribute.ConvertAll(a => a == null ? null : (System.Xml.XmlAttribute)a.CloneNode(true));
+			material_typeTimber.tda_creepField = Database.XmlDeserializeFromString<Tda_creep1>(Database.XmlSerializeToString(this.tda_creepField));
+		material_typeTimber._anyAttribute = this._anyAttribute?.ConvertAll(a => (System.Xml.XmlAttribute)a?.Clone());
 		return material_typeTimber;
-	}
-
-	private static T XmlClone<T>(T source)
-	{
-		XmlSerializer serializer = new XmlSerializer(typeof(T));
-		using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
-		{
-			serializer.Serialize(stream, source);
-			stream.Position = 0;
-			return (T)serializer.Deserialize(stream);
-		}
 	}
 
 	public bool EqualByProperty(Material_typeTimber other)
