@@ -140,7 +140,6 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import {
             // Without helper data from the earlier version there is nothing to reconcile against:
             // the lists stay empty and no sections, materials or loads are gathered.
             if (databaseOld_helper == null || databaseOld_helper.Count == 0) {
-                conflictExists = false;
                 return;
             }
 

@@ -77,7 +77,6 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             // Both collections stay empty and no conflict is reported.
             if (databaseOld_helper == null || databaseOld_helper.Count == 0)
             {
-                conflictExists = false;
                 return;
             }
 
