@@ -565,6 +565,12 @@ namespace PribeDex.Interop.StruXml.Data {
                 result.Steel = Steel.DeepCopy();
             if (Timber != null)
                 result.Timber = Timber.DeepCopy();
+            if (Brick != null)
+                result.Brick = Database.XmlDeserializeFromString<Material_typeBrick>(Database.XmlSerializeToString(Brick));
+            if (Masonry != null)
+                result.Masonry = Database.XmlDeserializeFromString<Material_typeMasonry>(Database.XmlSerializeToString(Masonry));
+            if (Stratum != null)
+                result.Stratum = Database.XmlDeserializeFromString<Material_typeStratum>(Database.XmlSerializeToString(Stratum));
 
             return result;
         }

@@ -129,6 +129,7 @@ namespace PribeDex.Interop.StruXml.Data
     [XmlType("simple_rigidity_group", Namespace = "urn:pribedex")]
     public class Simple_rigidity_group
     {
+        /// <summary>A directed support's motion spring, then its rotation spring.</summary>
         [XmlElement("springs")]
         public List<Stiff_base_type> Springs { get; set; }
     }

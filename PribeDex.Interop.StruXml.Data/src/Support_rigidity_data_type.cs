@@ -45,14 +45,14 @@ public class Support_rigidity_data_type {
                     Local_x = Point_type_3d.UnitX,
                     Local_y = Point_type_3d.UnitY,
 
-                    Mov_x = group.Springs[0].Neg,
-                    Rot_x = group.Springs[0].Neg,
+                    Mov_x = (group.Springs[0] * Directed.Direction.X).Neg,
+                    Rot_x = (group.Springs[1] * Directed.Direction.X).Neg,
 
-                    Mov_y = group.Springs[0].Neg,
-                    Rot_y = group.Springs[0].Neg,
+                    Mov_y = (group.Springs[0] * Directed.Direction.Y).Neg,
+                    Rot_y = (group.Springs[1] * Directed.Direction.Y).Neg,
 
-                    Mov_z = group.Springs[0].Neg,
-                    Rot_z = group.Springs[0].Neg,
+                    Mov_z = (group.Springs[0] * Directed.Direction.Z).Neg,
+                    Rot_z = (group.Springs[1] * Directed.Direction.Z).Neg,
                 };
             }
         }

@@ -149,6 +149,25 @@ namespace PribeDex.Tests
             Assert.Equal(-5, database.Entities.Loads.Line_load.Single().Load[0].Val, 6);
             Assert.Equal(2, database.Entities.Loads.Surface_load.Select(l => l.Guid).Distinct().Count());
             Assert.Single(database.Entities.Supports.Line_support);
+            // The next export keeps the plate's part Guid, as it keeps the plate's.
+            var again = Export(new ViewModel(vm.UIApplication, new SavedData()), library, true).Entities.Slab.First(s => s.Type == Slabtype.Plate);
+            Assert.Equal((slab.Guid, slab.Slab_part[0].Guid), (again.Guid, again.Slab_part[0].Guid));
+        }
+
+        /// <summary>A quarter disc of radius 2 about (1, 1), then a line that joins nothing: two contours, the disc the larger.</summary>
+        [Fact]
+        public void ContoursKeepALoneLastCurveAndCountAnArcEdgeInTheArea()
+        {
+            var curves = new List<Curve> { Line.CreateBound(new XYZ(1, 1, 0), new XYZ(3, 1, 0)),
+                Arc.Create(new XYZ(3, 1, 0), new XYZ(1, 3, 0), new XYZ(1 + Math.Sqrt(2), 1 + Math.Sqrt(2), 0)),
+                Line.CreateBound(new XYZ(1, 3, 0), new XYZ(1, 1, 0)), Line.CreateBound(new XYZ(5, 5, 0), new XYZ(6, 5, 0)) };
+            List<ContourHelper> contours = null;
+
+            var sort = System.Threading.Tasks.Task.Run(() => ContourHelper.SortCurves(ref curves, true, out contours));
+
+            Assert.True(sort.Wait(10000) && sort.Result);
+            Assert.Equal(2, contours.Count);
+            Assert.Equal(Math.PI, contours[0].Area, 9);
         }
 
         [Fact]

@@ -173,6 +173,21 @@ namespace PribeDex.Tests
         }
 
         [Fact]
+        public void BarReinforcementOnAHiddenBarWithoutItsSlabIsReportedAsMissingItsHost()
+        {
+            var database = Struxml();
+            var hiddenBar = new Hidden_bar_type { Guid = Guid.NewGuid().ToString(), Base_shell = Guid.NewGuid().ToString() };
+            database.Entities.Hidden_bar = new List<Hidden_bar_type> { hiddenBar };
+            var reinforcement = new Bar_rf_type { Guid = Guid.NewGuid().ToString(), Base_bar = new Reference_type { Guid = hiddenBar.Guid }, Item = new Bar_rf_typeLongitudinal_bar() };
+            database.Entities.Bar_reinforcement.Add(reinforcement);
+            var model = new Model();
+
+            model.Import(database);
+
+            Assert.Contains(model.Log, e => e?.MessageType == Log.MessageType.Error && e.ItemData?.GUID == reinforcement.Guid && e.Message.Contains("Host element is missing."));
+        }
+
+        [Fact]
         public void GuidSearchFindsTheElementThatTheImportCreated()
         {
             var model = new Model();
@@ -210,6 +225,32 @@ namespace PribeDex.Tests
                 var complex = Assert.Single(kept.Sections.Complex_section, c => c.Guid == bar.Bar_part[0].Complex_section);
                 Assert.Contains(kept.Sections.Section, s => s.Guid == complex.Section[0].Guid && s.Last_change == new DateTime(2024, 1, 1).AddDays(8));
             }
+        }
+
+        [Fact]
+        public void LevelUpdateRaisesTheStoreysLevelAndReportsItUpdated()
+        {
+            var model = new Model();
+            model.Import(Struxml());
+            var storey = Struxml().Entities.Storeys[0];
+            storey.Origo = new Point_type_3d(0, 0, 4);
+
+            // What ImportHandler.UpdateElements runs for a storey whose level the update keeps.
+            new PribeDex.Interop.StruXml.Revit.Update.LevelUpdater(model.CommandData, (progress, entry) => model.Log.Add(entry), null).UpdateLevels(new List<Storey_type> { storey });
+
+            Assert.Equal(4, model.Imported<Level>(Storey).Elevation * Statics.Feet, 6);
+            Assert.Equal(ExtendedReportItemData.Updated, model.Log.Last().ItemData.AttributeOperation);
+        }
+
+        [Fact]
+        public void ChoosingABaseVersionThatCannotBeRestoredLeavesTheElementOutUntilAnotherIsChosen()
+        {
+            var element = new UpdateElement { VersionOld = new UpdateElementVersion() };
+
+            element.SelectedVersion = UpdateVersionSelection.Old;
+            Assert.False(element.Active);
+            element.SelectedVersion = UpdateVersionSelection.Import;
+            Assert.True(element.Active);
         }
 
         [Fact]

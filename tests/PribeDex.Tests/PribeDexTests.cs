@@ -31,5 +31,14 @@ namespace PribeDex.Tests
 			Assert.Equal(BuiltInCategory.OST_StructuralFraming, beam.GetBuiltInCategory());
 			Assert.Equal(BuiltInCategory.INVALID, custom.GetBuiltInCategory());
 		}
+
+		[Fact]
+		public void GetParameterDoubleValueGivesNoValueForADoubleParameterWithoutOne()
+		{
+			var support = new FamilyInstance(new Document());
+			support.Parameters.Insert(new Parameter("Spring", StorageType.Double, BuiltInParameter.BOUNDARY_RESTRAINT_ROT_X));
+
+			Assert.Null(support.GetParameterDoubleValue(BuiltInParameter.BOUNDARY_RESTRAINT_ROT_X));
+		}
 	}
 }

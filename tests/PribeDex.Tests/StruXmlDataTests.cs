@@ -73,6 +73,27 @@ namespace PribeDex.Tests
         }
 
         [Fact]
+        public void DirectedSupportTakesMotionAndRotationFromItsSpringsAlongItsDirection()
+        {
+            var support = new Support_rigidity_data_type { Directed = new Support_rigidity_data_typeDirected { Direction = new Point_type_3d(0, 0, 1),
+                Rigidity_group = new Simple_rigidity_group { Springs = new() { new Stiff_base_type(5), new Stiff_base_type(7) } } } };
+
+            var proxy = support.GetRigidityDataProxy(null);
+
+            Assert.Equal((0.0, 5.0, 0.0, 7.0), (proxy.Mov_x, proxy.Mov_z, proxy.Rot_x, proxy.Rot_z));
+        }
+
+        [Fact]
+        public void DeepCopyOfABrickMaterialLeavesTheOriginalAsItWas()
+        {
+            var brick = new Material_type { Guid = "brick", Brick = new Material_typeBrick { Fb = 10 } };
+
+            brick.DeepCopy().Brick.Fb = 20;
+
+            Assert.Equal(10, brick.Brick.Fb);
+        }
+
+        [Fact]
         public void ComparisonReportsTheBarPartWhoseSectionChanged()
         {
             var changes = Model("section-1").GetModifiedBars(Model("section-2"));

@@ -138,6 +138,12 @@ public class ContourHelper
             var c = collection[0];
             var helper = new ContourHelper();
             helper.AddCurve( c );
+            // A lone curve is a contour of its own; the for loop does not run for it.
+            if ( collection.Count == 1 )
+            {
+                num = 1;
+                contourList.Add( helper );
+            }
             for ( var j = 1; j < collection.Count; j++ )
             {
                 var curve2 = collection[j];
@@ -160,9 +166,7 @@ public class ContourHelper
                 contourList.Add( helper );
                 j = collection.Count;
             }
-            // Drops the consumed curves from the front. If only one curve is left, the for loop
-            // never runs and num stays 0. That curve is never removed and is never added as a
-            // contour, so the while loop does not end.
+            // Drops the consumed curves from the front.
             collection.RemoveRange( 0, num );
         }
         if ( !FindLargestCountour( ref contourList, horizontal ) )
@@ -190,6 +194,12 @@ public class ContourHelper
             var c = collection[0];
             var helper = new ContourHelper();
             helper.AddCurve( c );
+            // A lone curve is a contour of its own; the for loop does not run for it.
+            if ( collection.Count == 1 )
+            {
+                num = 1;
+                contourList.Add( helper );
+            }
             for ( var j = 1; j < collection.Count; j++ )
             {
                 var curve2 = collection[j];
@@ -238,7 +248,9 @@ public class ContourHelper
             }
             if ( curve is Arc )
             {
-                num += this.ArcArea( curve as Arc );
+                // The chord's shoelace term, plus the segment on the side the arc turns to.
+                num += ( ( ( curve.GetEndPoint( 0 ).X * curve.GetEndPoint( 1 ).Y ) - ( curve.GetEndPoint( 1 ).X * curve.GetEndPoint( 0 ).Y ) ) ) / 2.0
+                    + ( Math.Sign( ( curve as Arc ).Normal.Z ) * this.ArcArea( curve as Arc ) );
                 continue;
             }
             if ( curve is Ellipse )
@@ -311,9 +323,9 @@ public class ContourHelper
 
     /// <summary>
     /// Uses the angle θ between the radii to the two endpoints, in the range 0 to π. It returns
-    /// r²/2 · θ·sinθ, or πr²/2 when θ is within 0.001 of π. For arcs longer than half the
+    /// r²/2 · (θ - sinθ), or πr²/2 when θ is within 0.001 of π. For arcs longer than half the
     /// circumference, the result is subtracted from the full circle area. The value is always
-    /// non-negative, so the arc's direction does not affect its sign in the sum.
+    /// non-negative; the horizontal sum signs it by the arc's direction.
     /// </summary>
     private double ArcArea( Arc arc )
     {
@@ -329,7 +341,7 @@ public class ContourHelper
         }
         else
         {
-            num4 = ( ( radius * radius ) / 2.0 ) * ( num3 * Math.Sin( num3 ) );
+            num4 = ( ( radius * radius ) / 2.0 ) * ( num3 - Math.Sin( num3 ) );
         }
         if ( arc.Length > ( num2 / 2.0 ) )
         {

@@ -89,6 +89,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         {
             Wall wall = analyticalElement.Host as Wall;
             Edge_type wallEdge = (wall.Location as LocationCurve).Curve.ToEdge()[0];
+            // The normal is made to point up so the start-to-end direction is counter-clockwise,
+            // matching the arcs in horizontalCurves; as for them, this is done before the angles
+            // are turned into global ones.
+            if (wallEdge.Normal.Z < 0)
+            {
+                wallEdge.InvertNormal();
+            }
 
             // VectorsAngle gives an unsigned angle, so it is negated when the arc's X axis points
             // below the X axis, turning the local start and end angles into global ones.
@@ -103,12 +110,6 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             Geometry.Calculation.AngleIn2Pi(ref end_angle);
             wallEdge.Start_angle = start_angle;
             wallEdge.End_angle = end_angle;
-            // The normal is made to point up so the start-to-end direction is counter-clockwise,
-            // matching the arcs in horizontalCurves.
-            if (wallEdge.Normal.Z < 0)
-            {
-                wallEdge.InvertNormal();
-            }
 
             List<Pair<double, double>> angleRanges = new List<Pair<double, double>>();
             foreach (Edge_type e in horizontalCurves)

@@ -143,6 +143,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 var contour = new ContourHelper();
                 contour.AddCurve(firstCurve);
 
+                // A lone curve is a contour of its own; the inner loop does not run for it.
+                if (collection.Count == 1)
+                {
+                    divider = 1;
+                    contourList.Add(contour);
+                }
+
                 for (var j = 1; j < collection.Count; j++)
                 {
                     var nextCurve = collection[j];
@@ -174,8 +181,6 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     }
                 }
 
-                // If only one curve remains, the inner loop never runs and divider stays 0.
-                // Nothing is removed and the outer loop does not end.
                 collection.RemoveRange(0, divider);
             }
 
@@ -206,6 +211,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 var firstCurve = collection[0];
                 var contour = new ContourHelper();
                 contour.AddCurve(firstCurve);
+
+                // A lone curve is a contour of its own; the inner loop does not run for it.
+                if (collection.Count == 1)
+                {
+                    divider = 1;
+                    contourList.Add(contour);
+                }
 
                 for (var j = 1; j < collection.Count; j++)
                 {
@@ -270,7 +282,9 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 }
                 else if (c is Arc)
                 {
-                    arar += ArcArea(c as Arc);
+                    // The chord's shoelace term, plus the segment on the side the arc turns to.
+                    arar += (c.GetEndPoint(0).X * c.GetEndPoint(1).Y - c.GetEndPoint(1).X * c.GetEndPoint(0).Y) / 2F
+                        + Math.Sign((c as Arc).Normal.Z) * ArcArea(c as Arc);
                 }
                 else if (c is Ellipse)
                 {
@@ -376,7 +390,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             }
             else
             {
-                curveArea = (rad * rad) / 2 * (c * Math.Sin(c));
+                curveArea = (rad * rad) / 2 * (c - Math.Sin(c));
             }
 
             if (arc.Length > circ / 2)

@@ -60,6 +60,11 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             // The wall's location curve sets the reference span that edge ranges are matched
             // against; only its first converted edge is used.
             PribeDex.Interop.StruXml.Data.Edge_type edgeType = RevitExtensions.ToEdge(((this.analyticalElement.Host as Wall).Location as LocationCurve).Curve)[0];
+            // Normals are made to point up so start and end angles run counter-clockwise seen from
+            // above, matching the horizontal arcs collected below; as for them, this is done
+            // before the angles are turned by the base angle.
+            if (edgeType.Normal.Z < 0.0)
+                edgeType.InvertNormal();
 
             double baseAngle = Point_type_2d.VectorsAngle(edgeType.X_axis.To2DZ(), AxisHeading2D.X);
             // VectorsAngle alone cannot tell which side of the X axis the vector lies on, so a
@@ -74,10 +79,6 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             edgeType.Start_angle = start_angle;
             edgeType.End_angle = end_angle;
-            // Normals are made to point up so start and end angles run counter-clockwise seen from
-            // above, matching the horizontal arcs collected below.
-            if (edgeType.Normal.Z < 0.0)
-                edgeType.InvertNormal();
             List<Pair<double, double>> pairList = new List<Pair<double, double>>();
             foreach (PribeDex.Interop.StruXml.Data.Edge_type horizontalCurve in this.horizontalCurves)
             {

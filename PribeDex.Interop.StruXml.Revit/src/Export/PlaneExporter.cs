@@ -18,7 +18,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
         /// Builds one slab part positioned at the centre of the bounding box of the first contour,
         /// so contours must hold at least one entry.
         /// </summary>
-        protected Slab_part_type GetSlabPart(List<Contour_type> contours, QuadraticMatrix3 matrix, double thickness, Material_type material, string name)
+        protected Slab_part_type GetSlabPart(Identity identity, List<Contour_type> contours, QuadraticMatrix3 matrix, double thickness, Material_type material, string name)
         {
             var slabPartCenter = new BoundingCuboid(contours[0]).Center;
 
@@ -42,7 +42,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     new Location_value(slabPartCenter.X, slabPartCenter.Y, slabPartCenter.Z, thickness)
                 },
                 Complex_material = material.Guid,
-                Guid = Guid.NewGuid().ToString()
+                Guid = identity.GetAdditionalGuid("SlabPartGuid")
             });
         }
     }

@@ -65,7 +65,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             }
             // The same id is used as both the part name and the slab name.
             var oldId = GetFDId(revitElement, Prefix);
-            var part = GetSlabPart( contours, matrix,  thickness, materialLink.Value, oldId);
+            var part = GetSlabPart( identity, contours, matrix,  thickness, materialLink.Value, oldId);
             var slab_type = new Slab_type(true)
             {
                 Slab_part = new List<Slab_part_type>() { part },

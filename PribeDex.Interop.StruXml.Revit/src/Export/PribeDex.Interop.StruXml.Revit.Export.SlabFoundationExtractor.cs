@@ -236,7 +236,6 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                         Action = modState,
                         Contour = contour,
                         Alignment = floorAlignment,
-                        Name = fdName,
                         Hash_order_id = "0",
                         Ortho_ratio = 1,
 
@@ -260,6 +259,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     {
                         Slab_part = slabPart,
                         Last_change = upToDateHostIdentity.LastChangedDate,
+                        Name = fdName,
                         Guid = sfGuids[i],
                         Action = modState,
                     };

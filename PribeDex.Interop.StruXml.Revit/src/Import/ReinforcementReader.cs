@@ -308,6 +308,7 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 		private void SetReinfocementParameters(AreaReinforcement areaReinforcement, Surface_rf_typeStraight item, bool isFloor)
         {
 			string face = item.Face == Sf_rc_face.Face_top ? "Top/Exterior" : "Bottom/Interior";
+			string otherFace = item.Face == Sf_rc_face.Face_top ? "Bottom/Interior" : "Top/Exterior";
 			string majorMinor = "Major";
 			string prefix = Concat(face, majorMinor);
 			// Offsets are zeroed so the area reinforcement spans the full host contour.
@@ -316,20 +317,24 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 			areaReinforcement.SetParameterValue(BuiltInParameter.REBAR_ELEM_BOTTOM_OFFSET, 0);
 			areaReinforcement.SetParameterValue(BuiltInParameter.REBAR_ELEM_TOP_OFFSET, 0);
 			// The parameter name is built from the face label, e.g. "Top/Exterior Major
-			// Direction". Only the major layer is switched on.
+			// Direction". Only the major layer is switched on; the type's other layers are
+			// switched off.
 			areaReinforcement.SetParameterValue(Concat(prefix, "Direction"), 1);
+			areaReinforcement.SetParameterValue(Concat(face, "Minor", "Direction"), 0);
+			areaReinforcement.SetParameterValue(Concat(otherFace, "Major", "Direction"), 0);
+			areaReinforcement.SetParameterValue(Concat(otherFace, "Minor", "Direction"), 0);
 			areaReinforcement.SetParameterValue(Concat(prefix, "Spacing"), item.Space.MeterToFeet());
 			// The additional cover is the model cover minus the 10 mm host cover. Example: 0.035 m
 			// cover gives 0.025 m, converted to feet.
 			double coverDistance = (item.Cover - 0.01).MeterToFeet(); // Always gonna be 10 mm all around so we don't need match the settings of the floor.
-			// Floors take top/bottom cover parameters and other hosts take front/back. The face
-			// opposite the reinforced face is the one set, matching the shown mapping.
+			// Floors take top/bottom cover parameters and other hosts take front/back. The
+			// reinforced face's cover is the one set on a floor, as it places the layer.
 			if (isFloor)
 			{
 				if (item.Face == Sf_rc_face.Face_top)
-					areaReinforcement.SetParameterValue(BuiltInParameter.REBAR_ELEM_BOTTOM_COVER, coverDistance);
-				else
 					areaReinforcement.SetParameterValue(BuiltInParameter.REBAR_ELEM_TOP_COVER, coverDistance);
+				else
+					areaReinforcement.SetParameterValue(BuiltInParameter.REBAR_ELEM_BOTTOM_COVER, coverDistance);
 			}
 			else
 			{
@@ -455,10 +460,11 @@ namespace PribeDex.Interop.StruXml.Revit.Import
 				hiddenBar = hiddenBars.Find(x => x.Guid == reinforcement.Base_bar.Guid);
 				if (hiddenBar != null)
                 {
-					// A hidden bar's host is the slab whose first part matches its base shell.
-					// First throws if none matches.
-					var hostSlab = slabs.First(x => x.Slab_part[0].Guid == hiddenBar.Base_shell);
-					host = hostElements.GetByStruXmlGuid(hostSlab.Guid);
+					// A hidden bar's host is the slab whose first part matches its base shell; with
+					// none, the host is reported missing below.
+					var hostSlab = slabs.FirstOrDefault(x => x.Slab_part[0].Guid == hiddenBar.Base_shell);
+					if (hostSlab != null)
+						host = hostElements.GetByStruXmlGuid(hostSlab.Guid);
 				}
             }
             else

@@ -91,7 +91,7 @@ namespace PribeDex.Interop.StruXml.Revit.Update
 
             AnalyticalSchemas.SetEntity(level, identity);
 
-            reportItem1.AttributeOperation = ExtendedReportItemData.NotUpdated;
+            reportItem1.AttributeOperation = ExtendedReportItemData.Updated;
             SuccessReport("Storey", reportItem1.AttributeID, reportItem1);
         }
     }

@@ -187,11 +187,8 @@ namespace PribeDex.Interop.StruXml.Revit.ViewModels.Import
             {
                 if (value == selectedVersion) return;
 
-                // This check runs before the new value is stored, so it reads the previous
-                // selection.
-                this.CheckElementIsRestorable();
-                
                 selectedVersion = value;
+                this.CheckElementIsRestorable();
                 this.OnPropertyChanged("SelectedVersion");
             }
         }

@@ -331,10 +331,13 @@ namespace Autodesk.Revit.DB
 				throw new InvalidOperationException("Parameter storage type must be of type 'double'.");
 			}
 
-			// AsValueString can return null for a double parameter with no value, and double.Parse
-			// throws ArgumentNullException on null, which the FormatException handler does not
-			// catch.
+			// AsValueString gives null for a double parameter with no value, which is no value here
+			// too.
 			string valueString = parameter1.AsValueString();
+			if (valueString == null)
+			{
+				return null;
+			}
 			try
 			{
 				// The value is parsed from the display string with the en-US culture rather than
