@@ -168,6 +168,12 @@ namespace PribeDex.Tests
             Assert.True(sort.Wait(10000) && sort.Result);
             Assert.Equal(2, contours.Count);
             Assert.Equal(Math.PI, contours[0].Area, 9);
+
+            // A half ellipse closed by its axis counts half the ellipse, not all of it.
+            var halfEllipse = new List<Curve> { Ellipse.CreateCurve(XYZ.Zero, 2, 1, XYZ.BasisX, XYZ.BasisY, 0, Math.PI),
+                Line.CreateBound(new XYZ(-2, 0, 0), new XYZ(2, 0, 0)) };
+            Assert.True(ContourHelper.SortCurves(ref halfEllipse, true, out contours));
+            Assert.Equal(Math.PI, contours.Single().Area, 1);
         }
 
         [Fact]

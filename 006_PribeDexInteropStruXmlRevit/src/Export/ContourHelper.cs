@@ -253,7 +253,7 @@ public class ContourHelper
                     + ( Math.Sign( ( curve as Arc ).Normal.Z ) * this.ArcArea( curve as Arc ) );
                 continue;
             }
-            if ( curve is Ellipse )
+            if ( curve is Ellipse && !curve.IsBound )
             {
                 num += this.EllipseArea( curve as Ellipse );
                 continue;
@@ -310,7 +310,7 @@ public class ContourHelper
                 num5 += this.ArcArea( curve as Arc );
                 continue;
             }
-            if ( curve is Ellipse )
+            if ( curve is Ellipse && !curve.IsBound )
             {
                 num5 += this.EllipseArea( curve as Ellipse );
                 continue;
@@ -351,17 +351,18 @@ public class ContourHelper
     }
 
     /// <summary>
-    /// Shoelace over every 4th tessellation point. The final point is skipped unless the count
-    /// minus one is a multiple of 4. With fewer than 5 points, the curve adds nothing.
+    /// Shoelace over every 4th tessellation point. When the count minus one is not a multiple
+    /// of 4, the last step ends at the final point.
     /// </summary>
     private double CurveAreaH( Curve curve )
     {
         var num = 0.0;
         var list = curve.Tessellate();
-        for ( var i = 4; i < list.Count; i += 4 )
+        for ( var i = 4; i < list.Count + 3; i += 4 )
         {
+            var last = Math.Min( i, list.Count - 1 );
             var point = new Point3D( list[i - 4].X, list[i - 4].Y, list[i - 4].Z );
-            var point2 = new Point3D( list[i].X, list[i].Y, list[i].Z );
+            var point2 = new Point3D( list[last].X, list[last].Y, list[last].Z );
             num += ( ( ( point.X * point2.Y ) - ( point2.X * point.Y ) ) ) / 2.0;
         }
         return num;
@@ -371,21 +372,23 @@ public class ContourHelper
     {
         var num = 0.0;
         var list = curve.Tessellate();
-        for ( var i = 4; i < list.Count; i += 4 )
+        for ( var i = 4; i < list.Count + 3; i += 4 )
         {
+            var last = Math.Min( i, list.Count - 1 );
             double x = list[i - 4].X;
             double y = list[i - 4].Y;
             RotatePoint2D( ref x, ref y, angle );
-            double num4 = list[i].X;
-            double num5 = list[i].Y;
+            double num4 = list[last].X;
+            double num5 = list[last].Y;
             RotatePoint2D( ref num4, ref num5, angle );
-            num += ( ( ( x * list[i].Z ) - ( num4 * list[i - 4].Z ) ) ) / 2.0;
+            num += ( ( ( x * list[last].Z ) - ( num4 * list[i - 4].Z ) ) ) / 2.0;
         }
         return num;
     }
 
     /// <summary>
-    /// Full ellipse area πab, whatever part of the ellipse the curve actually spans.
+    /// Full ellipse area πab, for an unbound (whole) ellipse; a bound part goes through the
+    /// tessellation sum.
     /// </summary>
     private double EllipseArea( Ellipse ellipse )
     {

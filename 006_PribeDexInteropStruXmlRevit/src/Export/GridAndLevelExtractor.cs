@@ -153,13 +153,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 			Point_type_3d start = grid.Curve.GetStart().ToPoint3D(true);
 			Point_type_3d end = grid.Curve.GetEnd().ToPoint3D(true);
 
-			Modification_type operation = Modification_type.Modify;
+			Modification_type operation = Modification_type.Modified;
 
-		    // A grid without a stored identity gets a new Guid and is exported as New. A grid that
-		    // has one is exported as Modify, and its changed flag is cleared for the next export.
+		    // A grid without a stored identity gets a new Guid and is exported as Added. A grid that
+		    // has one is exported as Modified, and its changed flag is cleared for the next export.
 		    if (identityData == null)
 		    {
-		        operation = Modification_type.New;
+		        operation = Modification_type.Added;
 		        identityData = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
 		    }
 		    else
@@ -325,10 +325,10 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 				return null;
 			}
 
-			Modification_type operation = Modification_type.Modify;
+			Modification_type operation = Modification_type.Modified;
 		    if (identityData == null)
 		    {
-		        operation = Modification_type.New;
+		        operation = Modification_type.Added;
 		        identityData = new Identity(Guid.NewGuid(), StruXmlTime.Now, false);
 		    }
 		    else

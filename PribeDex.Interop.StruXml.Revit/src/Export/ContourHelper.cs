@@ -286,7 +286,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                     arar += (c.GetEndPoint(0).X * c.GetEndPoint(1).Y - c.GetEndPoint(1).X * c.GetEndPoint(0).Y) / 2F
                         + Math.Sign((c as Arc).Normal.Z) * ArcArea(c as Arc);
                 }
-                else if (c is Ellipse)
+                else if (c is Ellipse && !c.IsBound)
                 {
                     arar += EllipseArea(c as Ellipse);
                 }
@@ -353,7 +353,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
                 {
                     arar += ArcArea(curve as Arc);
                 }
-                else if (curve is Ellipse)
+                else if (curve is Ellipse && !curve.IsBound)
                 {
                     arar += EllipseArea(curve as Ellipse);
                 }
@@ -406,12 +406,13 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             var arar = 0.0;
             var curvePoints = curve.Tessellate();
 
-            // Only every fourth tessellation point is used, so the last points may be skipped when
-            // the count is not 4k+1.
-            for (var i = 4; i < curvePoints.Count; i += 4)
+            // Every fourth tessellation point is used; the last step ends at the curve's end point
+            // when the count is not 4k+1.
+            for (var i = 4; i < curvePoints.Count + 3; i += 4)
             {
+                var last = Math.Min(i, curvePoints.Count - 1);
                 var a = new Point3D(curvePoints[i - 4].X, curvePoints[i - 4].Y, curvePoints[i - 4].Z);
-                var b = new Point3D(curvePoints[i].X, curvePoints[i].Y, curvePoints[i].Z);
+                var b = new Point3D(curvePoints[last].X, curvePoints[last].Y, curvePoints[last].Z);
                 arar += (a.X * b.Y - b.X * a.Y) / 2F;
             }
 
@@ -423,17 +424,18 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             var arar = 0.0;
             var curvePoints = curve.Tessellate();
 
-            for (var i = 4; i < curvePoints.Count; i += 4)
+            for (var i = 4; i < curvePoints.Count + 3; i += 4)
             {
+                var last = Math.Min(i, curvePoints.Count - 1);
                 var ax = curvePoints[i - 4].X;
                 var ay = curvePoints[i - 4].Y;
                 RotatePoint2D(ref ax, ref ay, angle);
 
-                var bx = curvePoints[i].X;
-                var by = curvePoints[i].Y;
+                var bx = curvePoints[last].X;
+                var by = curvePoints[last].Y;
                 RotatePoint2D(ref bx, ref by, angle);
 
-                arar += (ax * curvePoints[i].Z - bx * curvePoints[i - 4].Z) / 2F;
+                arar += (ax * curvePoints[last].Z - bx * curvePoints[i - 4].Z) / 2F;
             }
 
             return arar;
