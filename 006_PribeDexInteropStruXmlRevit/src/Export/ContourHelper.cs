@@ -358,7 +358,7 @@ public class ContourHelper
     {
         var num = 0.0;
         var list = curve.Tessellate();
-        for ( var i = 4; i < list.Count + 3; i += 4 )
+        for ( var i = 4; i - 4 < list.Count - 1; i += 4 )
         {
             var last = Math.Min( i, list.Count - 1 );
             var point = new Point3D( list[i - 4].X, list[i - 4].Y, list[i - 4].Z );
@@ -372,7 +372,7 @@ public class ContourHelper
     {
         var num = 0.0;
         var list = curve.Tessellate();
-        for ( var i = 4; i < list.Count + 3; i += 4 )
+        for ( var i = 4; i - 4 < list.Count - 1; i += 4 )
         {
             var last = Math.Min( i, list.Count - 1 );
             double x = list[i - 4].X;

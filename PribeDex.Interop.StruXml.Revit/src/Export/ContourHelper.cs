@@ -408,7 +408,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
 
             // Every fourth tessellation point is used; the last step ends at the curve's end point
             // when the count is not 4k+1.
-            for (var i = 4; i < curvePoints.Count + 3; i += 4)
+            for (var i = 4; i - 4 < curvePoints.Count - 1; i += 4)
             {
                 var last = Math.Min(i, curvePoints.Count - 1);
                 var a = new Point3D(curvePoints[i - 4].X, curvePoints[i - 4].Y, curvePoints[i - 4].Z);
@@ -424,7 +424,7 @@ namespace PribeDex.Interop.StruXml.Revit.Export
             var arar = 0.0;
             var curvePoints = curve.Tessellate();
 
-            for (var i = 4; i < curvePoints.Count + 3; i += 4)
+            for (var i = 4; i - 4 < curvePoints.Count - 1; i += 4)
             {
                 var last = Math.Min(i, curvePoints.Count - 1);
                 var ax = curvePoints[i - 4].X;
